@@ -1,0 +1,50 @@
+using UnityEngine;
+
+/// <summary>
+/// Kinds of progress data kept alongside achievements.
+/// </summary>
+public enum AchievementCustomDataType{
+	TOWNS,
+	VEHICLE_TOWNS,
+	ZOMBIES,
+	BUTLERS,
+	EQUIPMENTS,
+	GRAVEYARD_GAMES,
+	LEVELS,
+	STATION_LEVELS,
+}
+
+/// <summary>
+/// Events that can award an achievement; ALL_ entries cover whole collections.
+/// </summary>
+public enum AchievementTriggerType{
+	LEVEL_TUTORIAL_END,
+	STA_SPEED_BOOST,
+	GOLD_EARNED,
+	POW_CRATE_OPEN,
+	POW_HYPNOTIC,
+	POW_CHAMOMILE,
+	POW_ANVIL,
+	SLING_KILL,
+	ZOM_BURRIED,
+	MA3_ESCAPE,
+	MA3_KILL,
+	MIC_CHEMZ,
+	MIC_BONEFIX,
+	MIC_CLEAN,
+	MIC_FEED,
+	MIC_MAKEUP,
+	MIC_TOOTHBRUSH,
+	MIC_FLOWER,
+	ALL_TOWNS_VISITED,
+	ALL_ZOMBIES_UNLOCKED,
+	ALL_BUTLERS_ASSEMBLED,
+	ALL_EQUIPMENTS_MAXED,
+	ALL_STATIONS_MAXED,
+	ALL_GRAVEYARDGAMES_PLAYED,
+	ALL_VEHICLE_TOWNS_FINISHED,
+	ALL_TOWNS_FINISHED,
+	ALL_TOWNS_FINISHED_LOCAMODE,
+	ALL_LEVELS_EXPERT,
+	ALL_LEVELS_PERFECT,
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Kind of work a queued activity performs at a station.
+/// </summary>
+public enum ActivityType
+{
+	PROCESSING,
+	MICROGAME,
+	OTHER,
+}

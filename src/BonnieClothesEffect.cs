@@ -1,0 +1,8 @@
+/// <summary>
+/// Stat a piece of Bonnie's clothing improves.
+/// </summary>
+public enum BonnieClothesEffect{
+	SPEED_INCREASED,
+	ADD_RESISTANCE,
+	ATTACK_INCREASED
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// The grid is either three by three or two by two.
+/// </summary>
+public enum ChemZGridType
+{
+	GRID_3x3,
+	GRID_2x2
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Shape of a pipe piece.
+/// </summary>
+public enum ChemicalPipeType
+{
+	STRAIGHT,
+	ELBOW,
+	CROSS
+}

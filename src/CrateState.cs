@@ -1,0 +1,10 @@
+/// <summary>
+/// Crate is hidden, entering, idle, or leaving.
+/// </summary>
+public enum CrateState
+{
+	HIDDEN,
+	ENTERING,
+	IDLE,
+	LEAVING
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// How a cut scene ends: stopped, finished, or hidden.
+/// </summary>
+public enum CutSceneEndStyle
+{
+	STOP,
+	FINISH,
+	HIDE
+}

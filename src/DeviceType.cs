@@ -1,0 +1,32 @@
+/// <summary>
+/// Android entries name aspect and resolution; COUNT is the number of device kinds.
+/// </summary>
+public enum DeviceType
+{
+	PC,
+	MAC,
+	IPAD_1,
+	IPAD_2,
+	IPAD_3,
+	IPAD_MINI,
+	IPHONE_4,
+	IPOD_4,
+	IPHONE_5,
+	IPOD_5,
+
+	ANDROID_169_854x480,
+	ANDROID_169_960x540,
+	ANDROID_169_1024x600,
+	ANDROID_169_1280x720,
+
+	ANDROID_1610_1280x800,
+	ANDROID_1610_1440x816,
+	ANDROID_1610_1440x900,
+	ANDROID_1610_1920x1200,
+
+	ANDROID_169_1920x1080,
+	ANDROID_1610_2560x1600,
+
+	GENERIC,
+	COUNT
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// IDLE is zero, so a fresh value reads as IDLE.
+/// </summary>
+public enum GraveWhackDirectionState
+{
+	IDLE,
+	DOWN,
+	DONE
+}

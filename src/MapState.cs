@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// LOADING is zero and therefore the default map state.
+/// </summary>
+public enum MapState
+{
+	LOADING,
+	NORMAL,
+	TOWNFOCUS
+}

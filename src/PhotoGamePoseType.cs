@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// HAPPY is zero and therefore the default.
+/// </summary>
+public enum PhotoGamePoseType
+{
+	HAPPY,
+	SHY,
+	ANGRY,
+	SLEEPING,
+	PHOTOBOMB
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// FUNERARIA is zero and therefore the default.
+/// </summary>
+public enum PowerUpLocation
+{
+	FUNERARIA,
+	STONEDEF,
+	WHACK
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+/// <summary>
+/// COUNT equals 14, the number of scenes, so keep it last.
+/// </summary>
+public enum SceneType
+{
+	MAINMENU,
+	MAP,
+	FUNERARIA,
+	MATCH3,
+	WHACK_ZOMBIE,
+	STONE_DEFENSE,
+	WHACK_ZOMBIE_PATTERN,
+	PUZZLE,
+	RAIL_DEFENSE,
+	CUTSCENE,
+	END_SURVEY,
+	HELP,
+	ACHIEVEMENT,
+	TEST_UI,
+	COUNT
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Values are explicitly fixed at 0 to 2.
+/// </summary>
+public enum StationUpgradeEffect {
+	SLOW_PATIENCE = 0,
+	PLUS_PATIENCE = 1,
+	SPEED_UP = 2
+};

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// NORMAL is zero and therefore the default.
+/// </summary>
+public enum TutorialControl
+{
+	NORMAL,
+	HANDLING_ZOMBIE
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+
+/// <summary>
+/// Values are 0 to 19 in declaration order, and LEVEL_START is the default.
+/// </summary>
+public enum TutorialTriggerDisplay
+{
+	LEVEL_START,
+	UPGRADE_START,
+	ZOMBIE_ENTRY,
+	ZOMBIE_WAKEUP,
+	ZOMBIES_ON_STATIONS,
+	MICROGAME_START,
+	STATION_MESSY,
+	WORLD_MAP,
+	SPEED_BONUS,
+	MYSTERY_CRATE,
+	INFECTED,
+	PILL_UNLOCKED,
+	CHAMOMILE_UNLOCKED,
+	WEIGHT_UNLOCKED,
+	BUTLER_BUTTON,
+	BUTLER_AVAILABLE,
+	BUTLER_PART,
+	COMPASS,
+	SIDEQUEST,
+	ACHIEVEMENTS
+}

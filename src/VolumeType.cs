@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// BGM is zero and therefore the default.
+/// </summary>
+public enum VolumeType
+{
+	BGM,
+	SFX
+}
