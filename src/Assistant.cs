@@ -185,7 +185,7 @@ public class Assistant : Character
         AssistantCollectionWindow acw = (AssistantCollectionWindow)win;
         acw.UpdateForAssistantUpgrade(this);
       }
-      Station atStation = StationManager.GetInstance().GetStation(_stationID);
+      Station atStation = StationManager.GetInstance().GetStation(_stationID, _stationNumber);
       AssistantManager.GetInstance().PlayAssistantSpriterAnim(atStation, "idle_u");
       return true;
     }

@@ -264,7 +264,7 @@ public class AssistantManager : InputHandler
     // prepare the button for the last clickable assistant body part using the current waypoint for position
     public void SetupBodyPart()
     {
-        Profile p = PlayerDataManager.GetInstance().GetActiveProfile();
+        ProfileData p = PlayerDataManager.GetInstance().GetActiveProfile();
         // The last-collected part is reset on every call, even if the level has no part, so stale
         // values from a previous level are not used.
         p._lastAssistantID = 0;
@@ -1515,7 +1515,7 @@ public class AssistantManager : InputHandler
     {
         if (_bodyPartButton != null && _bodyPartButton.IsVisible() && _bodyPartButton.MouseDown(x, y))
         {
-            Profile p = PlayerDataManager.GetInstance().GetActiveProfile();
+            ProfileData p = PlayerDataManager.GetInstance().GetActiveProfile();
             p._lastAssistantID = _bodypartAsstID;
             p._lastAssistantPart = (int)_bodyPart;
             // The part is saved to the profile on the click itself, before any animation or

@@ -6,5 +6,6 @@ public enum AssistantVoltInState
 	HIDDEN,
 	FADE_PARTS,
 	FADE_WHOLE,
-	END
+	END,
+	NONE
 }

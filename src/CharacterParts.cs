@@ -9,5 +9,6 @@ public enum CharacterParts
 	RIGHTARM,
 	LEFTLEG,
 	RIGHTLEG,
-	COUNT
+	COUNT,
+	BODY = TORSO
 }

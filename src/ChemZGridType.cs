@@ -4,5 +4,6 @@
 public enum ChemZGridType
 {
 	GRID_3x3,
-	GRID_2x2
+	GRID_2x2,
+	NORMAL = GRID_3x3
 }

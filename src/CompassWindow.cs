@@ -26,7 +26,7 @@ public class CompassWindow : Window
         tween._time = 0.5f;
         tween._windowShowEvent = new GMTween.WindowShowEvent(Shown);
         tween._windowHideEvent = new GMTween.WindowHideEvent(Hidden);
-        _state = Window.WindowState.HIDDEN;
+        _state = WindowState.HIDDEN;
         _uiType = UI_Type.COMPASS_MENU;
         AssignButtonFunctions();
         AssignElements();
@@ -256,7 +256,7 @@ public class CompassWindow : Window
         // Input is pushed only once the show tween ends, so taps during the slide-in are ignored.
         InputManager.GetInstance().PushLayer(eInputLayers.COMPASS_LAYER, this, LayerControl.PROCESS_THIS_LAYER_IF_HIT);
         RefreshButtonHitboxes();
-        _state = Window.WindowState.NORMAL;
+        _state = WindowState.NORMAL;
         _gotoMatch3 = false;
 
         ShowToolTip();
@@ -273,7 +273,7 @@ public class CompassWindow : Window
     public void Hidden()
     {
         InputManager.GetInstance().PopLayer(eInputLayers.COMPASS_LAYER);
-        _state = Window.WindowState.HIDDEN;
+        _state = WindowState.HIDDEN;
 
         // Closing without picking a town goes back to the world map; starting a level leaves the
         // fade for the summary window.

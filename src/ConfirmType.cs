@@ -12,5 +12,6 @@ public enum ConfirmType
 
 	RETRY_LEVEL,
 
-	NONE
+	NONE,
+	QUIT_LEVEL = PAUSE_MAINMENU
 };

@@ -18,7 +18,7 @@ public class ConfirmationWindow : Window
         tween.SetupFromAbove(1.76f);
         tween._windowShowEvent = new GMTween.WindowShowEvent(Shown);
         tween._windowHideEvent = new GMTween.WindowHideEvent(Hidden);
-        _state = Window.WindowState.HIDDEN;
+        _state = WindowState.HIDDEN;
         _uiType = UI_Type.CONFIRMATION;
         AssignButtonFunctions();
         _gameObject.SetActive(false);

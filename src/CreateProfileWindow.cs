@@ -22,7 +22,7 @@ public class CreateProfileWindow : Window
         tween._windowHideEvent = new GMTween.WindowHideEvent(Hidden);
         _name = GlobalVariables.BLANK_PROFILE;
         _texts["text_name"].SetText(_name);
-        _state = Window.WindowState.HIDDEN;
+        _state = WindowState.HIDDEN;
         _uiType = UI_Type.CREATE_PROFILE;
         _bgSprite = _sprites["bg"];
         _bgSprite.SetHitBox();

@@ -57,7 +57,7 @@ public class EntranceState : GameState{
                 NewZombieWindow window = (NewZombieWindow) UIManager.GetInstance().GetWindow(UI_Type.NEW_ZOMBIE);
                 // The start popup waits until the notice window has fully hidden, and then the
                 // window is destroyed.
-                if (window._state == NewZombieWindowState.HIDDEN){
+                if (window._state == WindowState.HIDDEN){
                     ShowPopup();
                     window.Destroy();
                     window = null;

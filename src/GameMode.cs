@@ -8,5 +8,6 @@ public enum GameMode
 	UNSET,
 	RELAXED,
 	NORMAL,
-	LOCA
+	LOCA,
+	BUY_VIEW = UNSET
 }

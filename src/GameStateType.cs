@@ -10,5 +10,6 @@ public enum GameStateType
 	LOADING,
 	ENTRY,
 	PLAY,
-	END
+	END,
+	NONE
 }

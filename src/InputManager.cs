@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// Routes mouse and back-key input to handlers pushed per layer, walking layers in enum order
 /// rather than push order.
 /// </summary>
-class InputManager {
+public class InputManager {
 	private static InputManager SINGLE_INSTANCE = null;
 	public static InputManager GetInstance()
 	{

@@ -5,7 +5,8 @@ using UnityEngine;
 public enum LevelPopupType {
     GATE_TERMINATION_POPUP = 0,
     END_POPUP,
-    START_POPUP
+    START_POPUP,
+    UPGRADE_POPUP = GATE_TERMINATION_POPUP
 }
 
 /// <summary>

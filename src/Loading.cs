@@ -3,6 +3,9 @@ using UnityEngine;
 public class Loading
 {
     
+	public const int ANIMATED = 0;
+	public const int LOADING = 1;
+
 	public GameObject _gameObject;
 	public int _loadType;
 

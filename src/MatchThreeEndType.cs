@@ -6,5 +6,6 @@ using UnityEngine;
 public enum MatchThreeEndType
 {
 	KILL,
-	FINISH_LINE
+	FINISH_LINE,
+	DEFEAT_TARGET = KILL
 }

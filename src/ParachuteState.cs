@@ -8,5 +8,6 @@ public enum ParachuteState
 	HIDDEN,
 	OPEN,
 	LANDED,
-	DESTROYED
+	DESTROYED,
+	NONE = HIDDEN
 }

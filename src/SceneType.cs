@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// COUNT equals 14, the number of scenes, so keep it last.
+/// COUNT is the number of scene types, so keep it last.
 /// </summary>
 public enum SceneType
 {
@@ -19,5 +19,8 @@ public enum SceneType
 	HELP,
 	ACHIEVEMENT,
 	TEST_UI,
+	LOAD,
+	NONE,
+	SPLASH,
 	COUNT
 }

@@ -11,4 +11,5 @@ public enum SideQuestType
 	COLLECT_ITEMS,
 	CLEAN_STATIONS,
 	COUNT,
+	MOVE_ITEMS = MOVING_TARGET
 }

@@ -8,5 +8,6 @@ public enum StationState
 	HIDDEN,
 	ENTERING,
 	IDLE,
-	EXITING
+	EXITING,
+	VACANT = IDLE
 }

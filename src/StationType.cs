@@ -18,5 +18,6 @@ public enum StationType
 	GRAVE = 11,
 	FREEZER = 12,
 	LEVER = 13,
-	COUNT = 14
+	COUNT = 14,
+	STEROID_CHAIR = 15
 }

@@ -6,5 +6,6 @@ using UnityEngine;
 public enum StationUpgradeEffect {
 	SLOW_PATIENCE = 0,
 	PLUS_PATIENCE = 1,
-	SPEED_UP = 2
+	SPEED_UP = 2,
+	SUE_MAX = 3
 };

@@ -6,5 +6,6 @@ using UnityEngine;
 public enum TutorialControl
 {
 	NORMAL,
-	HANDLING_ZOMBIE
+	HANDLING_ZOMBIE,
+	TC_NONE
 }

@@ -6,5 +6,6 @@ using UnityEngine;
 public enum VolumeType
 {
 	BGM,
-	SFX
+	SFX,
+	MUSIC = BGM
 }

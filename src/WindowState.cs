@@ -8,5 +8,6 @@ public enum WindowState
 	HIDDEN,
 	ENTERING,
 	NORMAL,
-	LEAVING
+	LEAVING,
+	NOT_ACTIVE
 }

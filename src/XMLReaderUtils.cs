@@ -114,11 +114,11 @@ internal class XMLReaderUtils
 		return topNodesList;
 	}
 	
-	public static List<XmlNode> GetChildNodes (XMLNode main, string tag)
+	public static List<XmlNode> GetChildNodes (XmlNode main, string tag)
 	{
 		List<XmlNode> specificChildNodes = new List<XmlNode>();
 													
-		foreach (XmlNode childNode in main.Children)
+		foreach (XmlNode childNode in main.ChildNodes)
 		{
 			if (childNode.Name.Equals(tag))
 			{

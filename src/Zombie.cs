@@ -1044,7 +1044,7 @@ public class Zombie : Character
         {
             if (_station._type == StationType.CHEMICALZ)
             {
-                _station.SetMessyStation();
+                _station.SetMessyStation(true);
             }            
         }
     }
@@ -1092,7 +1092,7 @@ public class Zombie : Character
         int pay = GetPay();
 		int bonus = GetBonus();
         // Score is the bill plus the patience tip plus the extra bonus.
-        LevelManager.GetInstance().AddScore((pay+bonus+pointBonus), points:true);
+        LevelManager.GetInstance().AddScore((pay+bonus+pointBonus), updateUI:true);
 		
         if (_station != null)
         {
@@ -1617,7 +1617,7 @@ public class Zombie : Character
         //2014-09-05 station is destroyed by a zombie if zombie is not processing a station
         if (_targetStation != null && !_targetStation.HasZombieForProcessing())
         {
-            _targetStation.SetMessyStation();
+            _targetStation.SetMessyStation(true);
             AssistantManager.GetInstance().StationNeedsCleaning(_targetStation);
         }
         ResetChaseVariables();

@@ -14,7 +14,7 @@ public class ZombieData
 	public float _messChance = 0.2f;			//Chance of the zombie making a mess
 	public float _mysteryCrate = 0.1f;			//The chance the zombie has a mystery crate
 	public int _tip = 20;						//The tip the zombies gives at the end of the puzzle
-	public SleeperAIComponent.AwakeType _awakeType = SleeperAIComponent.AwakeType.NORMAL;  //The wakeup type
+	public AwakeType _awakeType = AwakeType.NORMAL;  //The wakeup type
 	public int _numHealthPoints = 1;
 	public int _sizeX = 70;
 	public int _sizeY = 110;

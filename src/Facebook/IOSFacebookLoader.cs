@@ -1,9 +1,7 @@
 using UnityEngine;
-using FB;
-using FB.MiniJSON;
 
 namespace Facebook {
-	public class IOSFacebookLoader : CompiledFacebookLoader {
+	public class IOSFacebookLoader : FB.CompiledFacebookLoader {
 		protected override IFacebook fb {
 			get {
 				return FBComponentFactory.GetComponent<IOSFacebook>();

@@ -1,0 +1,7 @@
+/// <summary>
+/// Tutorial ids that are checked outside the tutorial data.
+/// </summary>
+public static class TutorialType
+{
+	public const int MYSTERY_CRATE_ONSCREEN = 22;
+}

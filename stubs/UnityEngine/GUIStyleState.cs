@@ -1,0 +1,9 @@
+// Stand-in for UnityEngine's GUIStyleState (the Unity engine can't be had here).
+namespace UnityEngine
+{
+	public class GUIStyleState
+	{
+		public Color textColor = Color.black;
+		public Texture2D background;
+	}
+}
