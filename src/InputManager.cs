@@ -115,9 +115,9 @@ public class InputManager {
 				{
 					bool hitButton = _pushedHandlers[_inputPriorities[i]].MouseDown(mouseX, mouseY);
 					
-					// Despite its name, PROCESS_BELOW_LAYERS stops the walk after this layer;
-					// other values let lower layers get the event.
-					if(_inputDictionary[_inputPriorities[i]] == LayerControl.PROCESS_BELOW_LAYERS)
+					// PROCESS_THIS_LAYER_ONLY stops the walk after this layer; PROCESS_BELOW_LAYERS
+					// lets lower layers get the event.
+					if(_inputDictionary[_inputPriorities[i]] == LayerControl.PROCESS_THIS_LAYER_ONLY)
 					{
 						break;
 					}
@@ -146,7 +146,7 @@ public class InputManager {
 					
 					// Up and move ignore hits, so a PROCESS_THIS_LAYER_IF_HIT layer always lets
 					// them through.
-					if(_inputDictionary[_inputPriorities[i]] == LayerControl.PROCESS_BELOW_LAYERS)
+					if(_inputDictionary[_inputPriorities[i]] == LayerControl.PROCESS_THIS_LAYER_ONLY)
 					{
 						break;
 					}
@@ -166,7 +166,7 @@ public class InputManager {
 			{
 				_pushedHandlers[_inputPriorities[i]].MouseMove(mouseX, mouseY);
 				
-				if(_inputDictionary[_inputPriorities[i]] == LayerControl.PROCESS_BELOW_LAYERS)
+				if(_inputDictionary[_inputPriorities[i]] == LayerControl.PROCESS_THIS_LAYER_ONLY)
 				{
 					break;
 				}
@@ -186,7 +186,7 @@ public class InputManager {
 				{
 					bool hitButton = _pushedHandlers[_inputPriorities[i]].ClickedButton(KeyCode.Escape);
 					
-					if(_inputDictionary[_inputPriorities[i]] == LayerControl.PROCESS_BELOW_LAYERS)
+					if(_inputDictionary[_inputPriorities[i]] == LayerControl.PROCESS_THIS_LAYER_ONLY)
 					{
 						break;
 					}
