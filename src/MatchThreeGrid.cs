@@ -162,8 +162,14 @@ public class MatchThreeGrid : MonoBehaviour
 	
 	private void Update()
 	{
-		// The board stands still while the game is paused.
-		if (_state == GridState.IDLE || _state == GridState.HIDDEN || Singleton.GetInstance().CheckGlobalPause())
+		if (_state == GridState.IDLE || _state == GridState.HIDDEN)
+		{
+			return;
+		}
+		
+		// MatchThreeManager.SetPause turns the grid camera off while the game is paused, and the
+		// board stands still with it.
+		if (_gridCamera != null && !_gridCamera.gameObject.activeSelf)
 		{
 			return;
 		}

@@ -17,7 +17,6 @@ public class iTweenEvent : MonoBehaviour
 		PunchScale
 	}
 
-	public string tweenName = "";
 	public TweenType type = TweenType.MoveTo;
 	public float delay;
 	public Dictionary<string, object> Values = new Dictionary<string, object>();

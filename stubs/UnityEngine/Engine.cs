@@ -293,7 +293,7 @@ namespace UnityEngine
 				go._destroyed = true;
 			}
 			Transform t = root._transform;
-			if (t._parent != null) { t._parent._children.Remove(t); t._parent = null; }
+			if ((object)t._parent != null) { t._parent._children.RemoveAll(x => ReferenceEquals(x, t)); t._parent = null; }
 		}
 
 		static void Subtree(GameObject go, List<GameObject> list)
