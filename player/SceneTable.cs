@@ -9,6 +9,8 @@ namespace Player
 	public static class SceneTable
 	{
 		public static string Folder = System.IO.Path.Combine(AppContext.BaseDirectory, "Scenes");
+		// The game's assembly, named here so that the scene files can name its classes.
+		public static readonly System.Reflection.Assembly Game = typeof(AppManager).Assembly;
 
 		public static bool Build(string name)
 		{
