@@ -59,9 +59,9 @@ namespace Player
 				case "wait": Frames((int)Math.Round(Number(arg, 0) / FRAME_TIME)); break;
 				case "frames": Frames((int)Number(arg, 0)); break;
 				case "move": Move(arg); Frames(1); break;
-				case "down": Move(arg); Host.MouseDown(0); Frames(1); break;
-				case "up": Move(arg); Host.MouseUp(0); Frames(1); break;
-				case "click": Move(arg); Host.MouseDown(0); Host.MouseUp(0); Frames(2); break;
+				case "down": Host.MouseDown(Move(arg)); Frames(1); break;
+				case "up": Host.MouseUp(Move(arg)); Frames(1); break;
+				case "click": int b = Move(arg); Host.MouseDown(b); Host.MouseUp(b); Frames(2); break;
 				case "key": Host.KeyPress((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); Frames(1); break;
 				case "type": Host.TypeText(arg); Frames(arg.Length); break;
 				case "pause": Host.SetPaused(true); break;
@@ -78,10 +78,12 @@ namespace Player
 			for (int i = 0; i < count && !Host.QuitRequested; i++) Host.Frame();
 		}
 
-		static void Move(string arg)
+		// Moves the mouse to X Y; gives the button named after them (0 left, the default, 1 right).
+		static int Move(string arg)
 		{
 			string[] xy = arg.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
 			Host.SetMouse(Number(xy, 0), Number(xy, 1));
+			return (int)Number(xy, 2);
 		}
 
 		static float Number(string[] values, int index)
@@ -97,7 +99,8 @@ namespace Player
 
 		/// <summary>
 		/// Lists each active object of the scene that shows a sprite or a text: its path, its
-		/// screen rectangle (pixels, origin bottom-left) and the sprite's name or the text.
+		/// screen rectangle (pixels, origin bottom-left) and the sprite's name or the text; then what
+		/// OnGUI drew (labels, buttons, textures).
 		/// </summary>
 		public static void Screen(TextWriter output)
 		{
@@ -119,14 +122,16 @@ namespace Player
 						Path(t), min.x, min.y, max.x - min.x, max.y - min.y, shown));
 				}
 			}
+			foreach (string gui in Host.GuiShown) output.WriteLine(gui);
 		}
 
 		static string Shown(GameObject go)
 		{
+			// A fully transparent sprite or text shows nothing.
 			tk2dTextMesh text = go.GetComponent<tk2dTextMesh>();
-			if (text != null) return "text \"" + text.text + "\"";
+			if (text != null) return text.color.a > 0f ? "text \"" + text.text + "\"" : null;
 			tk2dBaseSprite sprite = go.GetComponent<tk2dBaseSprite>();
-			if (sprite != null) return "sprite " + sprite.CurrentSpriteName;
+			if (sprite != null) return sprite.color.a > 0f ? "sprite " + sprite.CurrentSpriteName : null;
 			return null;
 		}
 

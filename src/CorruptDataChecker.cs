@@ -20,14 +20,11 @@ public class CorruptDataChecker
 	{
 		// Check if the directory exists
 		string saveXmlDirectory = string.Empty;
-		// Drops the trailing "/Data" from the data path, then one more folder, to reach the app's
-		// Library/Caches.
-		string projectFolder = Application.dataPath.Substring(0, Application.dataPath.Length - 5);
-		projectFolder = projectFolder.Substring(0, projectFolder.LastIndexOf('/'));
-		saveXmlDirectory = projectFolder + "/Library/Caches";
+		// The files PlayerData writes: GM2AppData and the players' files in the persistent data path.
+		saveXmlDirectory = Application.persistentDataPath;
 		
-		// Check the AppData, which counts more since it contains the player list		
-		CheckFile(saveXmlDirectory, "AppData", false, true);
+		// Check the GM2AppData, which counts more since it contains the player list		
+		CheckFile(saveXmlDirectory, "GM2AppData", false, true);
 		CheckFile(saveXmlDirectory, "GameRecord", false, false);
 
 		// Check the individual players

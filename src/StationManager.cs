@@ -1380,7 +1380,7 @@ public class StationManager : InputHandler
 			// The old point is released before the new one is taken, so the stretcher never holds
 			// two points.
 			st.RemoveFromStretcherPoint();
-			st.SetStrecherPoint(freePoint);
+			st.SetStrecherPoint(freePoint, false);
 		}
 	}
 	

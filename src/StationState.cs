@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// HIDDEN is zero and therefore the default.
+/// HIDDEN is zero and therefore the default. A free stretcher waits hidden off screen, so VACANT
+/// (the state GetFreeStretcher looks for) is HIDDEN.
 /// </summary>
 public enum StationState
 {
@@ -9,5 +10,5 @@ public enum StationState
 	ENTERING,
 	IDLE,
 	EXITING,
-	VACANT = IDLE
+	VACANT = HIDDEN
 }

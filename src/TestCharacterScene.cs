@@ -19,8 +19,10 @@ public class TestCharacterScene : MonoBehaviour
 		_background.SetSpriteDetails("SpriteCollections/Backgrounds/Interior/town8_01",0);
 		
 		_zombie = new Character();
-		// The move entity is created after the animation is set, before the walk loop starts.
+		// The animation goes under the character's object, which the move entity moves; the move
+		// entity is created after that, before the walk loop starts.
 		_zombie._spriterAnimation = new SpriterAnimatedSprite("zombie1b","zombie1b");
+		_zombie._spriterAnimation.SetParent(_zombie._gameObject);
 		_zombie.CreateMoveEntity();
 		_zombie._spriterAnimation.Play("walk_side",true);
 		_zombie._gameObject.transform.localPosition = Vector3.zero;

@@ -74,6 +74,9 @@ public sealed class FB : ScriptableObject
 	public static void API(string query, HttpMethod method, FacebookDelegate callback = null, Dictionary<string, string> formData = null)
 	{
 		if (callback == null) return;
+		// The SDK answers from its own object, where Unity logs an exception of the callback and the caller goes on.
+		FacebookDelegate reply = callback;
+		callback = r => { try { reply(r); } catch (System.Exception e) { Engine.ReportException(e); } };
 		string path = query;
 		string args = "";
 		int q = query.IndexOf('?');

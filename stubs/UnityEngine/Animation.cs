@@ -9,7 +9,7 @@ namespace UnityEngine
 	/// <summary>
 	/// Plays clips by name. Each frame the playing states move on by Time.deltaTime times their speed;
 	/// the clip events passed are sent to the object by name, and a clip that does not loop stops and
-	/// rewinds at its end. Clips move nothing themselves (they hold only a length and events).
+	/// rewinds at its end. A clip's curves set transform values of the object as it plays.
 	/// </summary>
 	public sealed class Animation : Behaviour, IEngineTick, IEnumerable
 	{
@@ -215,9 +215,22 @@ namespace UnityEngine
 		{
 			foreach (AnimationState state in States.ToArray())
 			{
-				if (state.enabled) Advance(state, Time.deltaTime * state.speed);
+				if (!state.enabled) continue;
+				Advance(state, Time.deltaTime * state.speed);
+				Sample(state.clip, state.enabled ? state.time : state.length);
 			}
 			StartPending();
+		}
+
+		// Sets the transform values that the clip's curves give at time t (a clip that ended keeps its last values).
+		private void Sample(AnimationClip clip, float t)
+		{
+			if (clip == null || this == null) return;
+			foreach (AnimationClip.Curve curve in clip._curves)
+			{
+				Transform target = curve.path.Length == 0 ? transform : transform.Find(curve.path);
+				if (target != null) curve.Apply(target, t);
+			}
 		}
 
 		private void Advance(AnimationState state, float delta)

@@ -353,6 +353,7 @@ namespace UnityEngine
 		static void RunGUI(List<Event> events)
 		{
 			List<Component> gui = Live.FindAll(c => c is MonoBehaviour && FindMessage(c.GetType(), "OnGUI", 0) != null);
+			Host.GuiShown.Clear();
 			if (gui.Count == 0) return;
 			events.Add(Input.MakeEvent(EventType.Repaint));
 			foreach (Event e in events)

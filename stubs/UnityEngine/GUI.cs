@@ -25,19 +25,29 @@ namespace UnityEngine
 			set { _skin = value; }
 		}
 
-		public static void Label(Rect position, string text) { }
-		public static void Label(Rect position, string text, GUIStyle style) { }
-		public static void Label(Rect position, Texture image) { }
-		public static void Box(Rect position, string text) { }
-		public static void Box(Rect position, string text, GUIStyle style) { }
-		public static void DrawTexture(Rect position, Texture image) { }
-		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
+		public static void Label(Rect position, string text) { Shown(position, "label \"" + text + "\""); }
+		public static void Label(Rect position, string text, GUIStyle style) { Shown(position, "label \"" + text + "\""); }
+		public static void Label(Rect position, Texture image) { Shown(position, "texture " + (image != null ? image.name : "")); }
+		public static void Box(Rect position, string text) { Shown(position, "box \"" + text + "\""); }
+		public static void Box(Rect position, string text, GUIStyle style) { Shown(position, "box \"" + text + "\""); }
+		public static void DrawTexture(Rect position, Texture image) { Shown(position, "texture " + (image != null ? image.name : "")); }
+		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { Shown(position, "texture " + (image != null ? image.name : "")); }
+
+		// What the Repaint pass drew goes to Host.GuiShown, in screen pixels (origin bottom-left).
+		static void Shown(Rect r, string what)
+		{
+			Event e = Event.current;
+			if (e == null || e.type != EventType.Repaint) return;
+			Host.GuiShown.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "gui [{0:0},{1:0} {2:0}x{3:0}] {4}",
+				r.x, Screen.height - r.y - r.height, r.width, r.height, what));
+		}
 
 		/// <summary>True once for a mouse button released inside the rect; the event is then used.</summary>
 		public static bool Button(Rect position, string text) { return Button(position, text, skin.button); }
 
 		public static bool Button(Rect position, string text, GUIStyle style)
 		{
+			Shown(position, "button \"" + text + "\"");
 			Event e = Event.current;
 			if (!enabled || e == null || e.type != EventType.MouseUp || !position.Contains(e.mousePosition)) return false;
 			e.Use();

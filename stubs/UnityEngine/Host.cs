@@ -25,6 +25,9 @@ namespace UnityEngine
 		// Exceptions thrown by the game's scripts during messages and coroutines (each is also logged).
 		public static readonly List<Exception> Exceptions = new List<Exception>();
 
+		// What OnGUI drew in the last frame's Repaint pass, one line each (GUI draws nothing itself).
+		public static readonly List<string> GuiShown = new List<string>();
+
 		// A fresh empty world: objects, cached assets, time, input and pending loads all cleared.
 		public static void Reset(string persistentDataPath, int width = 1024, int height = 768)
 		{
@@ -39,6 +42,7 @@ namespace UnityEngine
 			QuitRequested = false;
 			LoadedScene = null;
 			Exceptions.Clear();
+			GuiShown.Clear();
 		}
 
 		// Loads a scene at once (for the first scene); Application.LoadLevel does the same at the end of a frame.

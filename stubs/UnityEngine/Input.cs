@@ -122,6 +122,8 @@ namespace UnityEngine
 						_keysDown.Add(a.key);
 						_keysHeld.Add(a.key);
 						_releaseNext.Add(a.key);
+						// Return is the Done key of an open on-screen keyboard.
+						if (a.key == KeyCode.Return) TouchScreenKeyboard.Type('\n');
 						events.Add(KeyEvent(EventType.KeyDown, a.key, '\0'));
 						break;
 					case Kind.Char:

@@ -83,6 +83,14 @@ namespace UnityEngine
 				SetAttributes(ev, e, ctx);
 				clip.AddEvent(ev);
 			}
+			foreach (XElement e in el.Elements("Curve"))
+			{
+				AnimationClip.Curve curve = new AnimationClip.Curve { path = (string)e.Attribute("path") ?? "", property = (string)e.Attribute("property") ?? "" };
+				string[] keys = ((string)e.Attribute("keys") ?? "").Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+				curve.times = Array.ConvertAll(keys, k => float.Parse(k.Split(':')[0], Inv));
+				curve.values = Array.ConvertAll(keys, k => float.Parse(k.Split(':')[1], Inv));
+				clip._curves.Add(curve);
+			}
 			return clip;
 		}
 

@@ -1,0 +1,212 @@
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class CutsceneAchievementTests
+	{
+		// From a fresh save: splash, the two intro pages (Continue), then the main menu.
+		const string MENU = "wait 1\nwait 4.5\nclick 896 48\nwait 1\nclick 896 48\nwait 2\n";
+		const string CONTINUE = "click 896 48\nwait 0.5\n";
+		const string SKIP = "click 128 48\nwait 1\n";
+
+		// Runs more player commands in the world the run already has (no restart), as the player's
+		// own loop would; returns what was printed.
+		static string More(GameRun run, string script)
+		{
+			TextWriter old = Console.Out;
+			StringWriter output = new StringWriter();
+			Console.SetOut(output);
+			try
+			{
+				foreach (string line in script.Split('\n'))
+					if (line.Trim().Length > 0) run.Call("Player.Program", "Command", line.Trim());
+			}
+			finally
+			{
+				Console.SetOut(old);
+			}
+			return output.ToString();
+		}
+
+		// The screen listing with every run of spaces and line breaks made one space, so that
+		// wrapped texts read as one line.
+		static string Flat(string shown) { return Regex.Replace(shown, @"\s+", " "); }
+
+		static object Level(GameRun run) { return run.Call("LevelManager", "GetInstance"); }
+
+		static object Cutscenes(GameRun run) { return run.Call("CutSceneManager", "GetInstance"); }
+
+		static object Scene(GameRun run, string name) { return Enum.Parse(run.Type("SceneType"), name); }
+
+		[Fact]
+		public void TownStartAndEndCutscenesPlayAroundTheirLevels()
+		{
+			GameRun run = new GameRun();
+			run.Play(MENU);
+			object level = Level(run);
+
+			// The town's first level has a start cutscene: it plays, then the level's scene loads.
+			GameRun.Call(level, "PlayLevel", true);
+			string start = More(run, "frames 2\nscreen\n" + CONTINUE + "screen\n" + CONTINUE + CONTINUE + "wait 1\nscreen");
+			File.WriteAllText("/tmp/story/start.txt", start);
+			Assert.Contains("scene CutScene", start);
+			Assert.Contains("Our first night in town", start);
+			Assert.Contains("text \"Skip\"", start);
+			Assert.Contains("They are not here to buy flowers", start);
+			Assert.Contains("scene InteriorScene", start);
+			Assert.Equal(Scene(run, "FUNERARIA"), GameRun.Get(level, "_currentScene"));
+
+			// Its last level has an end cutscene: finishing the level plays it, Skip goes to the map.
+			GameRun.Call(level, "SetTown", 1);
+			GameRun.Call(level, "SetLevel", 6);
+			GameRun.Call(level, "SnycVariables");
+			Assert.True((bool)GameRun.Call(Cutscenes(run), "CheckIfLevelHasCutScene"));
+			GameRun.Call(level, "LevelEnded", true);
+			string end = More(run, "frames 2\nscreen\n" + SKIP + "screen");
+			File.WriteAllText("/tmp/story/end.txt", end);
+			Assert.Contains("Every grave in town is quiet at last", end);
+			Assert.Contains("scene MapScene", end);
+		}
+
+		[Fact]
+		public void LastTownEndLeadsToEndingThenCreditsAndSurveyEndToItsScreen()
+		{
+			GameRun run = new GameRun();
+			run.Play(MENU);
+			object level = Level(run);
+			object cutscenes = Cutscenes(run);
+
+			// The last town's end cutscene, as LevelEnded starts it; Skip moves on to the ending.
+			GameRun.Set(level, "_cutsceneData", GameRun.Call(cutscenes, "GetCutscene", "Town10_End"));
+			GameRun.Call(level, "GotoCutscene", Scene(run, "MAP"));
+			string ending = More(run, "frames 2\nscreen\n" + SKIP + "screen\n" + CONTINUE + CONTINUE + CONTINUE + "wait 1\nscreen");
+			File.WriteAllText("/tmp/story/ending.txt", ending);
+			Assert.Contains("The last town is at peace", ending);
+			Assert.Contains("The long night is over", ending);
+
+			// The ending rolls on into the credits: only OK shows, the pages turn by themselves,
+			// and OK returns to the main menu.
+			string[] credits = ending.Split("The long night is over")[1].Split("scene ");
+			string last = credits[credits.Length - 1];
+			Assert.StartsWith("CutScene", last);
+			Assert.Contains("text \"OK\"", last);
+			Assert.DoesNotContain("text \"Skip\"", last);
+			Assert.Contains("Created by", last);
+			string after = More(run, "wait 9.5\nscreen\nclick 896 48\nwait 1\nscreen");
+			Assert.Contains("Thank you for playing!", after);
+			Assert.Contains("scene MainMenuScene", after);
+
+			// The survey end plays its pages, then opens the demo's end screen.
+			GameRun.Call(level, "GotoSurveyEnd");
+			string survey = More(run, "frames 2\nscreen\n" + CONTINUE + CONTINUE + "wait 1\nscreen");
+			File.WriteAllText("/tmp/story/survey.txt", survey);
+			Assert.Contains("That is the end of the trial", survey);
+			Assert.Contains("scene EndSurveyScene", survey);
+		}
+
+		static object Achievements(GameRun run) { return run.Call("AchievementManager", "GetInstance"); }
+
+		static void Raise(GameRun run, string trigger, int times)
+		{
+			object type = Enum.Parse(run.Type("AchievementTriggerType"), trigger);
+			for (int i = 0; i < times; i++) GameRun.Call(Achievements(run), "Trigger", type);
+		}
+
+		// The first level of a town ends with a better score: the level's end raises its trigger.
+		static void FinishFirstLevel(GameRun run)
+		{
+			object level = Level(run);
+			GameRun.Call(level, "SetTown", 1);
+			GameRun.Call(level, "SetLevel", 1);
+			GameRun.Call(level, "SnycVariables");
+			GameRun.Set(level, "_currentScene", Scene(run, "FUNERARIA"));
+			GameRun.Set(level, "_totalScore", 400);
+			GameRun.Call(level, "SaveAtEnd");
+		}
+
+		static string Saved(GameRun run, string key)
+		{
+			string xml = File.ReadAllText(Path.Combine(run.SaveFolder, "Player.xml"));
+			int at = xml.IndexOf("key=\"" + key + "\"");
+			if (at < 0) return null;
+			int start = xml.IndexOf("value=\"", at) + 7;
+			return xml.Substring(start, xml.IndexOf('"', start) - start);
+		}
+
+		[Fact]
+		public void TriggersCountAndAnUnlockShowsItsNotificationAndIsSaved()
+		{
+			GameRun run = new GameRun();
+			run.Play(MENU);
+
+			// Three crates opened: counted, nothing unlocked, nothing shown.
+			Raise(run, "POW_CRATE_OPEN", 3);
+			Assert.DoesNotContain("NotificationAchievement", More(run, "frames 2\nscreen"));
+
+			// Finishing a town's first level unlocks its achievement: the notification shows its
+			// title and icon, then goes; the profile is saved with every count.
+			FinishFirstLevel(run);
+			string shown = Flat(More(run, "frames 5\nscreen\nwait 2.5\nscreen"));
+			File.WriteAllText("/tmp/story/notif.txt", shown);
+			string[] screens = shown.Split("scene MainMenuScene");
+			Assert.Contains("text \"Open for Business \"", screens[1]);
+			Assert.Contains("sprite achievement1", screens[1]);
+			Assert.DoesNotContain("Open for Business", screens[2]);
+			File.WriteAllText("/tmp/story/files.txt", string.Join("\n", Directory.GetFiles(run.SaveFolder)) + File.ReadAllText(Path.Combine(run.SaveFolder, "Player.xml")));
+			Assert.Equal("1", Saved(run, "A_ACHIEVEMENT1"));
+			Assert.Equal("3", Saved(run, "A_ACHIEVEMENT5"));
+
+			// The next start reads the counts back; seven more crates unlock the next one.
+			GameRun next = new GameRun(run.SaveFolder);
+			next.Play(MENU);
+			Raise(next, "POW_CRATE_OPEN", 6);
+			Assert.DoesNotContain("Mystery Solved", More(next, "frames 2\nscreen"));
+			Raise(next, "POW_CRATE_OPEN", 1);
+			Assert.Contains("text \"Mystery Solved \"", Flat(More(next, "frames 5\nscreen")));
+			Assert.Equal("10", Saved(next, "A_ACHIEVEMENT5"));
+			Assert.Equal("1", Saved(next, "A_ACHIEVEMENT1"));
+		}
+
+		[Fact]
+		public void PostcardsPageThroughUnlockedAndLockedCardsAndBackGoesToTheMap()
+		{
+			GameRun run = new GameRun();
+			run.Play(MENU);
+			FinishFirstLevel(run);
+			Raise(run, "POW_CRATE_OPEN", 4);
+			GameRun.Call(Level(run), "GoToAchievementScene");
+
+			// Page 1: the first card is unlocked, the others carry their lock.
+			string page1 = More(run, "wait 2.5\nscreen");
+			File.WriteAllText("/tmp/story/page1.txt", page1);
+			Assert.Contains("scene AchievementsScene", page1);
+			Assert.Contains("toggle_1 [404,22 32x32] sprite page_1", page1);
+			Assert.DoesNotContain("postcard_1/lock_overlay", page1);
+			Assert.Contains("postcard_5/lock_overlay", page1);
+			Assert.DoesNotContain("back_button [", page1.Replace("main_back_button", ""));
+
+			// A card opened up close shows its title, description and progress.
+			string focused = More(run, "click 512 250\nwait 1\nscreen\nclick 128 58\nwait 0.5\n");
+			Assert.Contains("text \"Mystery Solved\"", focused);
+			Assert.Contains("text \"Open 10 mystery crates. (4/10)\"", focused);
+			Assert.Contains("Postcard_Focused/locked_overlay", focused);
+
+			// Next turns the pages to the last one, Previous turns back.
+			string pages = More(run, "click 961 384\nwait 1\nscreen\nclick 961 384\nwait 1\nclick 961 384\nwait 1\nclick 961 384\nwait 1\nscreen\nclick 63 384\nwait 1\nscreen");
+			string[] shown = pages.Split("scene AchievementsScene");
+			Assert.Contains("sprite page_2", shown[1]);
+			Assert.Contains("postcard_1/card [104,430 240x176] sprite achievement7_small", shown[1]);
+			Assert.Contains("sprite page_5", shown[2]);
+			Assert.Contains("sprite achievement30_small", shown[2]);
+			Assert.DoesNotContain("next_button [", shown[2]);
+			Assert.Contains("sprite page_4", shown[3]);
+			Assert.Contains("sprite achievement19_small", shown[3]);
+
+			// Back leaves for the map.
+			Assert.Contains("scene MapScene", More(run, "click 128 58\nwait 1\nscreen"));
+		}
+	}
+}

@@ -1,0 +1,207 @@
+using System;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The world map: towns, medals from saved scores, level selection and start, the summary of a
+	/// played level, Escape, and the show of a newly opened level or town.
+	/// </summary>
+	public class MapTests
+	{
+		// From a fresh save: intro, main menu, Play, game mode OK, map loaded.
+		const string NEW_PROFILE_TO_MAP = "wait 1\nwait 4.5\nclick 896 48\nwait 1\nclick 896 48\nwait 2\n"
+			+ "click 512 415\nwait 1\nclick 378 192\nwait 3\n";
+		// A later start on a profile that has its game mode: the intro runs out, then Play.
+		const string SAVED_TO_MAP = "wait 12\nclick 512 415\nwait 3\n";
+		const string TOWN_1 = "click 282 422\nwait 1\n";
+		const string TOWN_2 = "click 723 499\nwait 1\n";
+		const string LEVEL_1 = "click 166 346\nwait 2\n";
+		const string LEVEL_2 = "click 282 346\nwait 2\n";
+		const string LEVEL_6 = "click 800 346\nwait 2\n";
+		const string SUMMARY_RETRY = "click 378 211\nwait 2\n";
+		const string GRAVE_SUMMARY_PLAY = "click 646 230\nwait 2\n";
+		// Town 1's first level opens with its story scene; Skip goes on to the level.
+		const string SKIP_CUTSCENE = "click 128 48\nwait 2\n";
+
+		// Town 1 complete: gold, bronze on the next four, and the graveyard played.
+		static readonly int[] TOWN_1_SCORES = { 800, 450, 500, 600, 700, 50 };
+
+		[Fact]
+		public void TownOneFirstLevelStartsTheInterior()
+		{
+			GameRun run = new GameRun();
+			string output = run.Play(NEW_PROFILE_TO_MAP + "screen\n" + TOWN_1 + "screen\n" + LEVEL_1 + SKIP_CUTSCENE + "screen\n");
+			string map = Between(output, "> screen", "> click 282 422");
+			Assert.Contains("scene MapScene", map);
+			Assert.Contains("MapTowns(Clone)/town1/icon", map);
+			Assert.Contains("sprite town2_locked", map);
+			Assert.Contains("MapButtons(Clone)/navigator/bg", map);
+			Assert.DoesNotContain("MapButtons(Clone)/button_compass", map);
+
+			string focused = Between(output, "> click 282 422", "> click 166 346");
+			Assert.Contains("FocusedTown1(Clone)/level_1 [118,298 96x96] sprite normal_unlocked", focused);
+			Assert.Contains("FocusedTown1(Clone)/level_2 [234,298 96x96] sprite normal_locked", focused);
+			Assert.Contains("text \"Town 1\"", focused);
+			Assert.Contains("scene InteriorScene", After(output, "> click 128 48"));
+		}
+
+		[Fact]
+		public void LockedTownAndLevelDoNotStart()
+		{
+			GameRun run = new GameRun();
+			string output = run.Play(NEW_PROFILE_TO_MAP + TOWN_2 + "screen\n" + TOWN_1 + LEVEL_2 + "screen\n");
+			Assert.DoesNotContain("FocusedTown2(Clone)/bg", Between(output, "> click 723 499", "> click 282 422"));
+			string last = After(output, "> click 282 346");
+			Assert.Contains("scene MapScene", last);
+			Assert.DoesNotContain("scene InteriorScene", output);
+			// The selection stays on level 1.
+			Assert.Contains("LevelSelected(Clone) [94,", last);
+			Assert.Equal(1, (int)GameRun.Get(Profile(run), "_highestTown"));
+			Assert.Equal(0, (int)GameRun.Get(Profile(run), "_highestLevelIndex"));
+		}
+
+		[Fact]
+		public void SavedScoresShowMedalsAndOpenTownTwo()
+		{
+			GameRun run = new GameRun(SaveWithTownOne());
+			string output = run.Play(SAVED_TO_MAP + "screen\n" + TOWN_1 + "screen\nkey Escape\nwait 1\n" + TOWN_2 + "screen\n");
+			string map = Between(output, "> screen", "> click 282 422");
+			Assert.Contains("town1/1 [193,326 24x24] sprite tiny_ngold", map);
+			Assert.Contains("town1/2 [224,326 24x24] sprite tiny_nbronze", map);
+			Assert.Contains("town1/6 [346,326 24x24] sprite tiny_msuccess", map);
+			Assert.Contains("town2/icon [659,435 128x128] sprite town2_unlocked", map);
+			Assert.Contains("town2/1 [634,403 24x24] sprite tiny_nunlocked", map);
+
+			string town1 = Between(output, "> click 282 422", "> key Escape");
+			Assert.Contains("FocusedTown1(Clone)/level_1 [118,298 96x96] sprite normal_gold", town1);
+			Assert.Contains("FocusedTown1(Clone)/level_2 [234,298 96x96] sprite normal_bronze", town1);
+			Assert.Contains("FocusedTown1(Clone)/level_6 [736,298 128x96] sprite minigame_success", town1);
+
+			string town2 = After(output, "> click 723 499");
+			Assert.Contains("FocusedTown2(Clone)/level_1 [118,298 96x96] sprite normal_unlocked", town2);
+			Assert.Contains("FocusedTown2(Clone)/level_2 [234,298 96x96] sprite normal_locked", town2);
+			Assert.Contains("text \"Town 2\"", town2);
+		}
+
+		[Fact]
+		public void PlayedLevelShowsItsSummaryAndRetryStartsIt()
+		{
+			GameRun run = new GameRun(SaveWithTownOne());
+			// The first tap selects level 2, the second opens its summary.
+			string output = run.Play(SAVED_TO_MAP + TOWN_1 + LEVEL_2 + LEVEL_2 + "screen\nkey Escape\nwait 1\nscreen\n"
+				+ LEVEL_2 + SUMMARY_RETRY + "screen\n");
+			string summary = Between(output, "> screen", "> key Escape");
+			Assert.Contains("FunerariaSummary/text_title [408,552 208x32] text \"Your Best Day\"", summary);
+			Assert.Contains("FunerariaSummary/text_totalvalue [538,310 64x32] text \"$450\"", summary);
+			Assert.Contains("FunerariaSummary/button_retry/text [357,195 80x32] text \"Retry\"", summary);
+			Assert.DoesNotContain("button_continue", summary);
+
+			// Escape closes it and leaves the town open.
+			string closed = Between(output, "> key Escape", "> click 282 346");
+			Assert.Contains("scene MapScene", closed);
+			Assert.DoesNotContain("FunerariaSummary/bg", closed);
+			Assert.Contains("FocusedTown1(Clone)/bg", closed);
+
+			Assert.Contains("scene InteriorScene", After(output, "> click 378 211"));
+		}
+
+		[Fact]
+		public void GraveyardLevelShowsItsSummaryAndPlayStartsItsGame()
+		{
+			GameRun run = new GameRun(SaveWithTownOne());
+			// The first tap selects the graveyard level, the second opens its summary.
+			string output = run.Play(SAVED_TO_MAP + TOWN_1 + LEVEL_6 + LEVEL_6 + "screen\n" + GRAVE_SUMMARY_PLAY + "screen\n");
+			string summary = Between(output, "> screen", "> click 646 230");
+			Assert.Contains("GraveSummary/text_totalvalue [488,349 48x32] text \"$50\"", summary);
+			Assert.Contains("GraveSummary/button_continue/text [634,214 64x32] text \"Play\"", summary);
+			Assert.Contains("GraveSummary/button_retry/text [365,214 64x32] text \"Back\"", summary);
+			// Level 6 of town 1 names graveyard type 4, the whack pattern game.
+			Assert.Contains("scene WhackPatternScene", After(output, "> click 646 230"));
+		}
+
+		[Fact]
+		public void EscapeClosesTheTownThenLeavesForTheMainMenu()
+		{
+			GameRun run = new GameRun();
+			string output = run.Play(NEW_PROFILE_TO_MAP + TOWN_1 + "key Escape\nwait 1\nscreen\nkey Escape\nwait 2\nscreen\n");
+			string closed = Between(output, "> wait 1\n> screen", "> key Escape");
+			Assert.Contains("scene MapScene", closed);
+			Assert.DoesNotContain("FocusedTown1(Clone)/bg", closed);
+			Assert.Contains("scene MainMenuScene", After(output, "> wait 2\n"));
+		}
+
+		[Fact]
+		public void WonLevelOpensTheNextLevelOnReturn()
+		{
+			GameRun run = new GameRun();
+			run.Play(NEW_PROFILE_TO_MAP + "key Escape\nwait 2\n");
+			object profile = Profile(run);
+			GameRun.Call(profile, "SaveScore", 1, 0, 800);
+			ReturnFromLevel(run, 1, 0);
+			string output = run.Play("wait 4\nscreen\n", "--scene", "MapScene");
+			// The globe waits a moment on the new level, then its town opens with it selected.
+			string opened = After(output, "> screen");
+			Assert.Contains("FocusedTown1(Clone)/level_2 [234,298 96x96] sprite normal_unlocked", opened);
+			Assert.Contains("LevelSelected(Clone) [210,", opened);
+		}
+
+		[Fact]
+		public void FinishedTownSendsBonnieToTheNextTown()
+		{
+			GameRun run = new GameRun();
+			run.Play(NEW_PROFILE_TO_MAP + "key Escape\nwait 2\n");
+			object profile = Profile(run);
+			for (int i = 0; i < TOWN_1_SCORES.Length; i++) GameRun.Call(profile, "SaveScore", 1, i, TOWN_1_SCORES[i]);
+			GameRun.Call(profile, "UpdateHighestTown", 1, 5);
+			ReturnFromLevel(run, 1, 5);
+			string output = run.Play("wait 2\nscreen\nwait 8\nscreen\n", "--scene", "MapScene");
+			string travel = Between(output, "> screen", "> wait 8");
+			Assert.Contains("MapBonnie(Clone)/sprite", travel);
+			Assert.Contains("sprite town2_locked", travel);
+			string arrived = After(output, "> wait 8");
+			Assert.DoesNotContain("MapBonnie(Clone)/sprite", arrived);
+			Assert.Contains("FocusedTown2(Clone)/level_1 [118,298 96x96] sprite normal_unlocked", arrived);
+		}
+
+		/// <summary>A save whose profile has played all of town 1, written by the game's own save.</summary>
+		static string SaveWithTownOne()
+		{
+			GameRun run = new GameRun();
+			run.Play(NEW_PROFILE_TO_MAP);
+			object profile = Profile(run);
+			for (int i = 0; i < TOWN_1_SCORES.Length; i++) GameRun.Call(profile, "SaveScore", 1, i, TOWN_1_SCORES[i]);
+			GameRun.Call(profile, "Save", false);
+			return run.SaveFolder;
+		}
+
+		/// <summary>What LevelEnded leaves behind for a won level, before the map loads.</summary>
+		static void ReturnFromLevel(GameRun run, int town, int levelIndex)
+		{
+			object levelManager = run.Call("LevelManager", "GetInstance");
+			GameRun.Set(levelManager, "_townID", town);
+			GameRun.Set(levelManager, "_levelIndex", levelIndex);
+			GameRun.Set(levelManager, "_levelWasPlayed", true);
+			GameRun.Set(levelManager, "_prevLevelSuccess", true);
+		}
+
+		static object Profile(GameRun run)
+		{
+			return GameRun.Call(run.Call("PlayerDataManager", "GetInstance"), "GetActiveProfile");
+		}
+
+		static string After(string text, string mark)
+		{
+			int i = text.IndexOf(mark, StringComparison.Ordinal);
+			Assert.True(i >= 0, "missing " + mark);
+			return text.Substring(i + mark.Length);
+		}
+
+		static string Between(string text, string start, string end)
+		{
+			string rest = After(text, start);
+			int i = rest.IndexOf(end, StringComparison.Ordinal);
+			return i < 0 ? rest : rest.Substring(0, i);
+		}
+	}
+}
