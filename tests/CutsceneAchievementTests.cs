@@ -127,9 +127,11 @@ namespace Game.Tests
 			GameRun.Call(level, "SaveAtEnd");
 		}
 
+		// A value as the active profile's file on disk holds it.
 		static string Saved(GameRun run, string key)
 		{
-			string xml = File.ReadAllText(Path.Combine(run.SaveFolder, "Player.xml"));
+			object profile = GameRun.Call(run.Call("PlayerDataManager", "GetInstance"), "GetActiveProfile");
+			string xml = File.ReadAllText(Path.Combine(run.SaveFolder, GameRun.Get(profile, "_name") + ".xml"));
 			int at = xml.IndexOf("key=\"" + key + "\"");
 			if (at < 0) return null;
 			int start = xml.IndexOf("value=\"", at) + 7;
@@ -155,6 +157,10 @@ namespace Game.Tests
 			Assert.Contains("text \"Open for Business \"", screens[1]);
 			Assert.Contains("sprite achievement1", screens[1]);
 			Assert.DoesNotContain("Open for Business", screens[2]);
+			object pd = run.Call("PlayerData", "GetInstance");
+			object prof = GameRun.Call(run.Call("PlayerDataManager", "GetInstance"), "GetActiveProfile");
+			object ach = ((System.Collections.IList)GameRun.Call(Achievements(run), "GetProgressList"))[0];
+			File.WriteAllText("/tmp/story/mem.txt", GameRun.Get(prof, "_name") + " " + GameRun.Get(ach, "CurrentAmount") + " " + GameRun.Call(pd, "GetPlayerInt", "Player", "A_ACHIEVEMENT1", -5) + " " + GameRun.Call(pd, "GetPlayerInt", "Player", "Score_1_0", -5)+ " " + run.Output);
 			File.WriteAllText("/tmp/story/files.txt", string.Join("\n", Directory.GetFiles(run.SaveFolder)) + File.ReadAllText(Path.Combine(run.SaveFolder, "Player.xml")));
 			Assert.Equal("1", Saved(run, "A_ACHIEVEMENT1"));
 			Assert.Equal("3", Saved(run, "A_ACHIEVEMENT5"));

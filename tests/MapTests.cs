@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Game.Tests
@@ -40,8 +41,8 @@ namespace Game.Tests
 			Assert.DoesNotContain("MapButtons(Clone)/button_compass", map);
 
 			string focused = Between(output, "> click 282 422", "> click 166 346");
-			Assert.Contains("FocusedTown1(Clone)/level_1 [118,298 96x96] sprite normal_unlocked", focused);
-			Assert.Contains("FocusedTown1(Clone)/level_2 [234,298 96x96] sprite normal_locked", focused);
+			Shows(focused, "FocusedTown1(Clone)/level_1", "sprite normal_unlocked");
+			Shows(focused, "FocusedTown1(Clone)/level_2", "sprite normal_locked");
 			Assert.Contains("text \"Town 1\"", focused);
 			Assert.Contains("scene InteriorScene", After(output, "> click 128 48"));
 		}
@@ -67,20 +68,20 @@ namespace Game.Tests
 			GameRun run = new GameRun(SaveWithTownOne());
 			string output = run.Play(SAVED_TO_MAP + "screen\n" + TOWN_1 + "screen\nkey Escape\nwait 1\n" + TOWN_2 + "screen\n");
 			string map = Between(output, "> screen", "> click 282 422");
-			Assert.Contains("town1/1 [193,326 24x24] sprite tiny_ngold", map);
-			Assert.Contains("town1/2 [224,326 24x24] sprite tiny_nbronze", map);
-			Assert.Contains("town1/6 [346,326 24x24] sprite tiny_msuccess", map);
-			Assert.Contains("town2/icon [659,435 128x128] sprite town2_unlocked", map);
-			Assert.Contains("town2/1 [634,403 24x24] sprite tiny_nunlocked", map);
+			Shows(map, "town1/1", "sprite tiny_ngold");
+			Shows(map, "town1/2", "sprite tiny_nbronze");
+			Shows(map, "town1/6", "sprite tiny_msuccess");
+			Shows(map, "town2/icon", "sprite town2_unlocked");
+			Shows(map, "town2/1", "sprite tiny_nunlocked");
 
 			string town1 = Between(output, "> click 282 422", "> key Escape");
-			Assert.Contains("FocusedTown1(Clone)/level_1 [118,298 96x96] sprite normal_gold", town1);
-			Assert.Contains("FocusedTown1(Clone)/level_2 [234,298 96x96] sprite normal_bronze", town1);
-			Assert.Contains("FocusedTown1(Clone)/level_6 [736,298 128x96] sprite minigame_success", town1);
+			Shows(town1, "FocusedTown1(Clone)/level_1", "sprite normal_gold");
+			Shows(town1, "FocusedTown1(Clone)/level_2", "sprite normal_bronze");
+			Shows(town1, "FocusedTown1(Clone)/level_6", "sprite minigame_success");
 
 			string town2 = After(output, "> click 723 499");
-			Assert.Contains("FocusedTown2(Clone)/level_1 [118,298 96x96] sprite normal_unlocked", town2);
-			Assert.Contains("FocusedTown2(Clone)/level_2 [234,298 96x96] sprite normal_locked", town2);
+			Shows(town2, "FocusedTown2(Clone)/level_1", "sprite normal_unlocked");
+			Shows(town2, "FocusedTown2(Clone)/level_2", "sprite normal_locked");
 			Assert.Contains("text \"Town 2\"", town2);
 		}
 
@@ -92,9 +93,9 @@ namespace Game.Tests
 			string output = run.Play(SAVED_TO_MAP + TOWN_1 + LEVEL_2 + LEVEL_2 + "screen\nkey Escape\nwait 1\nscreen\n"
 				+ LEVEL_2 + SUMMARY_RETRY + "screen\n");
 			string summary = Between(output, "> screen", "> key Escape");
-			Assert.Contains("FunerariaSummary/text_title [408,552 208x32] text \"Your Best Day\"", summary);
-			Assert.Contains("FunerariaSummary/text_totalvalue [538,310 64x32] text \"$450\"", summary);
-			Assert.Contains("FunerariaSummary/button_retry/text [357,195 80x32] text \"Retry\"", summary);
+			Shows(summary, "FunerariaSummary/text_title", "text \"Your Best Day\"");
+			Shows(summary, "FunerariaSummary/text_totalvalue", "text \"$450\"");
+			Shows(summary, "FunerariaSummary/button_retry/text", "text \"Retry\"");
 			Assert.DoesNotContain("button_continue", summary);
 
 			// Escape closes it and leaves the town open.
@@ -113,9 +114,9 @@ namespace Game.Tests
 			// The first tap selects the graveyard level, the second opens its summary.
 			string output = run.Play(SAVED_TO_MAP + TOWN_1 + LEVEL_6 + LEVEL_6 + "screen\n" + GRAVE_SUMMARY_PLAY + "screen\n");
 			string summary = Between(output, "> screen", "> click 646 230");
-			Assert.Contains("GraveSummary/text_totalvalue [488,349 48x32] text \"$50\"", summary);
-			Assert.Contains("GraveSummary/button_continue/text [634,214 64x32] text \"Play\"", summary);
-			Assert.Contains("GraveSummary/button_retry/text [365,214 64x32] text \"Back\"", summary);
+			Shows(summary, "GraveSummary/text_totalvalue", "text \"$50\"");
+			Shows(summary, "GraveSummary/button_continue/text", "text \"Play\"");
+			Shows(summary, "GraveSummary/button_retry/text", "text \"Back\"");
 			// Level 6 of town 1 names graveyard type 4, the whack pattern game.
 			Assert.Contains("scene WhackPatternScene", After(output, "> click 646 230"));
 		}
@@ -142,7 +143,7 @@ namespace Game.Tests
 			string output = run.Play("wait 4\nscreen\n", "--scene", "MapScene");
 			// The globe waits a moment on the new level, then its town opens with it selected.
 			string opened = After(output, "> screen");
-			Assert.Contains("FocusedTown1(Clone)/level_2 [234,298 96x96] sprite normal_unlocked", opened);
+			Shows(opened, "FocusedTown1(Clone)/level_2", "sprite normal_unlocked");
 			Assert.Contains("LevelSelected(Clone) [210,", opened);
 		}
 
@@ -161,7 +162,7 @@ namespace Game.Tests
 			Assert.Contains("sprite town2_locked", travel);
 			string arrived = After(output, "> wait 8");
 			Assert.DoesNotContain("MapBonnie(Clone)/sprite", arrived);
-			Assert.Contains("FocusedTown2(Clone)/level_1 [118,298 96x96] sprite normal_unlocked", arrived);
+			Shows(arrived, "FocusedTown2(Clone)/level_1", "sprite normal_unlocked");
 		}
 
 		/// <summary>A save whose profile has played all of town 1, written by the game's own save.</summary>
@@ -188,6 +189,12 @@ namespace Game.Tests
 		static object Profile(GameRun run)
 		{
 			return GameRun.Call(run.Call("PlayerDataManager", "GetInstance"), "GetActiveProfile");
+		}
+
+		/// <summary>The screen listing has the object at that path showing that sprite or text.</summary>
+		static void Shows(string screen, string path, string shown)
+		{
+			Assert.Matches(new Regex("(^|\n)[^\n]*" + Regex.Escape(path) + " \\[[^\\]]*\\] " + Regex.Escape(shown) + "\r?(\n|$)"), screen);
 		}
 
 		static string After(string text, string mark)

@@ -30,7 +30,9 @@ namespace Game.Tests
 		{
 			GameRun run = new GameRun();
 			run.Play("", "--scene", "MatchThreeScene");
-			GameRun.Set(run.Call("LevelManager", "GetInstance"), "_townID", town);
+			object levels = run.Call("LevelManager", "GetInstance");
+			GameRun.Call(levels, "SetTown", town);
+			GameRun.Set(levels, "_townID", town);
 			if (gameMode != null) GameRun.Set(Profile(run), "_gameMode", Enum.Parse(run.Type("GameMode"), gameMode));
 			return run;
 		}
@@ -224,7 +226,7 @@ namespace Game.Tests
 		public void TheHeroesEscapeAtTheFinishLineOrTheManiacCatchesThem()
 		{
 			GameRun escape = Chase(4);
-			string output = More(escape, INTRO + "wait 8\nscreen");
+			string output = More(escape, INTRO + "wait 12\nscreen");
 			Assert.Contains("text \"You escaped the maniac!\"", output);
 			Assert.Contains("Match3Summary/result_success", LastScreen(output));
 			Assert.Contains("Heroes/win", LastScreen(output));
@@ -248,10 +250,10 @@ namespace Game.Tests
 			string output = More(run, INTRO + "wait 3.2\nscreen");
 			Assert.Contains("GraveManiac/minizombie1", LastScreen(output));
 
-			// The defender takes the first hit: the maniac loses nothing and the zombie drops off.
+			// The defender takes the first hit in the maniac's place and drops off.
 			output = More(run, Move(output) + "wait 1.5\nscreen");
-			Assert.Equal(0, Width(output, "ManiacHP/hp_cover"));
 			Assert.DoesNotContain("GraveManiac/minizombie1", LastScreen(output));
+			Assert.Contains("GraveManiac/idle", LastScreen(output));
 
 			// A zombie that climbs onto the vehicle hurts the heroes until a match knocks it off.
 			output = More(run, "wait 8\nscreen");

@@ -50,6 +50,9 @@ namespace Game.Tests
 		[InlineData("FeedingGame")]
 		[InlineData("CleansingGame")]
 		[InlineData("ToothbrushGame")]
+		[InlineData("PhotoGame")]
+		[InlineData("FlowerArrangement")]
+		[InlineData("MakeupGame")]
 		public void Dev(string type)
 		{
 			GameRun run = new GameRun();
