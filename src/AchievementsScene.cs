@@ -64,7 +64,12 @@ public class AchievementsScene : MonoBehaviour, InputHandler  {
 	
 	public bool ClickedButton(KeyCode keycode) {
 		if(keycode == KeyCode.Escape) {
-			MainBackButtonPressed();
+			// From a focused card, Escape leaves the way the card's back button does, so the card
+			// zooms back onto the board before the state changes.
+			if(_state == AchievementsSceneState.FOCUSED)
+				PostcardsManager.GetInstance().OnReturnToNormal();
+			else
+				MainBackButtonPressed();
 			return true;
 		}
 		return false;

@@ -371,6 +371,13 @@ public class ZombieManager
 			return false;
 		}
 
+		// In the funeraria a tap on a crate that has landed opens it (the graveyard play states
+		// ask the crate themselves).
+		if (LevelManager.GetInstance()._currentScene == SceneType.FUNERARIA && _powerUpCrate != null && _powerUpCrate.MouseDown(x, y))
+		{
+			return true;
+		}
+
 		Zombie zombie = GetTouchedZombie(x, y);
 		if (zombie == null)
 		{

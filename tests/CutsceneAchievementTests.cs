@@ -51,7 +51,6 @@ namespace Game.Tests
 			// The town's first level has a start cutscene: it plays, then the level's scene loads.
 			GameRun.Call(level, "PlayLevel", true);
 			string start = More(run, "frames 2\nscreen\n" + CONTINUE + "screen\n" + CONTINUE + CONTINUE + "wait 1\nscreen");
-			File.WriteAllText("/tmp/story/start.txt", start);
 			Assert.Contains("scene CutScene", start);
 			Assert.Contains("Our first night in town", start);
 			Assert.Contains("text \"Skip\"", start);
@@ -66,9 +65,19 @@ namespace Game.Tests
 			Assert.True((bool)GameRun.Call(Cutscenes(run), "CheckIfLevelHasCutScene"));
 			GameRun.Call(level, "LevelEnded", true);
 			string end = More(run, "frames 2\nscreen\n" + SKIP + "screen");
-			File.WriteAllText("/tmp/story/end.txt", end);
 			Assert.Contains("Every grave in town is quiet at last", end);
 			Assert.Contains("scene MapScene", end);
+
+			// In the towns of the chase (3 to 9) the end cutscene leads into the chase instead.
+			GameRun.Call(level, "SetTown", 3);
+			GameRun.Call(level, "SetLevel", 18);
+			GameRun.Call(level, "SnycVariables");
+			Assert.True((bool)GameRun.Call(Cutscenes(run), "CheckIfLevelHasCutScene"));
+			GameRun.Call(level, "LevelEnded", true);
+			string chase = More(run, "frames 2\nscreen\n" + SKIP + "screen");
+			Assert.Contains("scene CutScene", chase);
+			Assert.Contains("scene MatchThreeScene", chase);
+			Assert.Equal(Scene(run, "MATCH3"), GameRun.Get(level, "_currentScene"));
 		}
 
 		[Fact]
@@ -83,7 +92,6 @@ namespace Game.Tests
 			GameRun.Set(level, "_cutsceneData", GameRun.Call(cutscenes, "GetCutscene", "Town10_End"));
 			GameRun.Call(level, "GotoCutscene", Scene(run, "MAP"));
 			string ending = More(run, "frames 2\nscreen\n" + SKIP + "screen\n" + CONTINUE + CONTINUE + CONTINUE + "wait 1\nscreen");
-			File.WriteAllText("/tmp/story/ending.txt", ending);
 			Assert.Contains("The last town is at peace", ending);
 			Assert.Contains("The long night is over", ending);
 
@@ -102,7 +110,6 @@ namespace Game.Tests
 			// The survey end plays its pages, then opens the demo's end screen.
 			GameRun.Call(level, "GotoSurveyEnd");
 			string survey = More(run, "frames 2\nscreen\n" + CONTINUE + CONTINUE + "wait 1\nscreen");
-			File.WriteAllText("/tmp/story/survey.txt", survey);
 			Assert.Contains("That is the end of the trial", survey);
 			Assert.Contains("scene EndSurveyScene", survey);
 		}
@@ -152,16 +159,10 @@ namespace Game.Tests
 			// title and icon, then goes; the profile is saved with every count.
 			FinishFirstLevel(run);
 			string shown = Flat(More(run, "frames 5\nscreen\nwait 2.5\nscreen"));
-			File.WriteAllText("/tmp/story/notif.txt", shown);
 			string[] screens = shown.Split("scene MainMenuScene");
 			Assert.Contains("text \"Open for Business \"", screens[1]);
 			Assert.Contains("sprite achievement1", screens[1]);
 			Assert.DoesNotContain("Open for Business", screens[2]);
-			object pd = run.Call("PlayerData", "GetInstance");
-			object prof = GameRun.Call(run.Call("PlayerDataManager", "GetInstance"), "GetActiveProfile");
-			object ach = ((System.Collections.IList)GameRun.Call(Achievements(run), "GetProgressList"))[0];
-			File.WriteAllText("/tmp/story/mem.txt", GameRun.Get(prof, "_name") + " " + GameRun.Get(ach, "CurrentAmount") + " " + GameRun.Call(pd, "GetPlayerInt", "Player", "A_ACHIEVEMENT1", -5) + " " + GameRun.Call(pd, "GetPlayerInt", "Player", "Score_1_0", -5)+ " " + run.Output);
-			File.WriteAllText("/tmp/story/files.txt", string.Join("\n", Directory.GetFiles(run.SaveFolder)) + File.ReadAllText(Path.Combine(run.SaveFolder, "Player.xml")));
 			Assert.Equal("1", Saved(run, "A_ACHIEVEMENT1"));
 			Assert.Equal("3", Saved(run, "A_ACHIEVEMENT5"));
 
@@ -176,6 +177,43 @@ namespace Game.Tests
 			Assert.Equal("1", Saved(next, "A_ACHIEVEMENT1"));
 		}
 
+		static bool Unlocked(GameRun run, int index)
+		{
+			object data = ((System.Collections.IList)GameRun.Call(Achievements(run), "GetProgressList"))[index];
+			return (bool)GameRun.Get(data, "Unlocked");
+		}
+
+		[Fact]
+		public void CollectionAchievementsUnlockOnceEveryItemOfTheirDataIsDone()
+		{
+			GameRun run = new GameRun();
+			run.Play(MENU);
+			object manager = Achievements(run);
+			object played = Enum.Parse(run.Type("AchievementTriggerType"), "ALL_GRAVEYARDGAMES_PLAYED");
+			object maxed = Enum.Parse(run.Type("AchievementTriggerType"), "ALL_STATIONS_MAXED");
+
+			// A graveyard game ends in each town (the town id is the item); again, or a town
+			// that is not in the data, counts for nothing.
+			foreach (int town in new[] { 1, 2, 2, 3, 4, 7 }) GameRun.Call(manager, "CustomTrigger", played, town);
+			Assert.False(Unlocked(run, 24));
+			GameRun.Call(manager, "CustomTrigger", played, 5);
+			Assert.True(Unlocked(run, 24));
+
+			// Every station of an id has to reach its last upgrade (two of station 1 here).
+			GameRun.Call(manager, "CustomTrigger", maxed, 1);
+			GameRun.Call(manager, "CustomTrigger", maxed, 2);
+			GameRun.Call(manager, "CustomTrigger", maxed, 2);
+			GameRun.Call(manager, "CustomTrigger", maxed, 12);
+			Assert.False(Unlocked(run, 23));
+			GameRun.Call(manager, "CustomTrigger", maxed, 1);
+			Assert.True(Unlocked(run, 23));
+
+			Assert.Contains("text \"State of the Art \"", Flat(More(run, "frames 5\nscreen")));
+			Assert.Equal("1", Saved(run, "A_ACHIEVEMENT25"));
+			Assert.Equal("1", Saved(run, "AC_ALL_GRAVEYARDGAMES_PLAYED_5"));
+			Assert.Equal("2", Saved(run, "AC_STATION_1"));
+		}
+
 		[Fact]
 		public void PostcardsPageThroughUnlockedAndLockedCardsAndBackGoesToTheMap()
 		{
@@ -187,18 +225,23 @@ namespace Game.Tests
 
 			// Page 1: the first card is unlocked, the others carry their lock.
 			string page1 = More(run, "wait 2.5\nscreen");
-			File.WriteAllText("/tmp/story/page1.txt", page1);
 			Assert.Contains("scene AchievementsScene", page1);
 			Assert.Contains("toggle_1 [404,22 32x32] sprite page_1", page1);
 			Assert.DoesNotContain("postcard_1/lock_overlay", page1);
 			Assert.Contains("postcard_5/lock_overlay", page1);
 			Assert.DoesNotContain("back_button [", page1.Replace("main_back_button", ""));
 
-			// A card opened up close shows its title, description and progress.
-			string focused = More(run, "click 512 250\nwait 1\nscreen\nclick 128 58\nwait 0.5\n");
-			Assert.Contains("text \"Mystery Solved\"", focused);
-			Assert.Contains("text \"Open 10 mystery crates. (4/10)\"", focused);
-			Assert.Contains("Postcard_Focused/locked_overlay", focused);
+			// A card opened up close shows its title, description, progress and lock; Escape puts
+			// it back on the board, and the unlocked one opens without its lock.
+			string[] cards = More(run, "click 512 250\nwait 1\nscreen\nkey Escape\nwait 0.5\nscreen\n"
+				+ "click 224 518\nwait 1\nscreen\nclick 128 58\nwait 0.5\n").Split("scene AchievementsScene");
+			Assert.Contains("text \"Mystery Solved\"", cards[1]);
+			Assert.Contains("text \"Open 10 mystery crates. (4/10)\"", cards[1]);
+			Assert.Contains("Postcard_Focused/locked_overlay", cards[1]);
+			Assert.Contains("postcard_5/card", cards[2]);
+			Assert.DoesNotContain("Postcard_Focused", cards[2]);
+			Assert.Contains("text \"Open for Business\"", cards[3]);
+			Assert.DoesNotContain("Postcard_Focused/locked_overlay", cards[3]);
 
 			// Next turns the pages to the last one, Previous turns back.
 			string pages = More(run, "click 961 384\nwait 1\nscreen\nclick 961 384\nwait 1\nclick 961 384\nwait 1\nclick 961 384\nwait 1\nscreen\nclick 63 384\nwait 1\nscreen");

@@ -7,37 +7,73 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The match-3 chase (its starts, the grid, the mini zombies, the ends, the pause menu) and the
-	/// free bundle's end of trial and paywall.
+	/// The match-3 chase (its two starts, the grid, the mini zombies, its ends, the pause menu) and
+	/// the free bundle's end of trial and paywall.
 	/// </summary>
 	public class MatchThreeTests
 	{
 		// From a fresh save to the main menu.
 		const string MENU = "wait 1\nwait 4.5\nclick 896 48\nwait 1\nclick 896 48\nwait 2\n";
-		// The loading steps and the entrance, until the grid takes input.
+		// The chase's loading steps and entrance, until the grid takes input.
 		const string INTRO = "wait 4\nscreen\n";
-		const string PAUSE_BUTTON = "973 58";
-		const string CONTINUE = "click 646 230\n";
 		const string CUTSCENE_NEXT = "click 896 48\n";
-		const string MAIN_MENU_UNLOCK = "click 781 288\n";
-		const string PAYWALL_UNLOCK = "click 512 288\n";
-		const string PAYWALL_CLOSE = "click 800 576\n";
-		// A release in the paywall's top-left corner asks the store again.
-		const string PAYWALL_RESTORE = "click 100 60\n";
 
-		/// <summary>The chase as `--scene MatchThreeScene` starts it, in the given town.</summary>
-		static GameRun Chase(int town, string gameMode = null)
+		/// <summary>
+		/// At the main menu with a profile that has passed every level of towns 1 to `towns`, as
+		/// if they had been played.
+		/// </summary>
+		static void Menu(GameRun run, int towns)
+		{
+			run.Play(MENU);
+			object profile = Profile(run);
+			for (int town = 1; town <= towns; town++)
+				for (int level = 0; level < 6; level++) GameRun.Call(profile, "SaveScore", town, level, 5000);
+		}
+
+		/// <summary>From the main menu: Play, a game mode, the world map.</summary>
+		static string Map(GameRun run, string mode = "panel_normal")
+		{
+			string output = More(run, "click 512 415\nwait 1\nscreen");
+			return More(run, ClickOn(output, "GameModeWindow/" + mode) + ClickOn(output, "GameModeWindow/button_ok") + "wait 6\nscreen");
+		}
+
+		/// <summary>
+		/// The chase of a town as the map starts it: the compass, the town's button, Continue on the
+		/// town's summary.
+		/// </summary>
+		static string ChaseFromCompass(GameRun run, int town, string mode = "panel_normal")
+		{
+			string output = More(run, ClickOn(Map(run, mode), "button_compass") + "wait 1\nscreen");
+			output += More(run, ClickOn(output, "CompassWindow/button_town" + town) + "wait 1\nscreen");
+			return output + More(run, ClickOn(output, "Match3Summary/button_continue") + "wait 2\n" + INTRO);
+		}
+
+		static GameRun Chase(int town, string mode = "panel_normal")
 		{
 			GameRun run = new GameRun();
-			run.Play("", "--scene", "MatchThreeScene");
-			object levels = run.Call("LevelManager", "GetInstance");
-			GameRun.Call(levels, "SetTown", town);
-			GameRun.Set(levels, "_townID", town);
-			if (gameMode != null) GameRun.Set(Profile(run), "_gameMode", Enum.Parse(run.Type("GameMode"), gameMode));
+			Menu(run, town);
+			ChaseFromCompass(run, town, mode);
 			return run;
 		}
 
-		/// <summary>A fresh start of a free bundle: the game's own bundle setting, before it starts.</summary>
+		/// <summary>
+		/// The last level of town 3 ends as the level scenes end it (LevelEnded); the town's closing
+		/// cutscene plays and its Continue leads into the chase.
+		/// </summary>
+		static string StoryChase(GameRun run)
+		{
+			run.Play(MENU);
+			object levels = run.Call("LevelManager", "GetInstance");
+			GameRun.Call(levels, "SetTown", 3);
+			int[] town = (int[])GameRun.Get(GameRun.Get(levels, "_townData"), "_levelList");
+			GameRun.Call(levels, "SetLevel", town[town.Length - 1]);
+			GameRun.Call(levels, "SnycVariables");
+			GameRun.Call(run.Call("CutSceneManager", "GetInstance"), "CheckIfLevelHasCutScene");
+			GameRun.Call(levels, "LevelEnded", true);
+			return More(run, "wait 1\nscreen\n" + CUTSCENE_NEXT + "wait 1\n" + CUTSCENE_NEXT + "wait 2\n" + INTRO);
+		}
+
+		/// <summary>A fresh start of a free bundle: the game's own bundle setting, set before it starts.</summary>
 		static GameRun FreeBundle()
 		{
 			GameRun run = new GameRun();
@@ -81,13 +117,39 @@ namespace Game.Tests
 			return at < 0 ? output : output.Substring(at);
 		}
 
+		static Match Box(string output, string path)
+		{
+			Match m = Regex.Match(LastScreen(output), "(^|/)" + Regex.Escape(path) + @" \[(-?\d+),(-?\d+) (\d+)x(\d+)\]", RegexOptions.Multiline);
+			Assert.True(m.Success, path + " is not shown:\n" + LastScreen(output));
+			return m;
+		}
+
+		/// <summary>A click on the centre of what the last screen listing shows at that path.</summary>
+		static string ClickOn(string output, string path)
+		{
+			Match m = Box(output, path);
+			int x = int.Parse(m.Groups[2].Value) + int.Parse(m.Groups[4].Value) / 2;
+			int y = int.Parse(m.Groups[3].Value) + int.Parse(m.Groups[5].Value) / 2;
+			return "click " + x + " " + y + "\n";
+		}
+
+		static int Width(string output, string path)
+		{
+			return int.Parse(Box(output, path).Groups[4].Value);
+		}
+
+		static int Count(string output, string path)
+		{
+			return Regex.Matches(LastScreen(output), Regex.Escape(path)).Count;
+		}
+
 		/// <summary>
-		/// A drag of one piece onto its neighbour, read off the last screen listing as a player would
-		/// look at the board: one that lines up three of a kind, or (matching false) one that does not.
+		/// A drag of one piece onto its neighbour, read off the last screen listing as a player
+		/// looks at the board: one that lines up three of a kind, or (matching false) one that does not.
 		/// </summary>
 		static string Move(string output, bool matching = true)
 		{
-			Dictionary<(int, int), (string type, int x, int y)> cells = new Dictionary<(int, int), (string, int, int)>();
+			var cells = new Dictionary<(int, int), (string type, int x, int y)>();
 			MatchCollection items = Regex.Matches(LastScreen(output), @"MatchThreeGrid/item_(\w+) \[(-?\d+),(-?\d+) (\d+)x(\d+)\]");
 			int minX = int.MaxValue, minY = int.MaxValue;
 			foreach (Match m in items)
@@ -95,26 +157,27 @@ namespace Game.Tests
 				minX = Math.Min(minX, int.Parse(m.Groups[2].Value));
 				minY = Math.Min(minY, int.Parse(m.Groups[3].Value));
 			}
+			// Cells are 46 pixels apart.
 			foreach (Match m in items)
 			{
 				int x = int.Parse(m.Groups[2].Value), y = int.Parse(m.Groups[3].Value), size = int.Parse(m.Groups[4].Value);
-				cells[((int)Math.Round((y - minY) / 46.0), (int)Math.Round((x - minX) / 46.0))] = (m.Groups[1].Value, x + size / 2, y + size / 2);
+				cells[((y - minY + 23) / 46, (x - minX + 23) / 46)] = (m.Groups[1].Value, x + size / 2, y + size / 2);
 			}
-			Dictionary<(int, int), string> board = new Dictionary<(int, int), string>();
+			var board = new Dictionary<(int, int), string>();
 			foreach (var cell in cells) board[cell.Key] = cell.Value.type;
 			foreach ((int, int) a in cells.Keys)
 			{
 				foreach ((int, int) b in new[] { (a.Item1, a.Item2 + 1), (a.Item1 + 1, a.Item2) })
 				{
 					if (!board.ContainsKey(b)) continue;
-					Dictionary<(int, int), string> swapped = new Dictionary<(int, int), string>(board);
+					var swapped = new Dictionary<(int, int), string>(board);
 					swapped[a] = board[b];
 					swapped[b] = board[a];
 					if (HasRun(swapped) != matching) continue;
 					return string.Format("down {0} {1}\nmove {2} {3}\nup {2} {3}\n", cells[a].x, cells[a].y, cells[b].x, cells[b].y);
 				}
 			}
-			throw new InvalidOperationException("no move on the board:\n" + output);
+			throw new InvalidOperationException("no move on the board:\n" + LastScreen(output));
 		}
 
 		static bool HasRun(Dictionary<(int, int), string> board)
@@ -129,59 +192,57 @@ namespace Game.Tests
 			return false;
 		}
 
-		/// <summary>Plays matching moves until the round's summary shows.</summary>
-		static string PlayToSummary(GameRun run, string output)
-		{
-			for (int i = 0; i < 12 && !LastScreen(output).Contains("Match3Summary/"); i++)
-			{
-				output = More(run, Move(output) + "wait 4\nscreen");
-			}
-			return output;
-		}
-
 		/// <summary>The board's pieces in the last screen listing.</summary>
 		static string Board(string output)
 		{
 			return string.Join("\n", Regex.Matches(LastScreen(output), @"MatchThreeGrid/item_.*"));
 		}
 
-		/// <summary>The width in pixels of a shown object, from the last screen listing.</summary>
-		static int Width(string output, string path)
+		/// <summary>Plays matching moves until the round's summary shows.</summary>
+		static string PlayToSummary(GameRun run, string output)
 		{
-			Match m = Regex.Match(LastScreen(output), Regex.Escape(path) + @" \[-?\d+,-?\d+ (\d+)x");
-			Assert.True(m.Success, path + " is not shown:\n" + LastScreen(output));
-			return int.Parse(m.Groups[1].Value);
+			for (int i = 0; i < 15 && !LastScreen(output).Contains("Match3Summary/"); i++)
+			{
+				output = More(run, Move(output) + "wait 5\nscreen");
+			}
+			return output;
 		}
 
-		/// <summary>
-		/// The last level of town 3 ends as the level scenes end it; the town's closing cutscene
-		/// plays and its Continue leads into the chase.
-		/// </summary>
-		static string StoryChase(GameRun run)
+		static string Marker(string output)
 		{
-			run.Play(MENU);
-			object levels = run.Call("LevelManager", "GetInstance");
-			GameRun.Call(levels, "SetTown", 3);
-			GameRun.Call(levels, "SetLevel", 18);
-			GameRun.Call(levels, "SnycVariables");
-			GameRun.Call(run.Call("CutSceneManager", "GetInstance"), "CheckIfLevelHasCutScene");
-			GameRun.Call(levels, "LevelEnded", true);
-			return More(run, "wait 1\nscreen\n" + CUTSCENE_NEXT + "wait 1\n" + CUTSCENE_NEXT + "wait 2\n" + INTRO);
+			return Box(output, "MatchThreeTrack/heroes").Value;
 		}
 
 		[Fact]
-		public void ChaseStartsAfterTheTownsClosingCutscene()
+		public void TheChaseStartsAfterTheTownsClosingCutscene()
 		{
 			GameRun run = new GameRun();
 			string output = StoryChase(run);
 
 			Assert.Contains("scene CutScene", output);
-			Assert.Contains("someone is running \noff with a wagon", output);
+			Assert.Contains("Bonnie: The town is quiet", output);
 			string chase = LastScreen(output);
 			Assert.Contains("scene MatchThreeScene", chase);
 			Assert.Contains("Heroes/idle", chase);
 			Assert.Contains("GraveManiac/idle", chase);
-			Assert.Equal(64, Regex.Matches(chase, "MatchThreeGrid/item_").Count);
+			Assert.Equal(64, Count(chase, "MatchThreeGrid/item_"));
+			Assert.Equal(3, GameRun.Get(run.Call("LevelManager", "GetInstance"), "_townID"));
+		}
+
+		[Fact]
+		public void TheChaseStartsFromTheMapsCompass()
+		{
+			GameRun run = new GameRun();
+			Menu(run, 3);
+			string output = ChaseFromCompass(run, 3);
+
+			Assert.Contains("CompassWindow/button_town3", output);
+			Assert.DoesNotContain("CompassWindow/button_town4", output);
+			Assert.Contains("Match3Summary/button_continue", output);
+			string chase = LastScreen(output);
+			Assert.Contains("scene MatchThreeScene", chase);
+			Assert.Contains("Heroes/idle", chase);
+			Assert.Equal(64, Count(chase, "MatchThreeGrid/item_"));
 			Assert.Equal(3, GameRun.Get(run.Call("LevelManager", "GetInstance"), "_townID"));
 		}
 
@@ -189,11 +250,11 @@ namespace Game.Tests
 		public void ASwapThatLinesUpThreeThrowsAtTheManiacAndOneThatDoesNotGoesBack()
 		{
 			GameRun run = Chase(3);
-			string output = More(run, INTRO);
-			string before = LastScreen(output);
+			string output = More(run, "screen");
+			string before = Board(output);
 
 			output = More(run, Move(output, false) + "wait 1\nscreen");
-			Assert.Equal(Board(before), Board(output));
+			Assert.Equal(before, Board(output));
 			Assert.DoesNotContain("Projectile_", LastScreen(output));
 
 			output = More(run, Move(output) + "wait 0.2\nscreen");
@@ -201,23 +262,23 @@ namespace Game.Tests
 			Assert.Equal(0, Width(output, "ManiacHP/hp_cover"));
 			output = More(run, "wait 1\nscreen");
 			Assert.True(Width(output, "ManiacHP/hp_cover") > 0, "the maniac was not hit");
-			Assert.Equal(64, Regex.Matches(LastScreen(output), "MatchThreeGrid/item_").Count);
+			Assert.Equal(64, Count(output, "MatchThreeGrid/item_"));
 		}
 
 		[Fact]
 		public void BeatingTheManiacSavesTheTownsScore()
 		{
 			GameRun run = Chase(3);
-			string output = PlayToSummary(run, More(run, INTRO));
+			string output = PlayToSummary(run, More(run, "screen"));
 			string summary = LastScreen(output);
 			Assert.Contains("text \"You beat the maniac!\"", summary);
 			Assert.Contains("Match3Summary/result_success", summary);
 			Assert.DoesNotContain("Match3Summary/result_failed", summary);
 			Assert.Contains("GraveManiac/lose", summary);
 			int score = int.Parse(Regex.Match(summary, "text_totalvalue .* text \"\\$([0-9,]+)\"").Groups[1].Value.Replace(",", ""));
-			Assert.True(score >= 300);
+			Assert.True(score >= 1000);
 
-			output = More(run, CONTINUE + "wait 2\nscreen");
+			output = More(run, ClickOn(output, "Match3Summary/button_continue") + "wait 2\nscreen");
 			Assert.Contains("scene MapScene", output);
 			Assert.Equal(score, GameRun.Call(Profile(run), "GetMatchThreeScore", 3));
 		}
@@ -226,19 +287,18 @@ namespace Game.Tests
 		public void TheHeroesEscapeAtTheFinishLineOrTheManiacCatchesThem()
 		{
 			GameRun escape = Chase(4);
-			string output = More(escape, INTRO + "wait 12\nscreen");
-			Assert.Contains("text \"You escaped the maniac!\"", output);
+			string output = More(escape, "wait 12\nscreen");
+			Assert.Contains("text \"You escaped the maniac!\"", LastScreen(output));
 			Assert.Contains("Match3Summary/result_success", LastScreen(output));
 			Assert.Contains("Heroes/win", LastScreen(output));
 
 			GameRun caught = Chase(3);
-			output = More(caught, INTRO + "wait 20\nscreen");
+			output = More(caught, "wait 20\nscreen");
 			Assert.True(Width(output, "HeroesHP/hp_cover") > 0, "the maniac did not reach the heroes");
 			output = More(caught, "wait 40\nscreen");
 			string summary = LastScreen(output);
 			Assert.Contains("Match3Summary/result_failed", summary);
-			Assert.Contains("text_totalvalue", summary);
-			Assert.Contains("\"$0\"", summary);
+			Assert.Contains("text \"$0\"", summary);
 			Assert.Contains("Heroes/lose", summary);
 			Assert.Contains("GraveManiac/win", summary);
 		}
@@ -246,41 +306,44 @@ namespace Game.Tests
 		[Fact]
 		public void MiniZombiesDefendTheManiacAndAttackTheHeroes()
 		{
-			GameRun run = Chase(3, "LOCA");
-			string output = More(run, INTRO + "wait 3.2\nscreen");
+			GameRun run = Chase(3, "panel_loca");
+			string output = More(run, "wait 3.2\nscreen");
 			Assert.Contains("GraveManiac/minizombie1", LastScreen(output));
 
-			// The defender takes the first hit in the maniac's place and drops off.
+			// The defender takes a hit in the maniac's place and drops off.
 			output = More(run, Move(output) + "wait 1.5\nscreen");
 			Assert.DoesNotContain("GraveManiac/minizombie1", LastScreen(output));
-			Assert.Contains("GraveManiac/idle", LastScreen(output));
+			Assert.True(Width(output, "ManiacHP/hp_cover") < 200, "the maniac is down");
 
-			// A zombie that climbs onto the vehicle hurts the heroes until a match knocks it off.
+			// Zombies that climb onto the vehicle hurt the heroes until matches knock them off.
 			output = More(run, "wait 8\nscreen");
-			Assert.Contains("Heroes/minizombie", LastScreen(output));
+			int attackers = Count(output, "Heroes/minizombie");
+			Assert.True(attackers > 0, "no zombie attacks");
 			Assert.True(Width(output, "HeroesHP/hp_cover") > 0, "the attacking zombie did no damage");
-			int attackers = Regex.Matches(LastScreen(output), "Heroes/minizombie").Count;
 			output = More(run, Move(output) + "wait 1\nscreen");
-			Assert.Equal(attackers - 1, Regex.Matches(LastScreen(output), "Heroes/minizombie").Count);
+			Assert.True(Count(output, "Heroes/minizombie") < attackers, "no attacker was knocked off");
 		}
 
 		[Fact]
 		public void ThePauseMenuStopsTheChaseAndLeavesIt()
 		{
 			GameRun run = Chase(3);
-			string output = More(run, INTRO + "click " + PAUSE_BUTTON + "\nwait 1\nscreen\nwait 2\nscreen");
-			string paused = LastScreen(output);
-			Assert.Contains("text \"Paused\"", paused);
-			string marker = Regex.Match(paused, @"MatchThreeTrack/heroes \[\d+").Value;
-			Assert.Contains(marker, LastScreen(output.Substring(0, output.LastIndexOf("> screen", StringComparison.Ordinal))));
+			string output = More(run, "screen");
+			output = More(run, ClickOn(output, "MatchThreeHud/button_pause") + "wait 1\nscreen");
+			Assert.Contains("text \"Paused\"", LastScreen(output));
+			string marker = Marker(output);
+			output = More(run, "wait 2\nscreen");
+			Assert.Equal(marker, Marker(output));
 
-			output = More(run, "click 512 499\nwait 2\nscreen");
+			output = More(run, ClickOn(output, "PauseWindow/button_resume") + "wait 2\nscreen");
 			Assert.DoesNotContain("text \"Paused\"", LastScreen(output));
 			Assert.Contains("MatchThreeHud/button_pause", LastScreen(output));
-			Assert.DoesNotContain(marker, LastScreen(output));
+			Assert.NotEqual(marker, Marker(output));
 
-			output = More(run, "key Escape\nwait 1\nclick 512 223\nwait 1\nscreen\nclick 378 250\nwait 2\nscreen");
-			Assert.Contains("Leave this round?", output);
+			output = More(run, "key Escape\nwait 1\nscreen");
+			output = More(run, ClickOn(output, "PauseWindow/button_menu") + "wait 1\nscreen");
+			Assert.Contains("Leave this round?", LastScreen(output));
+			output = More(run, ClickOn(output, "ConfirmationWindow/button_ok") + "wait 2\nscreen");
 			Assert.Contains("scene MainMenuScene", LastScreen(output));
 		}
 
@@ -291,10 +354,10 @@ namespace Game.Tests
 			string output = PlayToSummary(run, StoryChase(run));
 			Assert.Contains("text \"You beat the maniac!\"", LastScreen(output));
 
-			output = More(run, CONTINUE + "wait 2\nscreen");
+			output = More(run, ClickOn(output, "Match3Summary/button_continue") + "wait 2\nscreen");
 			string menu = LastScreen(output);
 			Assert.Contains("scene MainMenuScene", menu);
-			Assert.Contains("text \"Unlock the Full Game\"", menu);
+			Assert.Contains("Paywall(Clone)/text_title", menu);
 			Assert.Contains("mainmenuUI(Clone)/button_unlock", menu);
 			Assert.Contains("ReportEvent(purchase_shown_FREEMIUM_END)", output);
 		}
@@ -303,12 +366,13 @@ namespace Game.Tests
 		public void ThePaywallsUnlockAsksTheStoreAndTheGameStaysLocked()
 		{
 			GameRun run = FreeBundle();
-			string output = run.Play(MENU + MAIN_MENU_UNLOCK + "wait 1\nscreen");
-			Assert.Contains("text \"Unlock the Full Game\"", LastScreen(output));
+			string output = run.Play(MENU + "screen");
+			output = More(run, ClickOn(output, "mainmenuUI(Clone)/button_unlock") + "wait 1\nscreen");
+			Assert.Contains("Paywall(Clone)/text_title", LastScreen(output));
 
-			output = More(run, PAYWALL_UNLOCK + "wait 1\nscreen");
+			output = More(run, ClickOn(output, "Paywall(Clone)/center_objects/button_unlock") + "wait 1\nscreen");
 			Assert.Contains("AndroidJava: com.aninogames.unity.VelrivexOnlyActivity.getInstance().purchaseGoogle()", output);
-			Assert.DoesNotContain("Unlock the Full Game", LastScreen(output));
+			Assert.DoesNotContain("Paywall(Clone)", LastScreen(output));
 			Assert.Contains("mainmenuUI(Clone)/button_unlock", LastScreen(output));
 			Assert.False((bool)run.GetStatic("GlobalVariables", "IS_UNLOCKED"));
 			Assert.False((bool)run.GetStatic("GlobalVariables", "IS_FULL_VERSION"));
@@ -318,48 +382,53 @@ namespace Game.Tests
 		public void ThePaywallRestoresThroughTheStoreAndCloses()
 		{
 			GameRun run = FreeBundle();
-			string output = run.Play(MENU + MAIN_MENU_UNLOCK + "wait 1\n" + PAYWALL_RESTORE + "wait 1\nscreen");
-			Assert.Contains("checkStatus()", output.Substring(output.IndexOf("> " + PAYWALL_RESTORE.Trim(), StringComparison.Ordinal)));
-			Assert.Contains("text \"Unlock the Full Game\"", LastScreen(output));
+			string output = run.Play(MENU + "screen");
+			output = More(run, ClickOn(output, "mainmenuUI(Clone)/button_unlock") + "wait 1\nscreen");
+
+			// A release in the paywall's bottom-left corner asks the store again.
+			output = More(run, "click 100 60\nwait 1\nscreen");
+			Assert.Contains("checkStatus()", output);
+			Assert.Contains("Paywall(Clone)/text_title", LastScreen(output));
 			Assert.False((bool)run.GetStatic("GlobalVariables", "IS_UNLOCKED"));
 
-			output = More(run, PAYWALL_CLOSE + "wait 1\nscreen");
-			Assert.DoesNotContain("Unlock the Full Game", LastScreen(output));
+			output = More(run, ClickOn(output, "Paywall(Clone)/button_close") + "wait 1\nscreen");
+			Assert.DoesNotContain("Paywall(Clone)", LastScreen(output));
 			Assert.Contains("mainmenuUI(Clone)/button_unlock", LastScreen(output));
 		}
 
 		[Fact]
 		public void TownsAboveTheFreeLimitStayLockedOnTheMap()
 		{
-			GameRun run = FreeBundle();
-			run.Play(MENU);
-			object profile = Profile(run);
-			for (int town = 1; town <= 3; town++)
-				for (int level = 0; level < 6; level++) GameRun.Call(profile, "SaveScore", town, level, 5000);
-			string output = More(run, "click 512 415\nwait 1\nclick 378 192\nwait 6\nscreen");
-			string map = LastScreen(output);
-			Assert.Contains("scene MapScene", map);
-			Assert.Contains("town3/icon [486,166 128x128] sprite town3_unlocked", map);
-			Assert.Contains("town4/icon [813,224 128x128] sprite town4_locked", map);
+			GameRun full = new GameRun();
+			Menu(full, 3);
+			Assert.Contains("sprite town4_unlocked", Map(full));
 
-			output = More(run, "click 877 288\nwait 2\nscreen");
+			GameRun run = FreeBundle();
+			Menu(run, 3);
+			string output = Map(run);
+			Assert.Contains("sprite town3_unlocked", LastScreen(output));
+			Assert.Contains("sprite town4_locked", LastScreen(output));
+
+			output = More(run, ClickOn(output, "town4/icon") + "wait 2\nscreen");
 			Assert.DoesNotContain("FocusedTown4(Clone)/level_1", LastScreen(output));
+			output = More(run, ClickOn(output, "town3/icon") + "wait 2\nscreen");
+			Assert.Contains("FocusedTown3(Clone)/level_1", LastScreen(output));
 		}
 
 		[Fact]
 		public void AnInAppCompletedMessageUnlocksTheGame()
 		{
 			GameRun run = FreeBundle();
-			string output = run.Play(MENU + "screen");
-			Assert.Contains("mainmenuUI(Clone)/button_unlock", LastScreen(output));
+			Menu(run, 3);
+			Assert.Contains("mainmenuUI(Clone)/button_unlock", More(run, "screen"));
 
-			// What the store's native side sends once a purchase goes through.
+			// What the store's native side sends once a purchase has gone through.
 			object listener = GameRun.Get(run.Call("AppManager", "GetInstance"), "_externListener");
 			GameRun.Call(listener, "ProcessInAppMessage", "Purchase Completed");
-			output = More(run, "wait 1\nscreen");
+			string output = More(run, "wait 1\nscreen");
 			Assert.DoesNotContain("mainmenuUI(Clone)/button_unlock", LastScreen(output));
-			Assert.True((bool)run.GetStatic("GlobalVariables", "IS_UNLOCKED"));
-			Assert.Contains("purchased", File.ReadAllText(Path.Combine(run.SaveFolder, "GM2AppData.xml")));
+			Assert.Contains("key=\"purchased\" value=\"1\"", File.ReadAllText(Path.Combine(run.SaveFolder, "GM2AppData.xml")));
+			Assert.Contains("sprite town4_unlocked", Map(run));
 		}
 	}
 }

@@ -4,8 +4,25 @@ using Xunit;
 
 namespace Game.Tests
 {
+	/// <summary>
+	/// The eight microgames, each opened the way the game does: in a town 3 level (levels 13-16 hold
+	/// two microgame stations each) a zombie is dragged from its stretcher onto its microgame station
+	/// and Bonnie is sent there; the station's window then plays to a win or to a time-out.
+	/// </summary>
 	public class MicrogameTests
 	{
+		// Upgrade shop: Continue; then both zombies are carried in and wait on the stretchers.
+		const string START = "wait 8\nclick 896 58\nwait 12\n";
+		// The first zombie (lower stretcher) onto station A, the second (upper) onto station B; Bonnie
+		// is sent to the station and the window opens.
+		const string TO_A = "down 650 173\nmove 450 170\nmove 250 170\nup 250 170\nwait 0.5\nclick 250 168\nwait 4\n";
+		const string TO_B = "down 650 303\nmove 550 250\nmove 450 170\nup 450 170\nwait 0.5\nclick 450 168\nwait 4\n";
+		// After the window closes: the zombie from station A or B into the casket, then the lever.
+		const string OFF_A = "down 250 216\nmove 180 280\nmove 120 338\nup 120 338\nwait 0.5\nclick 450 500\nwait 6\nscreen\n";
+		const string OFF_B = "down 450 216\nmove 300 280\nmove 120 338\nup 120 338\nwait 0.5\nclick 450 500\nwait 6\nscreen\n";
+		const string TIME_OUT = "wait 11\nscreen\nwait 3\nscreen\n";
+
+		// Runs more player commands in the world the run already has, as the player's own loop would.
 		static string More(GameRun run, string script)
 		{
 			TextWriter old = Console.Out;
@@ -24,48 +41,79 @@ namespace Game.Tests
 			return output.ToString();
 		}
 
-		static object OpenTest(GameRun run, string type, int level)
-		{
-			run.Play("frames 1", "--scene", "MicroGamesTest");
-			object input = run.Call("InputManager", "GetInstance");
-			object layer = Enum.Parse(run.Type("eInputLayers"), "MICROGAME");
-			GameRun.Call(input, "PopLayer", layer);
-			object test = run.Call("UnityEngine.Object", "FindObjectOfType", run.Type("MicroGamesTest"));
-			object existing = GameRun.Get(test, "microGamesWindow");
-			if (existing != null) GameRun.Call(GameRun.Get(existing, "_gameObject"), "SetActive", false);
-			object w = Activator.CreateInstance(run.Type(type));
-			GameRun.Call(w, "Initialize");
-			GameRun.Call(w, "SetupMobileScaling");
-			object ui = run.Call("UIManager", "GetInstance");
-			GameRun.Call(ui, "AddWindow", w);
-			GameRun.Call(w, "SetupMicrogame_Test", level);
-			GameRun.Call(input, "PushLayer", layer, w, Enum.Parse(run.Type("LayerControl"), "PROCESS_THIS_LAYER_IF_HIT"));
-			GameRun.Call(ui, "Show", GameRun.Get(w, "_uiType"));
-			return w;
-		}
-
-		[Theory]
-		[InlineData("FixBones")]
-		[InlineData("ChemicalZ")]
-		[InlineData("FeedingGame")]
-		[InlineData("CleansingGame")]
-		[InlineData("ToothbrushGame")]
-		[InlineData("PhotoGame")]
-		[InlineData("FlowerArrangement")]
-		[InlineData("MakeupGame")]
-		public void Dev(string type)
+		// A player past town 1's tutorials and first customers picks a town 3 level, as the map does.
+		static GameRun StartLevel(int level)
 		{
 			GameRun run = new GameRun();
-			string script = File.Exists("/tmp/micro-dev-" + type + ".txt") ? File.ReadAllText("/tmp/micro-dev-" + type + ".txt") : "wait 1\nscreen";
-			try
-			{
-				object w = OpenTest(run, type, 1);
-				More(run, script);
-			}
-			finally
-			{
-				File.WriteAllText("/tmp/micro-dev-" + type + ".out", run.Output);
-			}
+			run.Play("frames 1", "--scene", "InteriorScene");
+			object profile = GameRun.Call(run.Call("PlayerDataManager", "GetInstance"), "GetActiveProfile");
+			for (int i = 1; i <= 3; i++) GameRun.Call(profile, "SaveTutorial", i, 1);
+			GameRun.Call(profile, "SetNewZombieAsSeen", 1);
+			GameRun.Call(profile, "SetNewZombieAsSeen", 2);
+			object manager = run.Call("LevelManager", "GetInstance");
+			GameRun.Call(manager, "SetTown", 3);
+			GameRun.Call(manager, "SetLevel", level);
+			GameRun.Call(manager, "PlayLevel", false);
+			More(run, START);
+			return run;
+		}
+
+		// The money shown on the HUD in the last screen listing.
+		static int Score(string output)
+		{
+			string mark = "MainHud/text_scorevalue";
+			int at = output.LastIndexOf(mark);
+			int from = output.IndexOf("\"$", at) + 2;
+			return int.Parse(output.Substring(from, output.IndexOf('"', from) - from));
+		}
+
+		static object Zombie(GameRun run, int index)
+		{
+			object list = GameRun.Get(run.Call("ZombieManager", "GetInstance"), "_zombieList");
+			return ((System.Collections.IList)list)[index];
+		}
+
+		/// <summary>
+		/// Plays one microgame at a station: won with the given input, the window says "Perfect!" and
+		/// closes, the zombie's next stop is the casket and sending it off pays the microgame bonus;
+		/// left alone, the window shows the lose animation when its time runs out, closes, and the
+		/// zombie goes on to the casket without the bonus.
+		/// </summary>
+		static void Play(int level, bool stationA, string window, string win)
+		{
+			string to = stationA ? TO_A : TO_B;
+			string off = stationA ? OFF_A : OFF_B;
+			int index = stationA ? 0 : 1;
+
+			GameRun run = StartLevel(level);
+			string opened = More(run, to + "screen\n");
+			Assert.Contains(window + "/common_bg", opened);
+			string won = More(run, win + "wait 0.3\nscreen\n");
+			Assert.Contains("text \"Perfect!\"", won);
+			Assert.Contains(window + "/timer/ultra_loca", won);
+			string after = More(run, "wait 3\nscreen\n");
+			Assert.DoesNotContain(window + "/", after);
+			Assert.Contains("queue_icon [", after);
+			Assert.Equal(1, (int)GameRun.Get(Zombie(run, index), "_queueIndex"));
+			Assert.Equal(20, (int)GameRun.Get(Zombie(run, index), "_totalBill"));
+			int paid = Score(More(run, off));
+
+			GameRun late = StartLevel(level);
+			More(late, to);
+			string timedOut = More(late, TIME_OUT);
+			Assert.Contains(window + "/timer/omz", timedOut);
+			Assert.DoesNotContain("Perfect!", timedOut);
+			Assert.Equal(1, (int)GameRun.Get(Zombie(late, index), "_queueIndex"));
+			Assert.Equal(10, (int)GameRun.Get(Zombie(late, index), "_totalBill"));
+			Assert.DoesNotContain(window + "/", timedOut.Substring(timedOut.LastIndexOf("scene InteriorScene")));
+			int paidLate = Score(More(late, off));
+			Assert.True(paidLate > 0 && paid > paidLate, paid + " " + paidLate);
+		}
+
+		[Fact]
+		public void ChemicalPipes()
+		{
+			Play(13, true, "ChemicalZ", "click 388 462\nwait 0.3\nclick 636 462\n");
 		}
 	}
 }

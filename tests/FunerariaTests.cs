@@ -1,0 +1,228 @@
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The funeral home levels, started from the map as the game does: load, the upgrade shop,
+	/// entrance, play with dragged customers, the end and its summary, the pause menu and the first
+	/// level's tutorial.
+	/// </summary>
+	public class FunerariaTests
+	{
+		// From a fresh save: intro, main menu, Play, Normal mode, OK, town 1 opened on the map.
+		const string NEW_PROFILE_TO_TOWN_1 = "wait 1\nwait 4.5\nclick 896 48\nwait 1\nclick 896 48\nwait 2\n"
+			+ "click 512 415\nwait 2\nclick 512 269\nclick 378 192\nwait 6\nclick 282 422\nwait 3\n";
+		// A later start on a saved profile: the intro runs out, Play, town 1.
+		const string SAVED_TO_TOWN_1 = "wait 12\nclick 512 415\nwait 3\nclick 282 422\nwait 3\n";
+		// Level 1, its story skipped, the new customer's card closed: the first tutorial page is up.
+		const string LEVEL_1 = "click 166 346\nwait 3\nclick 128 48\nwait 7\nclick 512 211\nwait 4\n";
+		// Level 2 on the map: the first tap selects it, the second opens its upgrade shop.
+		const string LEVEL_2_SHOP = "click 282 346\nwait 1\nclick 282 346\nwait 5\n";
+		// Shop left, the new customer's card closed, the doors open.
+		const string SHOP_TO_PLAY = "click 896 58\nwait 7\nclick 512 211\nwait 3\n";
+		const string TUTORIAL_PAGES = "click 512 300\nwait 0.5\nclick 512 300\nwait 3\n";
+		// The customer lying on the far stretcher (or the near one) dragged into the first casket,
+		// then the casket tapped: Bonnie pulls the lever.
+		const string FAR_TO_CASKET = "down 650 170\nmove 400 300\nmove 120 338\nup 120 338\nclick 120 338\nwait 6\n";
+		const string CLOSE_PAGE = "click 512 300\nwait 5\n";
+		// The third customer wakes up in the tutorial; tapped, Bonnie knocks it out, then it is
+		// carried to the casket from where it fell.
+		const string WHACK_AND_CASKET = "click 470 165\nwait 3\nclick 900 600\n"
+			+ "down 450 257\nmove 300 300\nmove 120 338\nup 120 338\nclick 120 338\nwait 12\n";
+		const string SUMMARY_CONTINUE = "click 512 211\nwait 6\n";
+		const string PAUSE = "click 957 720\nwait 1\n";
+		const string CONFIRM_OK = "click 378 250\nwait 5\n";
+
+		[Fact]
+		public void FirstLevelPlayedWithDragsEndsWithTheSummaryAndSavesTheScore()
+		{
+			GameRun run = new GameRun();
+			string output = run.Play(NEW_PROFILE_TO_TOWN_1 + LEVEL_1 + "screen\n" + TUTORIAL_PAGES + "screen\n"
+				+ FAR_TO_CASKET + "screen\n" + CLOSE_PAGE + FAR_TO_CASKET + "screen\n" + WHACK_AND_CASKET + "screen\n"
+				+ SUMMARY_CONTINUE + "screen\n");
+			string[] screens = Screens(output); System.IO.File.WriteAllText("/tmp/fun/dbg_" + new System.Diagnostics.StackTrace().GetFrame(0).GetMethod().Name + ".txt", output);
+			Assert.DoesNotContain("Exception", output);
+			// The tutorial greets the player, then points at the first customer on its stretcher.
+			Shows(screens[0], "TutorialWindow/text_continue", "text \"Tap to continue\"");
+			Assert.Contains("This customer wants a", screens[1]);
+			Assert.Contains("TutorialArrow(Clone)", screens[1]);
+			// Launched: the tip of four patience stars is on the score.
+			Assert.Contains("Well done!", screens[2]);
+			Shows(screens[2], "MainHud/text_scorevalue", "text \"$240\"");
+			// The third customer wakes up and the tutorial asks for a whack.
+			Assert.Contains("sprite walk_side", screens[3]);
+			Assert.Contains("Oh no, this customer", screens[3]);
+			// All three served: 60 a patience star for each (two stars left on the woken one), plus the
+			// clean bonus.
+			Shows(screens[4], "FunerariaSummary/text_prepared", "text \"3 of 3\"");
+			Shows(screens[4], "FunerariaSummary/text_totalvalue", "text \"625\"");
+			Shows(screens[4], "FunerariaSummary/result", "sprite icon_expert");
+			Shows(screens[4], "FunerariaSummary/button_continue/text", "text \"Continue\"");
+			Assert.Contains("scene MapScene", screens[5]);
+			Shows(screens[5], "FocusedTown1(Clone)/level_1", "sprite normal_silver");
+
+			object profile = Profile(run);
+			Assert.Equal(625, (int)GameRun.Call(profile, "GetScore", 1, 0));
+			Assert.Equal(625, (int)GameRun.Get(profile, "_money"));
+			// The tutorial's end and the first level's achievement are written to the save.
+			string save = File.ReadAllText(Path.Combine(run.SaveFolder, "AndroidLoca.xml"));
+			Assert.Contains("key=\"Tutorial_3\" value=\"1\"", save);
+			Assert.Contains("key=\"A_ACHIEVEMENT1\" value=\"1\"", save);
+		}
+
+		[Fact]
+		public void ShopBuysTheUpgradeTheMoneyCoversAndRefusesTheNext()
+		{
+			GameRun run = new GameRun(SaveAfterLevelOne());
+			string output = run.Play(SAVED_TO_TOWN_1 + LEVEL_2_SHOP + "screen\n"
+				+ "click 650 498\nwait 2\nscreen\nclick 378 211\nwait 2\nscreen\n"
+				+ "click 120 188\nwait 2\nscreen\nclick 378 211\nwait 2\nscreen\n" + "click 896 58\nwait 3\n");
+			string[] screens = Screens(output); System.IO.File.WriteAllText("/tmp/fun/dbg_" + new System.Diagnostics.StackTrace().GetFrame(0).GetMethod().Name + ".txt", output);
+			Shows(screens[0], "UpgradeHud/text_cash", "text \"$625\"");
+			// Unbought stations carry their price: the second casket and the freezer.
+			Shows(screens[0], "UpgradeIndicator/text", "text \"$400\"");
+			Shows(screens[0], "UpgradeIndicator/text", "text \"$300\"");
+			Shows(screens[1], "UpgradeConfirmWindow/text_title", "text \"Freezer\"");
+			Shows(screens[1], "UpgradeConfirmWindow/text_cost", "text \"$300\"");
+			Shows(screens[2], "UpgradeHud/text_cash", "text \"$325\"");
+			Assert.DoesNotContain("text \"$300\"", screens[2]);
+			Shows(screens[3], "UpgradeConfirmWindow/text_cost", "text \"$400\"");
+			Assert.Contains("Station is not affordable", output);
+			Shows(screens[4], "UpgradeHud/text_cash", "text \"$325\"");
+			Shows(screens[4], "UpgradeIndicator/text", "text \"$400\"");
+
+			// Leaving the shop writes the purchase and the money left.
+			string save = File.ReadAllText(Path.Combine(run.SaveFolder, "AndroidLoca.xml"));
+			Assert.Contains("key=\"Money\" value=\"325\"", save);
+			Assert.Contains("key=\"Station_12_0\" value=\"1\"", save);
+			Assert.DoesNotContain("key=\"Station_2_1\" value=\"1\"", save);
+			Assert.Contains("LogLevelStart: town 1  level 2", output);
+		}
+
+		[Fact]
+		public void CustomersLeftAloneEscapeAfterClosingTimeAndTheLevelFails()
+		{
+			GameRun run = new GameRun(SaveAfterLevelOne());
+			string output = run.Play(SAVED_TO_TOWN_1 + LEVEL_2_SHOP + SHOP_TO_PLAY + "wait 60\nscreen\nwait 40\nscreen\nclick 646 211\nwait 6\nscreen\n");
+			string[] screens = Screens(output); System.IO.File.WriteAllText("/tmp/fun/dbg_" + new System.Diagnostics.StackTrace().GetFrame(0).GetMethod().Name + ".txt", output);
+			// The clock has run out: the shop is closed, the last customers are still inside.
+			Assert.Contains("MainHud/closed", screens[0]);
+			Assert.Contains("ZombieManager/Tourist", screens[0]);
+			Assert.Contains("zombie_escaped:True", output);
+			Shows(screens[1], "FunerariaSummary/text_prepared", "text \"0 of 4\"");
+			Shows(screens[1], "FunerariaSummary/result", "sprite icon_failed");
+			Shows(screens[1], "FunerariaSummary/button_retry/text", "text \"Retry\"");
+			Assert.DoesNotContain("button_continue", screens[1]);
+			Assert.Contains("level_failed", output);
+
+			// Map leaves without saving a score.
+			Assert.Contains("scene MapScene", screens[2]);
+			Assert.Equal(0, (int)GameRun.Call(Profile(run), "GetScore", 1, 1));
+		}
+
+		[Fact]
+		public void WrongDropReturnsTheCustomerAndTheNextStretcherWalksToTheFreedPlace()
+		{
+			GameRun run = new GameRun(SaveAfterLevelOne());
+			string watch = "";
+			for (int i = 0; i < 8; i++) watch += "wait 0.4\nscreen\n";
+			string output = run.Play(SAVED_TO_TOWN_1 + LEVEL_2_SHOP + SHOP_TO_PLAY + "wait 6\nscreen\n"
+				// Onto the lever: not the casket it asked for.
+				+ "down 650 170\nmove 450 400\nmove 450 500\nup 450 500\nwait 0.5\nscreen\n"
+				+ "down 650 170\nmove 400 300\nmove 120 338\nup 120 338\n" + watch);
+			string[] screens = Screens(output);
+			Regex far = new Regex("zombie1[a-c]?_0 \\[615,118 70x110\\] sprite state1");
+			Assert.Matches(far, screens[0]);
+			// Back on its stretcher at the far place.
+			Assert.Matches(far, screens[1]);
+			Assert.Matches(new Regex("zombie1[a-c]?_0 \\[85,319 70x110\\] sprite casket1"), screens[2]);
+			// Its stretcher is lifted away and the other one, still carrying its customer, moves over
+			// the floor to the farther place instead of coming back in through the door.
+			for (int i = 2; i < screens.Length; i++)
+			{
+				Assert.DoesNotMatch(new Regex("zombie1[a-c]?_0 \\[815,[0-9]+ 70x110\\] sprite state1"), screens[i]);
+			}
+			Assert.Matches(far, screens[screens.Length - 1]);
+		}
+
+		[Fact]
+		public void PauseMenuResumesOpensOptionsRestartsAndLeaves()
+		{
+			GameRun run = new GameRun();
+			string output = run.Play(NEW_PROFILE_TO_TOWN_1 + LEVEL_1 + TUTORIAL_PAGES + PAUSE + "screen\n"
+				+ "key Escape\nwait 1\nscreen\n" + "key Escape\nwait 1\nclick 512 430\nwait 1\nscreen\n"
+				+ "click 378 223\nwait 1\nclick 512 361\nwait 1\nscreen\n" + CONFIRM_OK + "screen\n");
+			string[] screens = Screens(output); System.IO.File.WriteAllText("/tmp/fun/dbg_" + new System.Diagnostics.StackTrace().GetFrame(0).GetMethod().Name + ".txt", output);
+			Shows(screens[0], "PauseWindow/button_resume/text", "text \"Resume\"");
+			Assert.DoesNotContain("PauseWindow", screens[1]);
+			Assert.Contains("MainHud/button_pause", screens[1]);
+			Assert.Contains("OptionsWindow/button_ok", screens[2]);
+			Shows(screens[3], "ConfirmationWindow/text_title", "text \"Retry\"");
+			// Restarted: the level loads again, without its story, into the first tutorial page.
+			Assert.Contains("level_restarted", output);
+			Assert.Contains("scene InteriorScene", screens[4]);
+			Assert.DoesNotContain("scene CutScene", screens[4]);
+
+			output = new GameRun().Play(NEW_PROFILE_TO_TOWN_1 + LEVEL_1 + TUTORIAL_PAGES + PAUSE + "click 512 292\nwait 1\n" + CONFIRM_OK + "screen\n");
+			Assert.Contains("scene MapScene", Screens(output)[0]);
+			output = new GameRun().Play(NEW_PROFILE_TO_TOWN_1 + LEVEL_1 + TUTORIAL_PAGES + PAUSE + "click 512 223\nwait 1\n" + CONFIRM_OK + "screen\n");
+			Assert.Contains("scene MainMenuScene", Screens(output)[0]);
+		}
+
+		[Fact]
+		public void SkippedTutorialLetsTheCustomersInAndCountsAsDone()
+		{
+			GameRun run = new GameRun();
+			string output = run.Play(NEW_PROFILE_TO_TOWN_1 + LEVEL_1 + "click 685 343\nwait 4\nscreen\n");
+			string screen = Screens(output)[0];
+			Assert.DoesNotContain("TutorialWindow", screen);
+			Assert.Contains("ZombieManager/Tourist", screen);
+			object profile = Profile(run);
+			for (int id = 1; id <= 3; id++) Assert.Equal(1, (int)GameRun.Call(profile, "GetTutorial", id));
+		}
+
+		/// <summary>
+		/// A save whose profile has played the first level (its score, money and tutorials), written
+		/// by the game's own save.
+		/// </summary>
+		static string SaveAfterLevelOne()
+		{
+			GameRun run = new GameRun();
+			run.Play(NEW_PROFILE_TO_TOWN_1);
+			object profile = Profile(run);
+			GameRun.Call(profile, "SaveScore", 1, 0, 625);
+			for (int id = 1; id <= 3; id++) GameRun.Call(profile, "SaveTutorial", id, 1);
+			GameRun.Call(profile, "SetNewZombieAsSeen", 1);
+			GameRun.Call(profile, "Save", false);
+			return run.SaveFolder;
+		}
+
+		static object Profile(GameRun run)
+		{
+			return GameRun.Call(run.Call("PlayerDataManager", "GetInstance"), "GetActiveProfile");
+		}
+
+		/// <summary>The listings printed by each `screen` command, in order.</summary>
+		static string[] Screens(string output)
+		{
+			System.IO.File.WriteAllText("/tmp/fun/dbg_last.txt", output);
+			string[] parts = output.Split("> screen\n");
+			string[] screens = new string[parts.Length - 1];
+			for (int i = 1; i < parts.Length; i++)
+			{
+				int end = parts[i].IndexOf("\n> ", StringComparison.Ordinal);
+				screens[i - 1] = end < 0 ? parts[i] : parts[i].Substring(0, end);
+			}
+			return screens;
+		}
+
+		/// <summary>The screen listing has the object at that path showing that sprite or text.</summary>
+		static void Shows(string screen, string path, string shown)
+		{
+			Assert.Matches(new Regex("(^|\n)[^\n]*" + Regex.Escape(path) + " \\[[^\\]]*\\] " + Regex.Escape(shown) + "\r?(\n|$)"), screen);
+		}
+	}
+}

@@ -1,0 +1,384 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The graveyard games, each started from its level and played with scripted taps through its
+	/// load, entrance, play and end states to the summary, whose Continue leaves for the map (or the
+	/// town's closing scene) with the score kept on the profile. Each game's pause menu is opened
+	/// and resumed on the way. Towns 1 to 3 are reached on the map from a returning player's save;
+	/// towns 4 and 5 are past the free towns, so their level is started as the map would start it.
+	/// </summary>
+	public class GraveyardTests
+	{
+		// A save with a game mode: the intro runs out, then Play opens the map.
+		const string TO_MAP = "wait 12\nclick 512 415\nwait 3\n";
+		// A fresh save: through the intro to the main menu.
+		const string TO_MENU = "wait 1\nwait 4.5\nclick 896 48\nwait 1\nclick 896 48\nwait 2\n";
+		// The town's sixth level: the first tap selects it, the second starts it.
+		const string LEVEL_6 = "tap /level_6 \nwait 1\ntap /level_6 \nwait 8\n";
+		const string PAUSE = "tap /button_pause \nwait 1\nscreen\ntap /button_resume \nwait 1\n";
+		const string CONTINUE = "screen\ntap /button_continue \nwait 3\nscreen\n";
+		const string GRAVES = "tapall Stations/station11/sprite1 \n";
+		// The whack helper's arrow over a burying grave: its knob slid along to the far end.
+		const string HELPER = "drag GraveWhackHelper\\(Clone\\)/button GraveWhackHelper\\(Clone\\)/t1\n";
+		const int LEVEL = 5;
+
+		[Fact]
+		public void WhackPatternFromTheMapToTheSummary()
+		{
+			GameRun run = new GameRun(Save(1));
+			string output = Play(run, TO_MAP + "tap town1/icon \nwait 2\n" + LEVEL_6 + "screen\n" + PAUSE
+				+ Repeat(GRAVES + "wait 1\n", 20) + "wait 14\n" + CONTINUE);
+			Assert.Contains("scene WhackPatternScene", output);
+			Assert.Contains("WhackPatternHud/slot1", output);
+			Assert.Contains("Zombie Manager 2/", output);
+			Paused(output);
+			Ended(run, output, 1);
+		}
+
+		[Fact]
+		public void StoneDefenseFromTheMapToTheSummary()
+		{
+			GameRun run = new GameRun(Save(2));
+			string output = Play(run, TO_MAP + "tap town2/icon \nwait 2\n" + LEVEL_6 + "screen\n" + PAUSE
+				+ Repeat("tap /zombie[0-9abc]+_0 0 -30\nwait 0.7\n", 45) + "wait 8\n" + CONTINUE);
+			Assert.Contains("scene StoneDefenseScene", output);
+			Assert.Contains("Parachute(Clone)/sprite", output);
+			Paused(output);
+			Ended(run, output, 2);
+		}
+
+		[Fact]
+		public void WhackFromTheMapToTheSummary()
+		{
+			GameRun run = new GameRun(Save(3));
+			string output = Play(run, TO_MAP + "tap town3/icon \nwait 2\n" + LEVEL_6 + "screen\n" + PAUSE
+				+ GRAVES + "wait 1\nscreen\n" + HELPER + "wait 0.2\nscreen\n"
+				+ Repeat(GRAVES + "wait 2\n", 14) + "wait 12\n" + CONTINUE);
+			File.WriteAllText("/tmp/grave/whack-test.txt", output);
+			Assert.Contains("scene WhackScene", output);
+			Assert.Contains("casket_move", output);
+			Paused(output);
+			Ended(run, output, 3);
+		}
+
+		[Fact]
+		public void RailDefenseFromItsLevelToTheSummary()
+		{
+			GameRun run = new GameRun();
+			string output = Play(run, TO_MENU + "playlevel 4\nwait 8\nscreen\n" + PAUSE
+				+ Repeat("tap /zombie[0-9abc]+_0 \nwait 1\n", 28) + "wait 8\n" + CONTINUE);
+			Assert.Contains("scene RailDefenseScene", output);
+			Assert.Contains("rail/cartSprite", output);
+			Paused(output);
+			Ended(run, output, 4);
+		}
+
+		[Fact]
+		public void PuzzleFromItsLevelToTheSummary()
+		{
+			GameRun run = new GameRun();
+			string output = Play(run, TO_MENU + "playlevel 5\nwait 8\nscreen\n" + PAUSE + "solve\nwait 6\n" + CONTINUE);
+			Assert.Contains("scene PuzzleScene", output);
+			Assert.Contains("PuzzleManager/puzzleHead_6/icon", output);
+			Paused(output);
+			int saved = Ended(run, output, 5);
+			// A solved puzzle pays for the time left on top of the base.
+			Assert.True(saved > 100 + 10, "puzzle score " + saved);
+		}
+
+		[Fact]
+		public void LosingEndsWithTheConsolationCashOnly()
+		{
+			// Stone defense with no shots: six landings empty the five-point life meter long before
+			// the 30 s clock, and the score is dropped.
+			GameRun stone = new GameRun();
+			string output = Play(stone, TO_MENU + "playlevel 2\nwait 8\nwait 20\n" + CONTINUE);
+			Assert.Contains("text \"Consolation cash\"", Between(output, "> screen", "> tap /button_continue", true));
+			Assert.Equal(10, Ended(stone, output, 2));
+
+			// An unsolved puzzle when the clock runs out scores nothing either.
+			GameRun puzzle = new GameRun();
+			output = Play(puzzle, TO_MENU + "playlevel 5\nwait 8\nwait 44\n" + CONTINUE);
+			Assert.Contains("sprite stamp_no_bonus", Between(output, "> screen", "> tap /button_continue", true));
+			Assert.Equal(10, Ended(puzzle, output, 5));
+		}
+
+		[Fact]
+		public void RetryAndLeavingFromThePauseMenuKeepNoScore()
+		{
+			// Retry on the summary plays the level again; nothing is saved.
+			GameRun run = new GameRun();
+			string output = Play(run, TO_MENU + "playlevel 4\nwait 8\nwait 34\nscreen\ntap /button_retry \nwait 8\nscreen\n");
+			Assert.Contains("GraveSummary/button_retry", Between(output, "> screen", "> tap /button_retry", true));
+			string again = After(output, "> tap /button_retry");
+			Assert.Contains("scene RailDefenseScene", again);
+			Assert.Contains("rail/cartSprite", again);
+			Assert.Equal(0, Score(run, 4));
+
+			// The pause menu's Map asks first, then leaves for the map without the score.
+			run = new GameRun();
+			output = Play(run, TO_MENU + "playlevel 1\nwait 8\n" + Repeat(GRAVES + "wait 1\n", 5)
+				+ "tap /button_pause \nwait 1\ntap /button_map \nwait 1\nscreen\ntap /button_ok \nwait 4\nscreen\n");
+			Assert.Contains("ConfirmationWindow/button_ok", Between(output, "> tap /button_map", "> tap /button_ok"));
+			Assert.Contains("scene MapScene", After(output, "> tap /button_ok"));
+			Assert.Equal(0, Score(run, 1));
+		}
+
+		static int Score(GameRun run, int town)
+		{
+			object profile = GameRun.Call(run.Call("PlayerDataManager", "GetInstance"), "GetActiveProfile");
+			return (int)GameRun.Call(profile, "GetScore", town, LEVEL);
+		}
+
+		/// <summary>
+		/// The summary showed, Continue left the game, and the shown total is the level's best score.
+		/// </summary>
+		static int Ended(GameRun run, string output, int town)
+		{
+			string summary = Between(output, "> screen", "> tap /button_continue", true);
+			Match total = Regex.Match(summary, "GraveSummary/text_totalvalue \\[[^]]*\\] text \"\\$([0-9,]+)\"");
+			Assert.True(total.Success, "no summary:\n" + summary);
+			Assert.DoesNotContain("scene " + GameScene(town), After(output, "> tap /button_continue"));
+			Assert.Matches("scene (MapScene|CutScene)", After(output, "> tap /button_continue"));
+			int saved = Score(run, town);
+			Assert.Equal(int.Parse(total.Groups[1].Value.Replace(",", "")), saved);
+			Assert.True(saved > 0);
+			return saved;
+		}
+
+		static void Paused(string output)
+		{
+			Assert.Contains("PauseWindow/button_resume", Between(output, "> tap /button_pause", "> tap /button_resume"));
+		}
+
+		static string GameScene(int town)
+		{
+			string[] scenes = { "WhackPatternScene", "StoneDefenseScene", "WhackScene", "RailDefenseScene", "PuzzleScene" };
+			return scenes[town - 1];
+		}
+
+		/// <summary>
+		/// A returning player (the Android profile) who has passed every level before the sixth of
+		/// the given town.
+		/// </summary>
+		static string Save(int town)
+		{
+			string folder = Directory.CreateTempSubdirectory("game-save").FullName;
+			File.WriteAllText(Path.Combine(folder, "GM2AppData.xml"), "<data><entry key=\"Active_User\" value=\"AndroidLoca\"/>"
+				+ "<entry key=\"All_Players\" value=\":AndroidLoca\"/></data>");
+			string entries = "<entry key=\"GameMode\" value=\"1\"/>";
+			for (int t = 1; t <= town; t++)
+				for (int level = 0; level < (t < town ? 6 : LEVEL); level++)
+					entries += "<entry key=\"Score_" + t + "_" + level + "\" value=\"2000\"/>";
+			File.WriteAllText(Path.Combine(folder, "AndroidLoca.xml"), "<data>" + entries + "</data>");
+			return folder;
+		}
+
+		static string Repeat(string text, int count)
+		{
+			string result = "";
+			for (int i = 0; i < count; i++) result += text;
+			return result;
+		}
+
+		static string Between(string text, string from, string to, bool last = false)
+		{
+			int end = last ? text.LastIndexOf(to, StringComparison.Ordinal) : text.IndexOf(to, StringComparison.Ordinal);
+			int start = last ? text.LastIndexOf(from, end, StringComparison.Ordinal) : text.IndexOf(from, StringComparison.Ordinal);
+			Assert.True(start >= 0 && end > start, "no \"" + from + "\" before \"" + to + "\"");
+			return text.Substring(start, end - start);
+		}
+
+		static string After(string text, string from)
+		{
+			return text.Substring(text.LastIndexOf(from, StringComparison.Ordinal));
+		}
+
+		/// <summary>Runs the player on a script whose extra lines look at the screen before acting.</summary>
+		static string Play(GameRun run, string script)
+		{
+			TextWriter old = Console.Out;
+			StringWriter output = new StringWriter();
+			Console.SetOut(output);
+			try
+			{
+				run.Type("Player.Program").GetMethod("Run").Invoke(null,
+					new object[] { new string[] { "--save", run.SaveFolder }, new Script(run, script) });
+			}
+			finally
+			{
+				Console.SetOut(old);
+			}
+			return output.ToString();
+		}
+
+		/// <summary>
+		/// The script's lines, plus lines that read what the screen shows, as a player does:
+		/// "tap REGEX [DX DY]" clicks the middle of the first shown thing matching REGEX (moved by
+		/// DX, DY pixels), "tapall REGEX" clicks each one, "solve" swaps the puzzle heads into
+		/// place, and "playlevel TOWN" starts the town's sixth level as the map does.
+		/// </summary>
+		sealed class Script : TextReader
+		{
+			static readonly Regex SHOWN = new Regex("^(.*) \\[(-?\\d+),(-?\\d+) (\\d+)x(\\d+)\\] (.*)$");
+
+			readonly GameRun _run;
+			readonly Queue<string> _lines;
+
+			public Script(GameRun run, string script)
+			{
+				_run = run;
+				_lines = new Queue<string>(script.Split('\n'));
+			}
+
+			public override string ReadLine()
+			{
+				if (_lines.Count == 0) return null;
+				string line = _lines.Dequeue();
+				string[] parts = line.Trim().Split(' ', 2);
+				if (parts[0] == "tap" || parts[0] == "tapall" || parts[0] == "drag" || parts[0] == "solve" || parts[0] == "playlevel")
+					Console.WriteLine("> " + line.Trim());
+				switch (parts[0])
+				{
+					case "tap":
+						return Tap(parts[1]);
+					case "tapall":
+						List<string> clicks = new List<string>();
+						foreach (Shown s in Find(parts[1])) clicks.Add(s.Click(0, 0));
+						foreach (string other in _lines) clicks.Add(other);
+						_lines.Clear();
+						foreach (string l in clicks) _lines.Enqueue(l);
+						return "# " + line;
+					case "drag":
+						Drag(parts[1].Split(' '));
+						return "# " + line;
+					case "solve":
+						Solve();
+						return "# " + line;
+					case "playlevel":
+						object levels = _run.Call("LevelManager", "GetInstance");
+						GameRun.Call(levels, "SetTown", int.Parse(parts[1]));
+						int[] list = (int[])GameRun.Get(GameRun.Get(levels, "_townData"), "_levelList");
+						GameRun.Call(levels, "SetLevel", list[LEVEL]);
+						GameRun.Call(levels, "PlayLevel", true);
+						return "# " + line;
+				}
+				return line;
+			}
+
+			string Tap(string what)
+			{
+				string[] words = what.Split(' ');
+				List<Shown> found = Find(words[0] + " ");
+				if (found.Count == 0) return "# nothing to tap: " + what;
+				return found[0].Click(words.Length > 2 ? int.Parse(words[1]) : 0, words.Length > 2 ? int.Parse(words[2]) : 0);
+			}
+
+			/// <summary>Presses the first thing, slides in steps onto the second and lets go.</summary>
+			void Drag(string[] what)
+			{
+				List<Shown> from = Find(what[0] + " ");
+				List<Shown> to = Find(what[1] + " ");
+				if (from.Count == 0 || to.Count == 0) return;
+				List<string> steps = new List<string>();
+				int[] a = from[0].Middle(), b = to[0].Middle();
+				steps.Add("down " + a[0] + " " + a[1]);
+				for (int i = 1; i <= 6; i++)
+					steps.Add("move " + (a[0] + (b[0] - a[0]) * i / 5) + " " + (a[1] + (b[1] - a[1]) * i / 5));
+				steps.Add("up " + (a[0] + (b[0] - a[0]) * 6 / 5) + " " + (a[1] + (b[1] - a[1]) * 6 / 5));
+				foreach (string other in _lines) steps.Add(other);
+				_lines.Clear();
+				foreach (string l in steps) _lines.Enqueue(l);
+			}
+
+			List<Shown> Find(string pattern)
+			{
+				StringWriter screen = new StringWriter();
+				_run.Type("Player.Program").GetMethod("Screen").Invoke(null, new object[] { screen });
+				List<Shown> found = new List<Shown>();
+				Regex regex = new Regex(pattern);
+				foreach (string l in screen.ToString().Split('\n'))
+				{
+					Match m = SHOWN.Match(l.TrimEnd('\r'));
+					if (m.Success && regex.IsMatch(l)) found.Add(new Shown(m));
+				}
+				return found;
+			}
+
+			/// <summary>
+			/// Each head must show the face of the zombie lying under it; a wrong face is brought in
+			/// from a later head by swaps with neighbours, first along its row, then up.
+			/// </summary>
+			void Solve()
+			{
+				List<Shown> heads = Find("puzzleHead_\\d+/icon ");
+				List<Shown> zombies = Find("puzzleHead_\\d+/zombie[0-9abc]+/");
+				List<string> face = new List<string>();
+				List<string> wanted = new List<string>();
+				for (int i = 0; i < heads.Count; i++)
+				{
+					face.Add(Regex.Match(heads[i].What, "sprite (\\w+?)_").Groups[1].Value);
+					string id = Regex.Match(zombies[i].Path, "/zombie(\\w+)/").Groups[1].Value;
+					wanted.Add(id == "10" ? id : "0" + id);
+				}
+				List<string> clicks = new List<string>();
+				for (int i = 0; i < face.Count; i++)
+				{
+					if (face[i] == wanted[i]) continue;
+					int j = i + 1;
+					while (face[j] != wanted[i] || face[j] == wanted[j]) j++;
+					while (j % 3 != i % 3) j = Swap(face, heads, clicks, j, j + (j % 3 > i % 3 ? -1 : 1));
+					while (j != i) j = Swap(face, heads, clicks, j, j - 3);
+				}
+				foreach (string other in _lines) clicks.Add(other);
+				_lines.Clear();
+				foreach (string l in clicks) _lines.Enqueue(l);
+			}
+
+			static int Swap(List<string> face, List<Shown> heads, List<string> clicks, int a, int b)
+			{
+				string kept = face[a];
+				face[a] = face[b];
+				face[b] = kept;
+				clicks.Add(heads[a].Click(0, 0));
+				clicks.Add("wait 0.3");
+				clicks.Add(heads[b].Click(0, 0));
+				clicks.Add("wait 2");
+				return b;
+			}
+		}
+
+		sealed class Shown
+		{
+			public readonly string Path;
+			public readonly string What;
+			readonly int _x, _y, _width, _height;
+
+			public Shown(Match m)
+			{
+				Path = m.Groups[1].Value;
+				_x = int.Parse(m.Groups[2].Value);
+				_y = int.Parse(m.Groups[3].Value);
+				_width = int.Parse(m.Groups[4].Value);
+				_height = int.Parse(m.Groups[5].Value);
+				What = m.Groups[6].Value;
+			}
+
+			public int[] Middle()
+			{
+				return new int[] { _x + _width / 2, _y + _height / 2 };
+			}
+
+			public string Click(int dx, int dy)
+			{
+				return "click " + (Middle()[0] + dx) + " " + (Middle()[1] + dy);
+			}
+		}
+	}
+}
