@@ -60,9 +60,14 @@ namespace Game.Tests
 			string output = Play(run, TO_MAP + "tap town3/icon \nwait 2\n" + LEVEL_6 + "screen\n" + PAUSE
 				+ GRAVES + "wait 1\nscreen\n" + HELPER + "wait 0.2\nscreen\n"
 				+ Repeat(GRAVES + "wait 2\n", 14) + "wait 12\n" + CONTINUE);
-			File.WriteAllText("/tmp/grave/whack-test.txt", output);
 			Assert.Contains("scene WhackScene", output);
 			Assert.Contains("casket_move", output);
+			// The arrow shows over the first grave being buried; sliding it finishes the burial at once.
+			Assert.Contains("GraveWhackHelper(Clone)/button", Between(output, "> tapall", "> drag"));
+			string helped = Between(output, "> drag", "> tapall");
+			Assert.DoesNotContain("GraveWhackHelper(Clone)/button", helped);
+			Assert.Contains("text_scorevalue", helped);
+			Assert.Contains("text \"$30\"", helped);
 			Paused(output);
 			Ended(run, output, 3);
 		}
@@ -189,8 +194,9 @@ namespace Game.Tests
 
 		static string Between(string text, string from, string to, bool last = false)
 		{
-			int end = last ? text.LastIndexOf(to, StringComparison.Ordinal) : text.IndexOf(to, StringComparison.Ordinal);
-			int start = last ? text.LastIndexOf(from, end, StringComparison.Ordinal) : text.IndexOf(from, StringComparison.Ordinal);
+			int start = last ? -1 : text.IndexOf(from, StringComparison.Ordinal);
+			int end = last ? text.LastIndexOf(to, StringComparison.Ordinal) : text.IndexOf(to, start + 1, StringComparison.Ordinal);
+			if (last) start = text.LastIndexOf(from, end, StringComparison.Ordinal);
 			Assert.True(start >= 0 && end > start, "no \"" + from + "\" before \"" + to + "\"");
 			return text.Substring(start, end - start);
 		}

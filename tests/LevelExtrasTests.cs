@@ -76,6 +76,136 @@ namespace Game.Tests
 			return run.Call(type, "GetInstance");
 		}
 
+		// ---------------------------------------------------------------- side quests
+
+		// Town 2's levels run 40 s with one customer who comes too late; the day then ends on the
+		// clock and the summary is up 15 s later. Continue goes to the map, saving a won day.
+		const string DAY_OVER = "wait 50\nscreen\n";
+		const string SUMMARY_CONTINUE = "click 512 211\nwait 1\n";
+
+		/// <summary>The quest's level played once without doing the quest: no reward, day lost.</summary>
+		static void AssertQuestFailed(int levelIndex, string script = SHOP_CONTINUE + "wait 5\n" + DAY_OVER)
+		{
+			GameRun run = AtLevel(2, levelIndex);
+			string summary = Screen(Play(run, script), "wait 50");
+			Assert.Contains("FunerariaSummary/text_totalvalue [562,310 16x32] text \"0\"", summary);
+			Assert.Contains("FunerariaSummary/result [726,314 48x48] sprite icon_failed", summary);
+			Assert.Equal(0, (int)GameRun.Get(Instance(run, "LevelManager"), "_totalScore"));
+		}
+
+		/// <summary>After Continue on a won day the level's score, reward included, is the profile's.</summary>
+		static void AssertSaved(GameRun run, int levelIndex, int score)
+		{
+			object profile = GameRun.Call(Instance(run, "PlayerDataManager"), "GetActiveProfile");
+			Assert.Equal(score, (int)GameRun.Call(profile, "GetScore", 2, levelIndex));
+			Assert.Equal(score, (int)GameRun.Get(profile, "_money"));
+		}
+
+		[Fact]
+		public void CleaningQuestPaysOnceBothStationsAreClean()
+		{
+			GameRun run = AtLevel(2, 0);
+			string output = Play(run, SHOP_CONTINUE + "wait 8\nscreen\nclick 250 168\nwait 6\nscreen\nclick 450 168\nwait 7\nscreen\n"
+				+ DAY_OVER + SUMMARY_CONTINUE);
+			Assert.Contains("SideQuestHud(Clone)/icon [16,590 48x48] sprite sq_clean", Screen(output, "wait 8"));
+			Assert.Contains("SideQuestHud(Clone)/text [85,598 48x32] text \"0/2\"", Screen(output, "wait 8"));
+			Assert.Contains("text \"1/2\"", Screen(output, "wait 6"));
+			string done = Screen(output, "wait 7");
+			Assert.Contains("text \"2/2\"", done);
+			Assert.Contains("MainHud/text_scorevalue [296,704 48x32] text \"$50\"", done);
+			// The reward and the no-mess bonus make the day.
+			Assert.Contains("FunerariaSummary/text_totalvalue [554,310 32x32] text \"75\"", Screen(output, "wait 50"));
+			AssertSaved(run, 0, 75);
+
+			AssertQuestFailed(0);
+		}
+
+		[Fact]
+		public void RepairQuestPaysWhenTheBrokenStationIsMended()
+		{
+			GameRun run = AtLevel(2, 1);
+			string output = Play(run, SHOP_CONTINUE + "wait 8\nscreen\nclick 450 168\nwait 8\nscreen\n" + DAY_OVER + SUMMARY_CONTINUE);
+			string broken = Screen(output, "wait 8");
+			Assert.Contains("Stations/station5/repairbar(Clone)/fill [450,230 0x8]", broken);
+			Assert.Contains("text \"0/1\"", broken);
+			string mended = Screen(output, "wait 8", 2);
+			Assert.DoesNotContain("repairbar", mended);
+			Assert.Contains("text \"1/1\"", mended);
+			Assert.Contains("text \"$60\"", mended);
+			AssertSaved(run, 1, 85);
+
+			AssertQuestFailed(1);
+		}
+
+		[Fact]
+		public void CollectQuestPaysForTheThreeKeepsakes()
+		{
+			GameRun run = AtLevel(2, 2);
+			string output = Play(run, SHOP_CONTINUE + "wait 8\nscreen\nclick 90 518\nwait 1\nclick 704 595\nwait 1\nscreen\n"
+				+ "click 934 77\nwait 1\nscreen\n" + DAY_OVER + SUMMARY_CONTINUE);
+			string start = Screen(output, "wait 8");
+			Assert.Contains("background/collect_town2(Clone)/urn [60,488 60x60] sprite urn", start);
+			Assert.Contains("background/collect_town2(Clone)/hat [674,575 60x40] sprite hat", start);
+			Assert.Contains("background/collect_town2(Clone)/photo [909,52 50x50] sprite photo", start);
+			string two = Screen(output, "wait 1", 2);
+			Assert.DoesNotContain("collect_town2(Clone)/hat", two);
+			Assert.Contains("text \"2/3\"", two);
+			string all = Screen(output, "wait 1", 3);
+			Assert.Contains("text \"3/3\"", all);
+			Assert.Contains("text \"$70\"", all);
+			Assert.Contains("NotificationAssistant(Clone)/text [165,330 464x32] text \"All found! Finder's fee paid.\"", all);
+			AssertSaved(run, 2, 95);
+
+			AssertQuestFailed(2);
+		}
+
+		[Fact]
+		public void MovingTargetQuestPaysForTwoCatches()
+		{
+			// The rat runs between the two work stations every 6 to 10 s; tapping its path every
+			// 0.2 s catches it as it passes.
+			string taps = "";
+			for (int i = 0; i < 120; i++) taps += "click 350 190\nframes 4\n";
+			GameRun run = AtLevel(2, 3);
+			string output = Play(run, SHOP_CONTINUE + "wait 6\n" + taps + "screen\n" + DAY_OVER + SUMMARY_CONTINUE);
+			string caught = Screen(output, "frames 4", 120);
+			Assert.Contains("SideQuestHud(Clone)/icon [16,590 48x48] sprite sq_moving", caught);
+			Assert.Contains("text \"2/2\"", caught);
+			Assert.Contains("text \"$80\"", caught);
+			AssertSaved(run, 3, 105);
+
+			AssertQuestFailed(3);
+		}
+
+		[Fact]
+		public void ProtectedMayorPaysAndAnAttackedOneLosesTheDay()
+		{
+			// The VIP window comes once Bonnie is in; the wrestler is then carried in and is
+			// put in the casket before it wakes, and Bonnie pulls the lever.
+			const string VIP_OK = "wait 8\nscreen\nclick 512 211\nwait 8\n";
+			GameRun run = AtLevel(2, 4);
+			string output = Play(run, SHOP_CONTINUE + VIP_OK + "down 650 170\nmove 400 250\nmove 150 330\nup 120 338\n"
+				+ "wait 0.5\nclick 450 500\nwait 11\nscreen\n" + SUMMARY_CONTINUE);
+			string intro = Screen(output, "wait 8");
+			Assert.Contains("NewZombieWindow/text_title [368,560 288x32] text \"A VIP is visiting!\"", intro);
+			Assert.Contains("NewZombieWindow/zombie_1 [349,339 96x128] sprite mayor", intro);
+			Assert.Contains("PROTECT_VIP/vip_town2(Clone)/vip/sidequest_ani/sidequest_ani_0 [211,384 80x120] sprite mayor_scared", intro);
+			string summary = Screen(output, "wait 11");
+			Assert.Contains("sidequest_ani_0 [211,384 80x120] sprite mayor_thankful", summary);
+			Assert.Contains("FunerariaSummary/text_prepared [579,483 96x32] text \"1 of 1\"", summary);
+			Assert.Contains("FunerariaSummary/text_totalvalue [546,310 48x32] text \"155\"", summary);
+			AssertSaved(run, 4, 155);
+
+			// Left alone, the wrestler wakes and goes for the mayor: two hits and the day is lost.
+			GameRun lost = AtLevel(2, 4);
+			string failed = Screen(Play(lost, SHOP_CONTINUE + VIP_OK + "wait 20\nscreen\n"), "wait 20");
+			Assert.Contains("sidequest_ani_0 [211,384 80x120] sprite mayor_faint", failed);
+			Assert.Contains("FunerariaSummary/text_title [376,552 272x32] text \"The VIP fainted!\"", failed);
+			Assert.Contains("FunerariaSummary/result [726,314 48x48] sprite icon_failed", failed);
+			Assert.Contains("FunerariaSummary/button_retry/text", failed);
+			Assert.Equal(0, (int)GameRun.Get(Instance(run, "LevelManager"), "_totalScore"));
+		}
+
 		// ---------------------------------------------------------------- power-ups
 
 		[Fact]

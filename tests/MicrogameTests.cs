@@ -20,7 +20,7 @@ namespace Game.Tests
 		// After the window closes: the zombie from station A or B into the casket, then the lever.
 		const string OFF_A = "down 250 216\nmove 180 280\nmove 120 338\nup 120 338\nwait 0.5\nclick 450 500\nwait 6\nscreen\n";
 		const string OFF_B = "down 450 216\nmove 300 280\nmove 120 338\nup 120 338\nwait 0.5\nclick 450 500\nwait 6\nscreen\n";
-		const string TIME_OUT = "wait 11\nscreen\nwait 3\nscreen\n";
+		const string TIME_OUT = "wait 9\nscreen\nwait 4\nscreen\n";
 
 		// Runs more player commands in the world the run already has, as the player's own loop would.
 		static string More(GameRun run, string script)
@@ -101,6 +101,7 @@ namespace Game.Tests
 			GameRun late = StartLevel(level);
 			More(late, to);
 			string timedOut = More(late, TIME_OUT);
+			File.WriteAllText("/tmp/micro-last.out", late.Output);
 			Assert.Contains(window + "/timer/omz", timedOut);
 			Assert.DoesNotContain("Perfect!", timedOut);
 			Assert.Equal(1, (int)GameRun.Get(Zombie(late, index), "_queueIndex"));
