@@ -17,8 +17,11 @@ namespace Game.Tests
 			+ "click 512 415\nwait 2\nclick 512 269\nclick 378 192\nwait 6\nclick 282 422\nwait 3\n";
 		// A later start on a saved profile: the intro runs out, Play, town 1.
 		const string SAVED_TO_TOWN_1 = "wait 12\nclick 512 415\nwait 3\nclick 282 422\nwait 3\n";
-		// Level 1, its story skipped, the new customer's card closed: the first tutorial page is up.
-		const string LEVEL_1 = "click 166 346\nwait 3\nclick 128 48\nwait 7\nclick 512 211\nwait 4\n";
+		// Level 1 with its story skipped: the new customer's card comes down; closed, the doors open
+		// and the first tutorial page is up.
+		const string LEVEL_1_CARD = "click 166 346\nwait 3\nclick 128 48\nwait 7\n";
+		const string CARD_OK = "click 512 211\nwait 4\n";
+		const string LEVEL_1 = LEVEL_1_CARD + CARD_OK;
 		// Level 2 on the map: the first tap selects it, the second opens its upgrade shop.
 		const string LEVEL_2_SHOP = "click 282 346\nwait 1\nclick 282 346\nwait 5\n";
 		// Shop left, the new customer's card closed, the doors open.
@@ -40,29 +43,32 @@ namespace Game.Tests
 		public void FirstLevelPlayedWithDragsEndsWithTheSummaryAndSavesTheScore()
 		{
 			GameRun run = new GameRun();
-			string output = run.Play(NEW_PROFILE_TO_TOWN_1 + LEVEL_1 + "screen\n" + TUTORIAL_PAGES + "screen\n"
+			string output = run.Play(NEW_PROFILE_TO_TOWN_1 + LEVEL_1_CARD + "screen\n" + CARD_OK + "screen\n" + TUTORIAL_PAGES + "screen\n"
 				+ FAR_TO_CASKET + "screen\n" + CLOSE_PAGE + FAR_TO_CASKET + "screen\n" + WHACK_AND_CASKET + "screen\n"
 				+ SUMMARY_CONTINUE + "screen\n");
-			string[] screens = Screens(output); System.IO.File.WriteAllText("/tmp/fun/dbg_" + new System.Diagnostics.StackTrace().GetFrame(0).GetMethod().Name + ".txt", output);
+			string[] screens = Screens(output);
 			Assert.DoesNotContain("Exception", output);
-			// The tutorial greets the player, then points at the first customer on its stretcher.
-			Shows(screens[0], "TutorialWindow/text_continue", "text \"Tap to continue\"");
-			Assert.Contains("This customer wants a", screens[1]);
-			Assert.Contains("TutorialArrow(Clone)", screens[1]);
+			Shows(screens[0], "NewZombieWindow/text_title", "text \"New customer: the Tourist\"");
+			// The doors open on the level's notice and the tutorial's greeting.
+			Shows(screens[1], "NotificationLevel(Clone)/text", "text \"Level 1\"");
+			Shows(screens[1], "TutorialWindow/text_continue", "text \"Tap to continue\"");
+			// Then it points at the first customer on its stretcher.
+			Assert.Contains("This customer wants a", screens[2]);
+			Assert.Contains("TutorialArrow(Clone)", screens[2]);
 			// Launched: the tip of four patience stars is on the score.
-			Assert.Contains("Well done!", screens[2]);
-			Shows(screens[2], "MainHud/text_scorevalue", "text \"$240\"");
+			Assert.Contains("Well done!", screens[3]);
+			Shows(screens[3], "MainHud/text_scorevalue", "text \"$240\"");
 			// The third customer wakes up and the tutorial asks for a whack.
-			Assert.Contains("sprite walk_side", screens[3]);
-			Assert.Contains("Oh no, this customer", screens[3]);
+			Assert.Contains("sprite walk_side", screens[4]);
+			Assert.Contains("Oh no, this customer", screens[4]);
 			// All three served: 60 a patience star for each (two stars left on the woken one), plus the
 			// clean bonus.
-			Shows(screens[4], "FunerariaSummary/text_prepared", "text \"3 of 3\"");
-			Shows(screens[4], "FunerariaSummary/text_totalvalue", "text \"625\"");
-			Shows(screens[4], "FunerariaSummary/result", "sprite icon_expert");
-			Shows(screens[4], "FunerariaSummary/button_continue/text", "text \"Continue\"");
-			Assert.Contains("scene MapScene", screens[5]);
-			Shows(screens[5], "FocusedTown1(Clone)/level_1", "sprite normal_silver");
+			Shows(screens[5], "FunerariaSummary/text_prepared", "text \"3 of 3\"");
+			Shows(screens[5], "FunerariaSummary/text_totalvalue", "text \"625\"");
+			Shows(screens[5], "FunerariaSummary/result", "sprite icon_expert");
+			Shows(screens[5], "FunerariaSummary/button_continue/text", "text \"Continue\"");
+			Assert.Contains("scene MapScene", screens[6]);
+			Shows(screens[6], "FocusedTown1(Clone)/level_1", "sprite normal_silver");
 
 			object profile = Profile(run);
 			Assert.Equal(625, (int)GameRun.Call(profile, "GetScore", 1, 0));
@@ -80,7 +86,7 @@ namespace Game.Tests
 			string output = run.Play(SAVED_TO_TOWN_1 + LEVEL_2_SHOP + "screen\n"
 				+ "click 650 498\nwait 2\nscreen\nclick 378 211\nwait 2\nscreen\n"
 				+ "click 120 188\nwait 2\nscreen\nclick 378 211\nwait 2\nscreen\n" + "click 896 58\nwait 3\n");
-			string[] screens = Screens(output); System.IO.File.WriteAllText("/tmp/fun/dbg_" + new System.Diagnostics.StackTrace().GetFrame(0).GetMethod().Name + ".txt", output);
+			string[] screens = Screens(output);
 			Shows(screens[0], "UpgradeHud/text_cash", "text \"$625\"");
 			// Unbought stations carry their price: the second casket and the freezer.
 			Shows(screens[0], "UpgradeIndicator/text", "text \"$400\"");
@@ -107,7 +113,7 @@ namespace Game.Tests
 		{
 			GameRun run = new GameRun(SaveAfterLevelOne());
 			string output = run.Play(SAVED_TO_TOWN_1 + LEVEL_2_SHOP + SHOP_TO_PLAY + "wait 60\nscreen\nwait 40\nscreen\nclick 646 211\nwait 6\nscreen\n");
-			string[] screens = Screens(output); System.IO.File.WriteAllText("/tmp/fun/dbg_" + new System.Diagnostics.StackTrace().GetFrame(0).GetMethod().Name + ".txt", output);
+			string[] screens = Screens(output);
 			// The clock has run out: the shop is closed, the last customers are still inside.
 			Assert.Contains("MainHud/closed", screens[0]);
 			Assert.Contains("ZombieManager/Tourist", screens[0]);
@@ -155,7 +161,7 @@ namespace Game.Tests
 			string output = run.Play(NEW_PROFILE_TO_TOWN_1 + LEVEL_1 + TUTORIAL_PAGES + PAUSE + "screen\n"
 				+ "key Escape\nwait 1\nscreen\n" + "key Escape\nwait 1\nclick 512 430\nwait 1\nscreen\n"
 				+ "click 378 223\nwait 1\nclick 512 361\nwait 1\nscreen\n" + CONFIRM_OK + "screen\n");
-			string[] screens = Screens(output); System.IO.File.WriteAllText("/tmp/fun/dbg_" + new System.Diagnostics.StackTrace().GetFrame(0).GetMethod().Name + ".txt", output);
+			string[] screens = Screens(output);
 			Shows(screens[0], "PauseWindow/button_resume/text", "text \"Resume\"");
 			Assert.DoesNotContain("PauseWindow", screens[1]);
 			Assert.Contains("MainHud/button_pause", screens[1]);
@@ -208,7 +214,6 @@ namespace Game.Tests
 		/// <summary>The listings printed by each `screen` command, in order.</summary>
 		static string[] Screens(string output)
 		{
-			System.IO.File.WriteAllText("/tmp/fun/dbg_last.txt", output);
 			string[] parts = output.Split("> screen\n");
 			string[] screens = new string[parts.Length - 1];
 			for (int i = 1; i < parts.Length; i++)

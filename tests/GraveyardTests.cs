@@ -123,13 +123,15 @@ namespace Game.Tests
 			Assert.Contains("GraveSummary/button_retry", Between(output, "> screen", "> tap /button_retry", true));
 			string again = After(output, "> tap /button_retry");
 			Assert.Contains("scene RailDefenseScene", again);
-			Assert.Contains("rail/cartSprite", again);
+			Assert.DoesNotContain("GraveSummary/", again);
+			Assert.Matches("WhackHud/text_scorevalue \\[[^]]*\\] text \"\\$0\"", again);
 			Assert.Equal(0, Score(run, 4));
 
 			// The pause menu's Map asks first, then leaves for the map without the score.
 			run = new GameRun();
-			output = Play(run, TO_MENU + "playlevel 1\nwait 8\n" + Repeat(GRAVES + "wait 1\n", 5)
+			output = Play(run, TO_MENU + "playlevel 1\nwait 8\n" + Repeat(GRAVES + "wait 1\n", 5) + "screen\n"
 				+ "tap /button_pause \nwait 1\ntap /button_map \nwait 1\nscreen\ntap /button_ok \nwait 4\nscreen\n");
+			Assert.DoesNotMatch("WhackHud/text_scorevalue \\[[^]]*\\] text \"\\$0\"", Between(output, "> screen", "> tap /button_pause"));
 			Assert.Contains("ConfirmationWindow/button_ok", Between(output, "> tap /button_map", "> tap /button_ok"));
 			Assert.Contains("scene MapScene", After(output, "> tap /button_ok"));
 			Assert.Equal(0, Score(run, 1));

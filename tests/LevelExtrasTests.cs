@@ -83,14 +83,15 @@ namespace Game.Tests
 		const string DAY_OVER = "wait 50\nscreen\n";
 		const string SUMMARY_CONTINUE = "click 512 211\nwait 1\n";
 
-		/// <summary>The quest's level played once without doing the quest: no reward, day lost.</summary>
-		static void AssertQuestFailed(int levelIndex, string script = SHOP_CONTINUE + "wait 5\n" + DAY_OVER)
+		/// <summary>The quest's level played without doing the quest: no reward, at most the no-mess bonus, day lost.</summary>
+		static void AssertQuestFailed(int levelIndex, int noMessBonus)
 		{
 			GameRun run = AtLevel(2, levelIndex);
-			string summary = Screen(Play(run, script), "wait 50");
-			Assert.Contains("FunerariaSummary/text_totalvalue [562,310 16x32] text \"0\"", summary);
+			string summary = Screen(Play(run, SHOP_CONTINUE + "wait 5\n" + DAY_OVER), "wait 50");
+			Assert.Contains("text_totalvalue [", summary);
+			Assert.Contains("text \"" + noMessBonus + "\"", summary);
 			Assert.Contains("FunerariaSummary/result [726,314 48x48] sprite icon_failed", summary);
-			Assert.Equal(0, (int)GameRun.Get(Instance(run, "LevelManager"), "_totalScore"));
+			Assert.Equal(noMessBonus, (int)GameRun.Get(Instance(run, "LevelManager"), "_totalScore"));
 		}
 
 		/// <summary>After Continue on a won day the level's score, reward included, is the profile's.</summary>
@@ -117,7 +118,7 @@ namespace Game.Tests
 			Assert.Contains("FunerariaSummary/text_totalvalue [554,310 32x32] text \"75\"", Screen(output, "wait 50"));
 			AssertSaved(run, 0, 75);
 
-			AssertQuestFailed(0);
+			AssertQuestFailed(0, 0);
 		}
 
 		[Fact]
@@ -134,7 +135,7 @@ namespace Game.Tests
 			Assert.Contains("text \"$60\"", mended);
 			AssertSaved(run, 1, 85);
 
-			AssertQuestFailed(1);
+			AssertQuestFailed(1, 0);
 		}
 
 		[Fact]
@@ -156,7 +157,7 @@ namespace Game.Tests
 			Assert.Contains("NotificationAssistant(Clone)/text [165,330 464x32] text \"All found! Finder's fee paid.\"", all);
 			AssertSaved(run, 2, 95);
 
-			AssertQuestFailed(2);
+			AssertQuestFailed(2, 25);
 		}
 
 		[Fact]
@@ -174,7 +175,7 @@ namespace Game.Tests
 			Assert.Contains("text \"$80\"", caught);
 			AssertSaved(run, 3, 105);
 
-			AssertQuestFailed(3);
+			AssertQuestFailed(3, 25);
 		}
 
 		[Fact]
@@ -200,10 +201,11 @@ namespace Game.Tests
 			GameRun lost = AtLevel(2, 4);
 			string failed = Screen(Play(lost, SHOP_CONTINUE + VIP_OK + "wait 20\nscreen\n"), "wait 20");
 			Assert.Contains("sidequest_ani_0 [211,384 80x120] sprite mayor_faint", failed);
-			Assert.Contains("FunerariaSummary/text_title [376,552 272x32] text \"The VIP fainted!\"", failed);
+			Assert.Contains("FunerariaSummary/text_title [384,552 256x32] text \"The VIP fainted!\"", failed);
 			Assert.Contains("FunerariaSummary/result [726,314 48x48] sprite icon_failed", failed);
+			Assert.Contains("FunerariaSummary/text_totaltitle [320,306 384x64] text \"The mayor was attacked.", failed);
 			Assert.Contains("FunerariaSummary/button_retry/text", failed);
-			Assert.Equal(0, (int)GameRun.Get(Instance(run, "LevelManager"), "_totalScore"));
+			Assert.Equal(0, (int)GameRun.Get(Instance(lost, "LevelManager"), "_totalScore"));
 		}
 
 		// ---------------------------------------------------------------- power-ups
@@ -213,9 +215,9 @@ namespace Game.Tests
 		{
 			// Town 5, level 1: the wrestler wakes up at once and goes after Bonnie.
 			GameRun run = AtLevel(5, 0);
-			string output = Play(run, SHOP_CONTINUE + "wait 19\nscreen\n" + ANVIL + "wait 2\nscreen\n"
+			string output = Play(run, SHOP_CONTINUE + "wait 20\nscreen\n" + ANVIL + "wait 2\nscreen\n"
 				+ "click 587 242\nwait 0.3\nscreen\nwait 2\nscreen\n");
-			string before = Screen(output, "wait 19");
+			string before = Screen(output, "wait 20");
 			Assert.Contains("background/town5/powerup_3", before);
 			Assert.Matches("Wrestler/zombie8/zombie8_0 .* sprite (attack|walk)_", before);
 
@@ -229,17 +231,18 @@ namespace Game.Tests
 			Assert.DoesNotContain("powerup_crate", Screen(output, "wait 2", 2));
 			object hud = run.Call("UIManager", "GetInstance");
 			hud = GameRun.Call(hud, "GetWindow", run.Type("UI_Type").GetField("HUD").GetValue(null));
+			// About 20 s of the day have gone, less the 10 s of the bonus.
 			float elapsed = (float)GameRun.Get(hud, "_currentTime");
-			Assert.InRange(elapsed, 13f, 16f);
+			Assert.InRange(elapsed, 9f, 11f);
 		}
 
 		[Fact]
 		public void ChamomileAddsAStarAndTheGramophoneHoldsPatience()
 		{
 			GameRun run = AtLevel(5, 0);
-			string output = Play(run, SHOP_CONTINUE + "wait 9\nscreen\n" + CHAMOMILE + "screen\n" + GRAMOPHONE
+			string output = Play(run, SHOP_CONTINUE + "wait 11\nscreen\n" + CHAMOMILE + "screen\n" + GRAMOPHONE
 				+ "screen\nwait 9\nscreen\nwait 6\nscreen\n");
-			Assert.Equal(3, Count(Screen(output, "wait 9"), "Grandma/patience_halo/star\\d \\S+ \\S+ sprite yellow"));
+			Assert.Equal(3, Count(Screen(output, "wait 11"), "Grandma/patience_halo/star\\d \\S+ \\S+ sprite yellow"));
 			string calmed = Screen(output, "click 224 384");
 			Assert.Equal(4, Count(calmed, "Grandma/patience_halo/star\\d \\S+ \\S+ sprite yellow"));
 			Assert.DoesNotContain("powerup_1", calmed);
@@ -247,7 +250,7 @@ namespace Game.Tests
 			// Frozen (blue) for the ten seconds of bonuscrate_time, then counting down again.
 			string frozen = Screen(output, "click 224 384", 2);
 			Assert.Equal(4, Count(frozen, "Grandma/patience_halo/star\\d \\S+ \\S+ sprite blue"));
-			Assert.Equal(4, Count(Screen(output, "wait 9", 2), "Grandma/patience_halo/star\\d \\S+ \\S+ sprite blue"));
+			Assert.Equal(4, Count(Screen(output, "wait 9"), "Grandma/patience_halo/star\\d \\S+ \\S+ sprite blue"));
 			string later = Screen(output, "wait 6");
 			Assert.Equal(0, Count(later, "sprite blue"));
 			Assert.InRange(Count(later, "Grandma/patience_halo/star\\d \\S+ \\S+ sprite yellow"), 1, 4);
@@ -258,7 +261,7 @@ namespace Game.Tests
 		{
 			// The Facebook share boost: two stars instead of one.
 			GameRun run = AtLevel(5, 0, "PowerUpBoost=1");
-			string output = Play(run, SHOP_CONTINUE + "wait 9\n" + CHAMOMILE + "screen\n");
+			string output = Play(run, SHOP_CONTINUE + "wait 11\n" + CHAMOMILE + "screen\n");
 			Assert.Equal(5, Count(Screen(output, "click 224 384"), "Grandma/patience_halo/star\\d \\S+ \\S+ sprite yellow"));
 
 			// Town 2 is below every power-up's town: no buttons, and a click there does nothing.

@@ -101,7 +101,6 @@ namespace Game.Tests
 			GameRun late = StartLevel(level);
 			More(late, to);
 			string timedOut = More(late, TIME_OUT);
-			File.WriteAllText("/tmp/micro-last.out", late.Output);
 			Assert.Contains(window + "/timer/omz", timedOut);
 			Assert.DoesNotContain("Perfect!", timedOut);
 			Assert.Equal(1, (int)GameRun.Get(Zombie(late, index), "_queueIndex"));
@@ -115,6 +114,48 @@ namespace Game.Tests
 		public void ChemicalPipes()
 		{
 			Play(13, true, "ChemicalZ", "click 388 462\nwait 0.3\nclick 636 462\n");
+		}
+
+		[Fact]
+		public void FixBones()
+		{
+			Play(13, false, "FixBones", "click 512 315\nwait 0.2\nclick 512 315\nwait 0.2\nclick 374 315\nwait 0.2\nclick 650 315\n");
+		}
+
+		[Fact]
+		public void Feeding()
+		{
+			Play(14, true, "FeedingGame", "click 120 453\nwait 0.6\nclick 282 453\nwait 0.6\n");
+		}
+
+		[Fact]
+		public void CleansingTheCorpse()
+		{
+			Play(14, false, "CleansingGame", "click 282 361\nwait 0.2\nclick 512 361\nwait 0.2\nclick 570 223\n");
+		}
+
+		[Fact]
+		public void Toothbrush()
+		{
+			Play(15, true, "Toothbrush", "down 328 223\nmove 420 292\nmove 516 364\nmove 604 292\nmove 700 220\nup 700 220\n");
+		}
+
+		[Fact]
+		public void FlowerArrangement()
+		{
+			Play(16, true, "FlowerArrangement", "click 351 107\nwait 0.5\nclick 512 107\nwait 0.5\n");
+		}
+
+		[Fact]
+		public void Photo()
+		{
+			Play(15, false, "PhotoGame", "click 765 131\n");
+		}
+
+		[Fact]
+		public void Makeup()
+		{
+			Play(16, false, "MakeupGame", "click 788 338\nwait 0.5\n");
 		}
 	}
 }
