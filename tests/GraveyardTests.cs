@@ -131,7 +131,7 @@ namespace Game.Tests
 			run = new GameRun();
 			output = Play(run, TO_MENU + "playlevel 1\nwait 8\n" + Repeat(GRAVES + "wait 1\n", 5) + "screen\n"
 				+ "tap /button_pause \nwait 1\ntap /button_map \nwait 1\nscreen\ntap /button_ok \nwait 4\nscreen\n");
-			Assert.DoesNotMatch("WhackHud/text_scorevalue \\[[^]]*\\] text \"\\$0\"", Between(output, "> screen", "> tap /button_pause"));
+			Assert.Matches("WhackHud/text_scorevalue \\[[^]]*\\] text \"\\$[1-9]", Between(output, "> screen", "> tap /button_pause"));
 			Assert.Contains("ConfirmationWindow/button_ok", Between(output, "> tap /button_map", "> tap /button_ok"));
 			Assert.Contains("scene MapScene", After(output, "> tap /button_ok"));
 			Assert.Equal(0, Score(run, 1));

@@ -93,7 +93,7 @@ namespace Game.Tests
 			Assert.Contains(window + "/timer/ultra_loca", won);
 			string after = More(run, "wait 3\nscreen\n");
 			Assert.DoesNotContain(window + "/", after);
-			Assert.Contains("queue_icon [", after);
+			Assert.Contains((stationA ? "queue_icon [230,160 40x40]" : "queue_icon [430,160 40x40]") + " sprite 2", after);
 			Assert.Equal(1, (int)GameRun.Get(Zombie(run, index), "_queueIndex"));
 			Assert.Equal(20, (int)GameRun.Get(Zombie(run, index), "_totalBill"));
 			int paid = Score(More(run, off));
@@ -156,6 +156,27 @@ namespace Game.Tests
 		public void Makeup()
 		{
 			Play(16, false, "MakeupGame", "click 788 338\nwait 0.5\n");
+		}
+
+		// A wrong pick ends the round at once where the game says so: the makeup item that does not
+		// fit the outline (the level's data fails on error) and the shutter pressed on another pose.
+		[Fact]
+		public void WrongPickLosesAtOnce()
+		{
+			GameRun makeup = StartLevel(16);
+			More(makeup, TO_B);
+			string lost = More(makeup, "click 788 476\nwait 2\nscreen\n");
+			Assert.Contains("MakeupGame/timer/omz", lost);
+			More(makeup, "wait 2.5\n");
+			Assert.Equal(10, (int)GameRun.Get(Zombie(makeup, 1), "_totalBill"));
+
+			GameRun photo = StartLevel(15);
+			More(photo, TO_B);
+			string shot = More(photo, "wait 2.5\nclick 765 131\nwait 0.3\nscreen\n");
+			Assert.Contains("PhotoGame/booth/zombie_poseset_1", shot);
+			Assert.Contains("PhotoGame/timer/omz", shot);
+			More(photo, "wait 2.5\n");
+			Assert.Equal(10, (int)GameRun.Get(Zombie(photo, 1), "_totalBill"));
 		}
 	}
 }

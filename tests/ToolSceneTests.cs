@@ -189,6 +189,104 @@ namespace Game.Tests
 			Assert.DoesNotContain("Error", output);
 		}
 
+		// The window browser: its buttons open each window in debug mode (a click closes the pause
+		// menu), Next steps through the content, Skip closes the cutscene texts, Back leaves.
+		[Fact]
+		public void TestUIOpensWindowsAndStepsThroughThem()
+		{
+			string output = new GameRun().Play("wait 1\nclick 90 618\nwait 1\nscreen\nclick 512 384\nwait 1\n" +
+				"click 934 253\nwait 1\nclick 934 326\nwait 1\nscreen\nclick 334 250\nwait 1\n" +
+				"click 90 180\nwait 1\nscreen\nclick 90 691\nwait 4\nscreen", "--scene", "TestUI");
+			string[] screens = output.Split("> screen");
+			Assert.Contains("text \"Current UI: PAUSE_MENU\"", screens[1]);
+			Assert.Contains("PauseWindow/bg", screens[1]);
+			Assert.Contains("currentDetails [280,7 464x32] text \"Intro, node 2 :  INTRO_SCENE1\"", screens[2]);
+			Assert.Contains("CutsceneTestWindow/text [408,426 208x32] text \"INTRO_SCENE1 \"", screens[2]);
+			Assert.DoesNotContain("PauseWindow/bg", screens[2]);
+			Assert.Contains("text \"Current UI: FUNERARIA_SUMMARY\"", screens[3]);
+			Assert.DoesNotContain("CutsceneTestWindow/", screens[3]);
+			Assert.Contains("scene MainMenuScene", screens[4]);
+			Assert.DoesNotContain("Error", output);
+		}
+
+		// One microgame on its own: the chemical pipes show on the town 1 background, and the window
+		// closes by itself when its time is up, with no customer to report to.
+		[Fact]
+		public void MicroGamesTestRunsOneMicrogame()
+		{
+			string output = new GameRun().Play("wait 2\nscreen\nwait 40\nscreen", "--scene", "MicroGamesTest");
+			string[] screens = output.Split("> screen");
+			Assert.Contains("ChemicalZ/timer/instructions_text", screens[1]);
+			Assert.Contains("ChemicalZ/grids/grid_2x2/pipe_top_left", screens[1]);
+			Assert.DoesNotContain("ChemicalZ/", screens[2]);
+			Assert.DoesNotContain("Error", output);
+		}
+
+		static object Find(GameRun run, string type) { return run.Call("UnityEngine.Object", "FindObjectOfType", run.Type(type)); }
+
+		static object Transform(GameRun run, string path) { return GameRun.Get(run.Call("UnityEngine.GameObject", "Find", path), "transform"); }
+
+		static object Vector(GameRun run, float x, float y, float z) { return Activator.CreateInstance(run.Type("UnityEngine.Vector3"), x, y, z); }
+
+		const string DIRT_LAYOUT = "<CleaningGame><Corpse>" +
+			"<Filth type=\"BUG\" x=\"-0.5\" y=\"0.1\" z=\"0\" rx=\"0\" ry=\"0\" rz=\"0\"/>" +
+			"<Filth type=\"GOO\" x=\"0.125\" y=\"-0.2\" z=\"0\" rx=\"0\" ry=\"0\" rz=\"90\"/></Corpse></CleaningGame>";
+
+		// The dirt layout editor shows the zombie and its dirt, loads a layout onto them, and saves
+		// where the designer has moved them to the file the cleansing game reads.
+		[Fact]
+		public void CleansingEditorLoadsAndSavesTheDirtLayout()
+		{
+			using (Project project = new Project(DATA + "MicrogameData/cleaning_dirtpos_cz1.xml", DIRT_LAYOUT))
+			{
+				GameRun run = new GameRun();
+				string output = run.Play("wait 1\nscreen", "--scene", "CleansingItemEditorManager");
+				Assert.Contains("CleansingItemEditorManager/zombie [232,254 560x260] sprite cz1", output);
+				Assert.Contains("CleansingItemEditorManager/cobweb [477,349 70x70] sprite cobweb", output);
+
+				run.SetStatic("UnityEngine.Host", "ResourcesRoot", project.Resources);
+				object editor = Find(run, "CleansingItemEditorManager");
+				GameRun.Call(editor, "LoadPositions");
+				object bug = Transform(run, "CleansingItemEditorManager/bug");
+				Assert.Equal(-0.5f, (float)GameRun.Get(GameRun.Get(bug, "localPosition"), "x"));
+				GameRun.Set(bug, "localPosition", Vector(run, 0.3f, 0.25f, 0f));
+				GameRun.Call(editor, "SavePositions");
+
+				string saved = project.Read(DATA + "MicrogameData/cleaning_dirtpos_cz1.xml"); File.WriteAllText("/tmp/tools-saved.txt", saved);
+				Assert.Contains("<Filth type=\"BUG\" x=\"0.3\" y=\"0.25\" z=\"0\"", saved);
+				Assert.Contains("<Filth type=\"GOO\" x=\"0.125\" y=\"-0.2\" z=\"0\" rx=\"0\" ry=\"0\" rz=\"90\" />", saved);
+				Assert.Equal(8, saved.Split("<Filth ").Length - 1);
+			}
+		}
+
+		// The flower slot editor: Reload lays out the slots of flower set 1, Add makes a new rose
+		// slot, and Save writes the slots where they stand to the set's file.
+		[Fact]
+		public void FlowerEditorReloadsAddsAndSavesSlots()
+		{
+			string loaded = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, DATA, "MicrogameData/flower_1_iphone.xml"));
+			int slots = loaded.Split("<Positions>")[1].Split("<Flower ").Length - 1;
+			using (Project project = new Project())
+			{
+				Directory.CreateDirectory(Path.Combine(project.Folder, DATA, "MicrogameData"));
+				GameRun run = new GameRun();
+				run.Play("frames 1", "--scene", "FlowerItemEditorManager");
+				object editor = Find(run, "FlowerItemEditorManager");
+				GameRun.Call(editor, "Reload");
+				GameRun.Call(editor, "Add");
+				System.Collections.IList items = (System.Collections.IList)GameRun.Get(editor, "_flowerItems");
+				GameRun.Set(GameRun.Get(items[items.Count - 1], "transform"), "localPosition", Vector(run, 0.4f, -0.3f, -0.1f));
+				StringWriter screen = new StringWriter();
+				run.Type("Player.Program").GetMethod("Screen").Invoke(null, new object[] { screen });
+				Assert.Equal(slots + 1, screen.ToString().Split("sprite pieces-").Length - 1);
+
+				GameRun.Call(editor, "SavePositions");
+				string saved = project.Read(DATA + "MicrogameData/flower_1.xml");
+				Assert.Equal(slots + 1, saved.Split("<Positions>")[1].Split("<Flower ").Length - 1);
+				Assert.Contains("<Flower type=\"ROSE\" x=\"0.4\" y=\"-0.3\" z=\"-0.1\" />", saved);
+			}
+		}
+
 		static object New(GameRun run, string type) { return Activator.CreateInstance(run.Type(type)); }
 
 		// Each data table: its file, a small file of that table for the loader, a mark the saved file
