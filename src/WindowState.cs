@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// HIDDEN is zero and therefore the default.
+/// HIDDEN is zero and therefore the default; NOT_ACTIVE is another name for it.
 /// </summary>
 public enum WindowState
 {
@@ -9,5 +9,5 @@ public enum WindowState
 	ENTERING,
 	NORMAL,
 	LEAVING,
-	NOT_ACTIVE
+	NOT_ACTIVE = HIDDEN
 }

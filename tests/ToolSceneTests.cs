@@ -160,15 +160,16 @@ namespace Game.Tests
 			Assert.Equal((800, 200), Box(output, "zombie1b/zombie1b_0"));
 		}
 
-		// The stress test: the buttons add characters (the last one walks to a click) and the text
-		// counts them with the frame rate; the Boss animation plays.
+		// The stress test: the buttons add characters (the last one walks to a click) and stations,
+		// and the text counts them with the frame rate; the Boss animation plays.
 		[Fact]
 		public void StressTestAddsCharactersAndCountsThem()
 		{
-			string output = new GameRun().Play("wait 1.5\nscreen\nclick 120 720\nclick 120 720\nclick 600 300\nwait 1\nscreen", "--scene", "StressTestScene");
+			string output = new GameRun().Play("wait 1.5\nscreen\nclick 120 720\nclick 120 720\nclick 120 650\nclick 600 300\nwait 1\nscreen", "--scene", "StressTestScene");
 			Assert.Contains("DebugText [424,714 592x32] text \"characters: 0,  stations: 0,  fps: 30\"", output);
 			Assert.Contains("Boss/Boss_0 [384,384 128x192] sprite boss", output);
-			Assert.Contains("text \"characters: 2,  stations: 0,  fps: 30\"", output);
+			Assert.Contains("text \"characters: 2,  stations: 1,  fps: 30\"", output);
+			Assert.Contains("Stations/station5/sprite1", output);
 			Assert.Contains("bonnie_normal_1/bonnie_normal/bonnie_normal_0", output);
 		}
 
@@ -252,9 +253,10 @@ namespace Game.Tests
 				GameRun.Set(bug, "localPosition", Vector(run, 0.3f, 0.25f, 0f));
 				GameRun.Call(editor, "SavePositions");
 
-				string saved = project.Read(DATA + "MicrogameData/cleaning_dirtpos_cz1.xml"); File.WriteAllText("/tmp/tools-saved.txt", saved);
+				string saved = project.Read(DATA + "MicrogameData/cleaning_dirtpos_cz1.xml");
 				Assert.Contains("<Filth type=\"BUG\" x=\"0.3\" y=\"0.25\" z=\"0\"", saved);
-				Assert.Contains("<Filth type=\"GOO\" x=\"0.125\" y=\"-0.2\" z=\"0\" rx=\"0\" ry=\"0\" rz=\"90\" />", saved);
+				// The turn is read back from the rotation, so 90 may come back as 89.99999.
+				Assert.Matches("<Filth type=\"GOO\" x=\"0.125\" y=\"-0.2\" z=\"0\" rx=\"0\" ry=\"0\" rz=\"(90|89.99)", saved);
 				Assert.Equal(8, saved.Split("<Filth ").Length - 1);
 			}
 		}
@@ -285,6 +287,20 @@ namespace Game.Tests
 				Assert.Equal(slots + 1, saved.Split("<Positions>")[1].Split("<Flower ").Length - 1);
 				Assert.Contains("<Flower type=\"ROSE\" x=\"0.4\" y=\"-0.3\" z=\"-0.1\" />", saved);
 			}
+		}
+
+		// The small scripts: the downloader's quit dialog mock only logs its exit button, and the
+		// bundle loader falls back when its download fails.
+		[Fact]
+		public void SmallTestScripts()
+		{
+			string output = new GameRun().Play("wait 1\nscreen\nclick 713 190\nframes 1", "--scene", "testscript");
+			Assert.Contains("gui [160,150 302x80] button \"CONTINUE DOWNLOAD\"", output);
+			Assert.Contains("Killing downloader application.", output);
+			Assert.Contains("> frames 1", output);
+			output = new GameRun().Play("wait 1", "--scene", "BundleLoader");
+			Assert.Contains("WWW download had an error:", output);
+			Assert.Contains("Bundle is NULL!!", output);
 		}
 
 		static object New(GameRun run, string type) { return Activator.CreateInstance(run.Type(type)); }
