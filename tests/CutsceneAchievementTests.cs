@@ -8,28 +8,10 @@ namespace Game.Tests
 	public class CutsceneAchievementTests
 	{
 		// From a fresh save: splash, the two intro pages (Continue), then the main menu.
-		const string MENU = "wait 1\nwait 4.5\nclick 896 48\nwait 1\nclick 896 48\nwait 2\n";
+		const string MENU = GameRun.TO_MENU;
 		const string CONTINUE = "click 896 48\nwait 0.5\n";
 		const string SKIP = "click 128 48\nwait 1\n";
 
-		// Runs more player commands in the world the run already has (no restart), as the player's
-		// own loop would; returns what was printed.
-		static string More(GameRun run, string script)
-		{
-			TextWriter old = Console.Out;
-			StringWriter output = new StringWriter();
-			Console.SetOut(output);
-			try
-			{
-				foreach (string line in script.Split('\n'))
-					if (line.Trim().Length > 0) run.Call("Player.Program", "Command", line.Trim());
-			}
-			finally
-			{
-				Console.SetOut(old);
-			}
-			return output.ToString();
-		}
 
 		// The screen listing with every run of spaces and line breaks made one space, so that
 		// wrapped texts read as one line.
@@ -50,7 +32,7 @@ namespace Game.Tests
 
 			// The town's first level has a start cutscene: it plays, then the level's scene loads.
 			GameRun.Call(level, "PlayLevel", true);
-			string start = More(run, "frames 2\nscreen\n" + CONTINUE + "screen\n" + CONTINUE + CONTINUE + "wait 1\nscreen");
+			string start = run.More("frames 2\nscreen\n" + CONTINUE + "screen\n" + CONTINUE + CONTINUE + "wait 1\nscreen");
 			Assert.Contains("scene CutScene", start);
 			Assert.Contains("Our first night in town", start);
 			Assert.Contains("text \"Skip\"", start);
@@ -64,7 +46,7 @@ namespace Game.Tests
 			GameRun.Call(level, "SnycVariables");
 			Assert.True((bool)GameRun.Call(Cutscenes(run), "CheckIfLevelHasCutScene"));
 			GameRun.Call(level, "LevelEnded", true);
-			string end = More(run, "frames 2\nscreen\n" + SKIP + "screen");
+			string end = run.More("frames 2\nscreen\n" + SKIP + "screen");
 			Assert.Contains("Every grave in town is quiet at last", end);
 			Assert.Contains("scene MapScene", end);
 
@@ -74,7 +56,7 @@ namespace Game.Tests
 			GameRun.Call(level, "SnycVariables");
 			Assert.True((bool)GameRun.Call(Cutscenes(run), "CheckIfLevelHasCutScene"));
 			GameRun.Call(level, "LevelEnded", true);
-			string chase = More(run, "frames 2\nscreen\n" + SKIP + "screen");
+			string chase = run.More("frames 2\nscreen\n" + SKIP + "screen");
 			Assert.Contains("scene CutScene", chase);
 			Assert.Contains("scene MatchThreeScene", chase);
 			Assert.Equal(Scene(run, "MATCH3"), GameRun.Get(level, "_currentScene"));
@@ -91,7 +73,7 @@ namespace Game.Tests
 			// The last town's end cutscene, as LevelEnded starts it; Skip moves on to the ending.
 			GameRun.Set(level, "_cutsceneData", GameRun.Call(cutscenes, "GetCutscene", "Town10_End"));
 			GameRun.Call(level, "GotoCutscene", Scene(run, "MAP"));
-			string ending = More(run, "frames 2\nscreen\n" + SKIP + "screen\n" + CONTINUE + CONTINUE + CONTINUE + "wait 1\nscreen");
+			string ending = run.More("frames 2\nscreen\n" + SKIP + "screen\n" + CONTINUE + CONTINUE + CONTINUE + "wait 1\nscreen");
 			Assert.Contains("The last town is at peace", ending);
 			Assert.Contains("The long night is over", ending);
 
@@ -103,13 +85,13 @@ namespace Game.Tests
 			Assert.Contains("text \"OK\"", last);
 			Assert.DoesNotContain("text \"Skip\"", last);
 			Assert.Contains("Created by", last);
-			string after = More(run, "wait 9.5\nscreen\nclick 896 48\nwait 1\nscreen");
+			string after = run.More("wait 9.5\nscreen\nclick 896 48\nwait 1\nscreen");
 			Assert.Contains("Thank you for playing!", after);
 			Assert.Contains("scene MainMenuScene", after);
 
 			// The survey end plays its pages, then opens the demo's end screen.
 			GameRun.Call(level, "GotoSurveyEnd");
-			string survey = More(run, "frames 2\nscreen\n" + CONTINUE + CONTINUE + "wait 1\nscreen");
+			string survey = run.More("frames 2\nscreen\n" + CONTINUE + CONTINUE + "wait 1\nscreen");
 			Assert.Contains("That is the end of the trial", survey);
 			Assert.Contains("scene EndSurveyScene", survey);
 		}
@@ -153,12 +135,12 @@ namespace Game.Tests
 
 			// Three crates opened: counted, nothing unlocked, nothing shown.
 			Raise(run, "POW_CRATE_OPEN", 3);
-			Assert.DoesNotContain("NotificationAchievement", More(run, "frames 2\nscreen"));
+			Assert.DoesNotContain("NotificationAchievement", run.More("frames 2\nscreen"));
 
 			// Finishing a town's first level unlocks its achievement: the notification shows its
 			// title and icon, then goes; the profile is saved with every count.
 			FinishFirstLevel(run);
-			string shown = Flat(More(run, "frames 5\nscreen\nwait 2.5\nscreen"));
+			string shown = Flat(run.More("frames 5\nscreen\nwait 2.5\nscreen"));
 			string[] screens = shown.Split("scene MainMenuScene");
 			Assert.Contains("text \"Open for Business \"", screens[1]);
 			Assert.Contains("sprite achievement1", screens[1]);
@@ -170,9 +152,9 @@ namespace Game.Tests
 			GameRun next = new GameRun(run.SaveFolder);
 			next.Play(MENU);
 			Raise(next, "POW_CRATE_OPEN", 6);
-			Assert.DoesNotContain("Mystery Solved", More(next, "frames 2\nscreen"));
+			Assert.DoesNotContain("Mystery Solved", next.More("frames 2\nscreen"));
 			Raise(next, "POW_CRATE_OPEN", 1);
-			Assert.Contains("text \"Mystery Solved \"", Flat(More(next, "frames 5\nscreen")));
+			Assert.Contains("text \"Mystery Solved \"", Flat(next.More("frames 5\nscreen")));
 			Assert.Equal("10", Saved(next, "A_ACHIEVEMENT5"));
 			Assert.Equal("1", Saved(next, "A_ACHIEVEMENT1"));
 		}
@@ -208,7 +190,7 @@ namespace Game.Tests
 			GameRun.Call(manager, "CustomTrigger", maxed, 1);
 			Assert.True(Unlocked(run, 23));
 
-			Assert.Contains("text \"State of the Art \"", Flat(More(run, "frames 5\nscreen")));
+			Assert.Contains("text \"State of the Art \"", Flat(run.More("frames 5\nscreen")));
 			Assert.Equal("1", Saved(run, "A_ACHIEVEMENT25"));
 			Assert.Equal("1", Saved(run, "AC_ALL_GRAVEYARDGAMES_PLAYED_5"));
 			Assert.Equal("2", Saved(run, "AC_STATION_1"));
@@ -224,7 +206,7 @@ namespace Game.Tests
 			GameRun.Call(Level(run), "GoToAchievementScene");
 
 			// Page 1: the first card is unlocked, the others carry their lock.
-			string page1 = More(run, "wait 2.5\nscreen");
+			string page1 = run.More("wait 2.5\nscreen");
 			Assert.Contains("scene AchievementsScene", page1);
 			Assert.Contains("toggle_1 [404,22 32x32] sprite page_1", page1);
 			Assert.DoesNotContain("postcard_1/lock_overlay", page1);
@@ -233,7 +215,7 @@ namespace Game.Tests
 
 			// A card opened up close shows its title, description, progress and lock; Escape puts
 			// it back on the board, and the unlocked one opens without its lock.
-			string[] cards = More(run, "click 512 250\nwait 1\nscreen\nkey Escape\nwait 0.5\nscreen\n"
+			string[] cards = run.More("click 512 250\nwait 1\nscreen\nkey Escape\nwait 0.5\nscreen\n"
 				+ "click 224 518\nwait 1\nscreen\nclick 128 58\nwait 0.5\n").Split("scene AchievementsScene");
 			Assert.Contains("text \"Mystery Solved\"", cards[1]);
 			Assert.Contains("text \"Open 10 mystery crates. (4/10)\"", cards[1]);
@@ -244,7 +226,7 @@ namespace Game.Tests
 			Assert.DoesNotContain("Postcard_Focused/locked_overlay", cards[3]);
 
 			// Next turns the pages to the last one, Previous turns back.
-			string pages = More(run, "click 961 384\nwait 1\nscreen\nclick 961 384\nwait 1\nclick 961 384\nwait 1\nclick 961 384\nwait 1\nscreen\nclick 63 384\nwait 1\nscreen");
+			string pages = run.More("click 961 384\nwait 1\nscreen\nclick 961 384\nwait 1\nclick 961 384\nwait 1\nclick 961 384\nwait 1\nscreen\nclick 63 384\nwait 1\nscreen");
 			string[] shown = pages.Split("scene AchievementsScene");
 			Assert.Contains("sprite page_2", shown[1]);
 			Assert.Contains("postcard_1/card [104,430 240x176] sprite achievement7_small", shown[1]);
@@ -255,7 +237,7 @@ namespace Game.Tests
 			Assert.Contains("sprite achievement19_small", shown[3]);
 
 			// Back leaves for the map.
-			Assert.Contains("scene MapScene", More(run, "click 128 58\nwait 1\nscreen"));
+			Assert.Contains("scene MapScene", run.More("click 128 58\nwait 1\nscreen"));
 		}
 	}
 }

@@ -18,7 +18,7 @@ namespace Game.Tests
 		// A save with a game mode: the intro runs out, then Play opens the map.
 		const string TO_MAP = "wait 12\nclick 512 415\nwait 3\n";
 		// A fresh save: through the intro to the main menu.
-		const string TO_MENU = "wait 1\nwait 4.5\nclick 896 48\nwait 1\nclick 896 48\nwait 2\n";
+		const string TO_MENU = GameRun.TO_MENU;
 		// The town's sixth level: the first tap selects it, the second starts it.
 		const string LEVEL_6 = "tap /level_6 \nwait 1\ntap /level_6 \nwait 8\n";
 		const string PAUSE = "tap /button_pause \nwait 1\nscreen\ntap /button_resume \nwait 1\n";

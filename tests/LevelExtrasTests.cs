@@ -103,14 +103,10 @@ namespace Game.Tests
 			return run.Call(type, "GetInstance");
 		}
 
-		static object Profile(GameRun run)
-		{
-			return GameRun.Call(Instance(run, "PlayerDataManager"), "GetActiveProfile");
-		}
 
 		static int Saved(GameRun run, string key)
 		{
-			return (int)GameRun.Call(Profile(run), "GetInt", key, -1);
+			return (int)GameRun.Call(run.Profile(), "GetInt", key, -1);
 		}
 
 		// ---------------------------------------------------------------- side quests
@@ -129,8 +125,8 @@ namespace Game.Tests
 		/// <summary>After Continue on a won day the level's score, reward included, is the profile's.</summary>
 		static void AssertSaved(GameRun run, int levelIndex, int score)
 		{
-			Assert.Equal(score, (int)GameRun.Call(Profile(run), "GetScore", 2, levelIndex));
-			Assert.Equal(score, (int)GameRun.Get(Profile(run), "_money"));
+			Assert.Equal(score, (int)GameRun.Call(run.Profile(), "GetScore", 2, levelIndex));
+			Assert.Equal(score, (int)GameRun.Get(run.Profile(), "_money"));
 		}
 
 		[Fact]
@@ -334,7 +330,7 @@ namespace Game.Tests
 			Assert.Contains("UpgradeHud/text_cash [134,704 64x32] text \"$200\"", bought);
 			Assert.Contains("Assistants/assistant_images/assistant4_0 [60,70 100x140] sprite assistant4_idle_u", bought);
 			Assert.Equal(2, Saved(run, "Assistant_1"));
-			Assert.Equal(200, (int)GameRun.Get(Profile(run), "_money"));
+			Assert.Equal(200, (int)GameRun.Get(run.Profile(), "_money"));
 
 			// Without the money there is no upgrade button.
 			GameRun poor = TownThreeFifth("Money=100");

@@ -9,7 +9,7 @@ namespace Game.Tests
 	public class MainMenuTests
 	{
 		// From a fresh start to the main menu (splash, then the two intro pages).
-		const string MENU = "wait 1\nwait 4.5\nclick 896 48\nwait 1\nclick 896 48\nwait 2\n";
+		const string MENU = GameRun.TO_MENU;
 		const string OPTIONS = "click 243 288\nwait 2\n";
 		const string PLAY = "click 512 415\nwait 2\n";
 		// A drag of the music knob (it sits at 0.7 of its bar) to 500.
@@ -47,10 +47,6 @@ namespace Game.Tests
 			return screens;
 		}
 
-		static object Profile(GameRun run)
-		{
-			return GameRun.Call(run.Call("PlayerDataManager", "GetInstance"), "GetActiveProfile");
-		}
 
 		static object App(GameRun run)
 		{
@@ -221,7 +217,7 @@ namespace Game.Tests
 			Assert.False(File.Exists(Path.Combine(run.SaveFolder, "Ann.xml")));
 			Assert.Equal("Bob", Entry(run.SaveFolder, "GM2AppData.xml", "All_Players"));
 			Assert.Equal("Bob", Entry(run.SaveFolder, "GM2AppData.xml", "Active_User"));
-			Assert.Equal(10, GameRun.Get(Profile(run), "_money"));
+			Assert.Equal(10, GameRun.Get(run.Profile(), "_money"));
 		}
 
 		[Fact]
@@ -236,7 +232,7 @@ namespace Game.Tests
 			Assert.DoesNotContain("GameModeWindow/", screens[1]);
 			Assert.Contains("scene MapScene", screens[2]);
 			Assert.Equal("3", Entry(run.SaveFolder, "AndroidLoca.xml", "GameMode"));
-			Assert.Equal("LOCA", GameRun.Get(Profile(run), "_gameMode").ToString());
+			Assert.Equal("LOCA", GameRun.Get(run.Profile(), "_gameMode").ToString());
 		}
 
 		[Fact]
@@ -257,7 +253,7 @@ namespace Game.Tests
 			string output = run.Play(MENU + "click 70 58\nwait 1\nscreen");
 			Assert.Contains("FB.Login: local-user signed in", output);
 			Assert.Contains("OpenURL: https://www.facebook.com/", output);
-			Assert.False((bool)GameRun.Get(Profile(run), "HasUpgradeDiscounts"));
+			Assert.False((bool)GameRun.Get(run.Profile(), "HasUpgradeDiscounts"));
 
 			GameRun liked = Loaded();
 			Dictionary<string, object> user = (Dictionary<string, object>)liked.GetStatic("FB", "LocalUser");
@@ -265,7 +261,7 @@ namespace Game.Tests
 			string[] screens = Screens(liked.Play(MENU + "click 70 58\nwait 1\nscreen"));
 			Assert.Contains("text \"Bonus Received!\"", screens[0]);
 			Assert.Contains("Thanks for liking us!", screens[0]);
-			Assert.True((bool)GameRun.Get(Profile(liked), "HasUpgradeDiscounts"));
+			Assert.True((bool)GameRun.Get(liked.Profile(), "HasUpgradeDiscounts"));
 		}
 
 		[Fact]
@@ -276,7 +272,7 @@ namespace Game.Tests
 			Assert.Contains("FB.Login: local-user signed in", output);
 			Assert.Contains("FB.Feed would post to local-user", output);
 			Assert.Contains("Thanks for sharing!", Screens(output)[0]);
-			Assert.True((bool)GameRun.Get(Profile(run), "HasPowerUpBoost"));
+			Assert.True((bool)GameRun.Get(run.Profile(), "HasPowerUpBoost"));
 		}
 
 		[Fact]
@@ -315,7 +311,7 @@ namespace Game.Tests
 			Assert.Contains("PromptWindow/text_title [416,522 192x32] text \"Damaged Data\"", screens[0]);
 			Assert.Contains("A player's saved progress was", screens[0]);
 			Assert.DoesNotContain("PromptWindow/", screens[1]);
-			Assert.Equal(0, GameRun.Get(Profile(run), "_money"));
+			Assert.Equal(0, GameRun.Get(run.Profile(), "_money"));
 			Assert.False(File.Exists(Path.Combine(run.SaveFolder, "AndroidLoca.xml")));
 
 			GameRun main = new GameRun();
@@ -330,7 +326,7 @@ namespace Game.Tests
 		{
 			GameRun run = new GameRun();
 			run.Play(MENU);
-			object profile = Profile(run);
+			object profile = run.Profile();
 			GameRun.Set(profile, "_gameMode", Enum.Parse(run.Type("GameMode"), "NORMAL"));
 			GameRun.Call(profile, "SaveScore", 1, 2, 500);
 			GameRun.Call(profile, "SaveMatch3Score", 2, 300);
@@ -356,7 +352,7 @@ namespace Game.Tests
 
 			GameRun next = new GameRun(run.SaveFolder);
 			next.Play(MENU);
-			object back = Profile(next);
+			object back = next.Profile();
 			Assert.Equal("AndroidLoca", GameRun.Get(back, "_name"));
 			Assert.Equal("NORMAL", GameRun.Get(back, "_gameMode").ToString());
 			Assert.Equal(800, GameRun.Get(back, "_money"));

@@ -11,7 +11,7 @@ namespace Game.Tests
 	public class MapTests
 	{
 		// From a fresh save: intro, main menu, Play, game mode OK, map loaded.
-		const string NEW_PROFILE_TO_MAP = "wait 1\nwait 4.5\nclick 896 48\nwait 1\nclick 896 48\nwait 2\n"
+		const string NEW_PROFILE_TO_MAP = GameRun.TO_MENU
 			+ "click 512 415\nwait 1\nclick 378 192\nwait 3\n";
 		// A later start on a profile that has its game mode: the intro runs out, then Play.
 		const string SAVED_TO_MAP = "wait 12\nclick 512 415\nwait 3\n";
@@ -58,8 +58,8 @@ namespace Game.Tests
 			Assert.DoesNotContain("scene InteriorScene", output);
 			// The selection stays on level 1.
 			Assert.Contains("LevelSelected(Clone) [94,", last);
-			Assert.Equal(1, (int)GameRun.Get(Profile(run), "_highestTown"));
-			Assert.Equal(0, (int)GameRun.Get(Profile(run), "_highestLevelIndex"));
+			Assert.Equal(1, (int)GameRun.Get(run.Profile(), "_highestTown"));
+			Assert.Equal(0, (int)GameRun.Get(run.Profile(), "_highestLevelIndex"));
 		}
 
 		[Fact]
@@ -137,7 +137,7 @@ namespace Game.Tests
 		{
 			GameRun run = new GameRun();
 			run.Play(NEW_PROFILE_TO_MAP + "key Escape\nwait 2\n");
-			object profile = Profile(run);
+			object profile = run.Profile();
 			GameRun.Call(profile, "SaveScore", 1, 0, 800);
 			ReturnFromLevel(run, 1, 0);
 			string output = run.Play("wait 4\nscreen\n", "--scene", "MapScene");
@@ -152,7 +152,7 @@ namespace Game.Tests
 		{
 			GameRun run = new GameRun();
 			run.Play(NEW_PROFILE_TO_MAP + "key Escape\nwait 2\n");
-			object profile = Profile(run);
+			object profile = run.Profile();
 			for (int i = 0; i < TOWN_1_SCORES.Length; i++) GameRun.Call(profile, "SaveScore", 1, i, TOWN_1_SCORES[i]);
 			GameRun.Call(profile, "UpdateHighestTown", 1, 5);
 			ReturnFromLevel(run, 1, 5);
@@ -170,7 +170,7 @@ namespace Game.Tests
 		{
 			GameRun run = new GameRun();
 			run.Play(NEW_PROFILE_TO_MAP);
-			object profile = Profile(run);
+			object profile = run.Profile();
 			for (int i = 0; i < TOWN_1_SCORES.Length; i++) GameRun.Call(profile, "SaveScore", 1, i, TOWN_1_SCORES[i]);
 			GameRun.Call(profile, "Save", false);
 			return run.SaveFolder;
@@ -186,10 +186,6 @@ namespace Game.Tests
 			GameRun.Set(levelManager, "_prevLevelSuccess", true);
 		}
 
-		static object Profile(GameRun run)
-		{
-			return GameRun.Call(run.Call("PlayerDataManager", "GetInstance"), "GetActiveProfile");
-		}
 
 		/// <summary>The screen listing has the object at that path showing that sprite or text.</summary>
 		static void Shows(string screen, string path, string shown)

@@ -13,7 +13,7 @@ namespace Game.Tests
 	public class MatchThreeTests
 	{
 		// From a fresh save to the main menu.
-		const string MENU = "wait 1\nwait 4.5\nclick 896 48\nwait 1\nclick 896 48\nwait 2\n";
+		const string MENU = GameRun.TO_MENU;
 		// The chase's loading steps and entrance, until the grid takes input.
 		const string INTRO = "wait 4\nscreen\n";
 		const string CUTSCENE_NEXT = "click 896 48\n";
@@ -25,7 +25,7 @@ namespace Game.Tests
 		static void Menu(GameRun run, int towns)
 		{
 			run.Play(MENU);
-			object profile = Profile(run);
+			object profile = run.Profile();
 			for (int town = 1; town <= towns; town++)
 				for (int level = 0; level < 6; level++) GameRun.Call(profile, "SaveScore", town, level, 5000);
 		}
@@ -33,8 +33,8 @@ namespace Game.Tests
 		/// <summary>From the main menu: Play, a game mode, the world map.</summary>
 		static string Map(GameRun run, string mode = "panel_normal")
 		{
-			string output = More(run, "click 512 415\nwait 1\nscreen");
-			return More(run, ClickOn(output, "GameModeWindow/" + mode) + ClickOn(output, "GameModeWindow/button_ok") + "wait 6\nscreen");
+			string output = run.More("click 512 415\nwait 1\nscreen");
+			return run.More(ClickOn(output, "GameModeWindow/" + mode) + ClickOn(output, "GameModeWindow/button_ok") + "wait 6\nscreen");
 		}
 
 		/// <summary>
@@ -43,9 +43,9 @@ namespace Game.Tests
 		/// </summary>
 		static string ChaseFromCompass(GameRun run, int town, string mode = "panel_normal")
 		{
-			string output = More(run, ClickOn(Map(run, mode), "button_compass") + "wait 1\nscreen");
-			output += More(run, ClickOn(output, "CompassWindow/button_town" + town) + "wait 1\nscreen");
-			return output + More(run, ClickOn(output, "Match3Summary/button_continue") + "wait 2\n" + INTRO);
+			string output = run.More(ClickOn(Map(run, mode), "button_compass") + "wait 1\nscreen");
+			output += run.More(ClickOn(output, "CompassWindow/button_town" + town) + "wait 1\nscreen");
+			return output + run.More(ClickOn(output, "Match3Summary/button_continue") + "wait 2\n" + INTRO);
 		}
 
 		static GameRun Chase(int town, string mode = "panel_normal")
@@ -70,7 +70,7 @@ namespace Game.Tests
 			GameRun.Call(levels, "SnycVariables");
 			GameRun.Call(run.Call("CutSceneManager", "GetInstance"), "CheckIfLevelHasCutScene");
 			GameRun.Call(levels, "LevelEnded", true);
-			return More(run, "wait 1\nscreen\n" + CUTSCENE_NEXT + "wait 1\n" + CUTSCENE_NEXT + "wait 2\n" + INTRO);
+			return run.More("wait 1\nscreen\n" + CUTSCENE_NEXT + "wait 1\n" + CUTSCENE_NEXT + "wait 2\n" + INTRO);
 		}
 
 		/// <summary>A fresh start of a free bundle: the game's own bundle setting, set before it starts.</summary>
@@ -82,33 +82,7 @@ namespace Game.Tests
 			return run;
 		}
 
-		static object Profile(GameRun run)
-		{
-			return GameRun.Call(run.Call("PlayerDataManager", "GetInstance"), "GetActiveProfile");
-		}
 
-		/// <summary>Runs more script lines in the game that is running now; returns what it printed.</summary>
-		static string More(GameRun run, string script)
-		{
-			TextWriter old = Console.Out;
-			StringWriter output = new StringWriter();
-			Console.SetOut(output);
-			try
-			{
-				foreach (string raw in script.Split('\n'))
-				{
-					string line = raw.Trim();
-					if (line.Length == 0) continue;
-					output.WriteLine("> " + line);
-					run.Call("Player.Program", "Command", line);
-				}
-			}
-			finally
-			{
-				Console.SetOut(old);
-			}
-			return output.ToString();
-		}
 
 		/// <summary>The last screen listing of the output.</summary>
 		static string LastScreen(string output)
@@ -203,7 +177,7 @@ namespace Game.Tests
 		{
 			for (int i = 0; i < 15 && !LastScreen(output).Contains("Match3Summary/"); i++)
 			{
-				output = More(run, Move(output) + "wait 5\nscreen");
+				output = run.More(Move(output) + "wait 5\nscreen");
 			}
 			return output;
 		}
@@ -250,17 +224,17 @@ namespace Game.Tests
 		public void ASwapThatLinesUpThreeThrowsAtTheManiacAndOneThatDoesNotGoesBack()
 		{
 			GameRun run = Chase(3);
-			string output = More(run, "screen");
+			string output = run.More("screen");
 			string before = Board(output);
 
-			output = More(run, Move(output, false) + "wait 1\nscreen");
+			output = run.More(Move(output, false) + "wait 1\nscreen");
 			Assert.Equal(before, Board(output));
 			Assert.DoesNotContain("Projectile_", LastScreen(output));
 
-			output = More(run, Move(output) + "wait 0.2\nscreen");
+			output = run.More(Move(output) + "wait 0.2\nscreen");
 			Assert.Contains("Projectile_1/sprite", LastScreen(output));
 			Assert.Equal(0, Width(output, "ManiacHP/hp_cover"));
-			output = More(run, "wait 1\nscreen");
+			output = run.More("wait 1\nscreen");
 			Assert.True(Width(output, "ManiacHP/hp_cover") > 0, "the maniac was not hit");
 			Assert.Equal(64, Count(output, "MatchThreeGrid/item_"));
 		}
@@ -269,7 +243,7 @@ namespace Game.Tests
 		public void BeatingTheManiacSavesTheTownsScore()
 		{
 			GameRun run = Chase(3);
-			string output = PlayToSummary(run, More(run, "screen"));
+			string output = PlayToSummary(run, run.More("screen"));
 			string summary = LastScreen(output);
 			Assert.Contains("text \"You beat the maniac!\"", summary);
 			Assert.Contains("Match3Summary/result_success", summary);
@@ -278,24 +252,24 @@ namespace Game.Tests
 			int score = int.Parse(Regex.Match(summary, "text_totalvalue .* text \"\\$([0-9,]+)\"").Groups[1].Value.Replace(",", ""));
 			Assert.True(score >= 1000);
 
-			output = More(run, ClickOn(output, "Match3Summary/button_continue") + "wait 2\nscreen");
+			output = run.More(ClickOn(output, "Match3Summary/button_continue") + "wait 2\nscreen");
 			Assert.Contains("scene MapScene", output);
-			Assert.Equal(score, GameRun.Call(Profile(run), "GetMatchThreeScore", 3));
+			Assert.Equal(score, GameRun.Call(run.Profile(), "GetMatchThreeScore", 3));
 		}
 
 		[Fact]
 		public void TheHeroesEscapeAtTheFinishLineOrTheManiacCatchesThem()
 		{
 			GameRun escape = Chase(4);
-			string output = More(escape, "wait 12\nscreen");
+			string output = escape.More("wait 12\nscreen");
 			Assert.Contains("text \"You escaped the maniac!\"", LastScreen(output));
 			Assert.Contains("Match3Summary/result_success", LastScreen(output));
 			Assert.Contains("Heroes/win", LastScreen(output));
 
 			GameRun caught = Chase(3);
-			output = More(caught, "wait 20\nscreen");
+			output = caught.More("wait 20\nscreen");
 			Assert.True(Width(output, "HeroesHP/hp_cover") > 0, "the maniac did not reach the heroes");
-			output = More(caught, "wait 40\nscreen");
+			output = caught.More("wait 40\nscreen");
 			string summary = LastScreen(output);
 			Assert.Contains("Match3Summary/result_failed", summary);
 			Assert.Contains("text \"$0\"", summary);
@@ -307,20 +281,20 @@ namespace Game.Tests
 		public void MiniZombiesDefendTheManiacAndAttackTheHeroes()
 		{
 			GameRun run = Chase(3, "panel_loca");
-			string output = More(run, "wait 3.2\nscreen");
+			string output = run.More("wait 3.2\nscreen");
 			Assert.Contains("GraveManiac/minizombie1", LastScreen(output));
 
 			// The defender takes a hit in the maniac's place and drops off.
-			output = More(run, Move(output) + "wait 1.5\nscreen");
+			output = run.More(Move(output) + "wait 1.5\nscreen");
 			Assert.DoesNotContain("GraveManiac/minizombie1", LastScreen(output));
 			Assert.True(Width(output, "ManiacHP/hp_cover") < 200, "the maniac is down");
 
 			// Zombies that climb onto the vehicle hurt the heroes until matches knock them off.
-			output = More(run, "wait 8\nscreen");
+			output = run.More("wait 8\nscreen");
 			int attackers = Count(output, "Heroes/minizombie");
 			Assert.True(attackers > 0, "no zombie attacks");
 			Assert.True(Width(output, "HeroesHP/hp_cover") > 0, "the attacking zombie did no damage");
-			output = More(run, Move(output) + "wait 1\nscreen");
+			output = run.More(Move(output) + "wait 1\nscreen");
 			Assert.True(Count(output, "Heroes/minizombie") < attackers, "no attacker was knocked off");
 		}
 
@@ -328,22 +302,22 @@ namespace Game.Tests
 		public void ThePauseMenuStopsTheChaseAndLeavesIt()
 		{
 			GameRun run = Chase(3);
-			string output = More(run, "screen");
-			output = More(run, ClickOn(output, "MatchThreeHud/button_pause") + "wait 1\nscreen");
+			string output = run.More("screen");
+			output = run.More(ClickOn(output, "MatchThreeHud/button_pause") + "wait 1\nscreen");
 			Assert.Contains("text \"Paused\"", LastScreen(output));
 			string marker = Marker(output);
-			output = More(run, "wait 2\nscreen");
+			output = run.More("wait 2\nscreen");
 			Assert.Equal(marker, Marker(output));
 
-			output = More(run, ClickOn(output, "PauseWindow/button_resume") + "wait 2\nscreen");
+			output = run.More(ClickOn(output, "PauseWindow/button_resume") + "wait 2\nscreen");
 			Assert.DoesNotContain("text \"Paused\"", LastScreen(output));
 			Assert.Contains("MatchThreeHud/button_pause", LastScreen(output));
 			Assert.NotEqual(marker, Marker(output));
 
-			output = More(run, "key Escape\nwait 1\nscreen");
-			output = More(run, ClickOn(output, "PauseWindow/button_menu") + "wait 1\nscreen");
+			output = run.More("key Escape\nwait 1\nscreen");
+			output = run.More(ClickOn(output, "PauseWindow/button_menu") + "wait 1\nscreen");
 			Assert.Contains("Leave this round?", LastScreen(output));
-			output = More(run, ClickOn(output, "ConfirmationWindow/button_ok") + "wait 2\nscreen");
+			output = run.More(ClickOn(output, "ConfirmationWindow/button_ok") + "wait 2\nscreen");
 			Assert.Contains("scene MainMenuScene", LastScreen(output));
 		}
 
@@ -354,7 +328,7 @@ namespace Game.Tests
 			string output = PlayToSummary(run, StoryChase(run));
 			Assert.Contains("text \"You beat the maniac!\"", LastScreen(output));
 
-			output = More(run, ClickOn(output, "Match3Summary/button_continue") + "wait 2\nscreen");
+			output = run.More(ClickOn(output, "Match3Summary/button_continue") + "wait 2\nscreen");
 			string menu = LastScreen(output);
 			Assert.Contains("scene MainMenuScene", menu);
 			Assert.Contains("Paywall(Clone)/text_title", menu);
@@ -367,10 +341,10 @@ namespace Game.Tests
 		{
 			GameRun run = FreeBundle();
 			string output = run.Play(MENU + "screen");
-			output = More(run, ClickOn(output, "mainmenuUI(Clone)/button_unlock") + "wait 1\nscreen");
+			output = run.More(ClickOn(output, "mainmenuUI(Clone)/button_unlock") + "wait 1\nscreen");
 			Assert.Contains("Paywall(Clone)/text_title", LastScreen(output));
 
-			output = More(run, ClickOn(output, "Paywall(Clone)/center_objects/button_unlock") + "wait 1\nscreen");
+			output = run.More(ClickOn(output, "Paywall(Clone)/center_objects/button_unlock") + "wait 1\nscreen");
 			Assert.Contains("AndroidJava: com.aninogames.unity.VelrivexOnlyActivity.getInstance().purchaseGoogle()", output);
 			Assert.DoesNotContain("Paywall(Clone)", LastScreen(output));
 			Assert.Contains("mainmenuUI(Clone)/button_unlock", LastScreen(output));
@@ -383,15 +357,15 @@ namespace Game.Tests
 		{
 			GameRun run = FreeBundle();
 			string output = run.Play(MENU + "screen");
-			output = More(run, ClickOn(output, "mainmenuUI(Clone)/button_unlock") + "wait 1\nscreen");
+			output = run.More(ClickOn(output, "mainmenuUI(Clone)/button_unlock") + "wait 1\nscreen");
 
 			// A release in the paywall's bottom-left corner asks the store again.
-			output = More(run, "click 100 60\nwait 1\nscreen");
+			output = run.More("click 100 60\nwait 1\nscreen");
 			Assert.Contains("checkStatus()", output);
 			Assert.Contains("Paywall(Clone)/text_title", LastScreen(output));
 			Assert.False((bool)run.GetStatic("GlobalVariables", "IS_UNLOCKED"));
 
-			output = More(run, ClickOn(output, "Paywall(Clone)/button_close") + "wait 1\nscreen");
+			output = run.More(ClickOn(output, "Paywall(Clone)/button_close") + "wait 1\nscreen");
 			Assert.DoesNotContain("Paywall(Clone)", LastScreen(output));
 			Assert.Contains("mainmenuUI(Clone)/button_unlock", LastScreen(output));
 		}
@@ -409,9 +383,9 @@ namespace Game.Tests
 			Assert.Contains("sprite town3_unlocked", LastScreen(output));
 			Assert.Contains("sprite town4_locked", LastScreen(output));
 
-			output = More(run, ClickOn(output, "town4/icon") + "wait 2\nscreen");
+			output = run.More(ClickOn(output, "town4/icon") + "wait 2\nscreen");
 			Assert.DoesNotContain("FocusedTown4(Clone)/level_1", LastScreen(output));
-			output = More(run, ClickOn(output, "town3/icon") + "wait 2\nscreen");
+			output = run.More(ClickOn(output, "town3/icon") + "wait 2\nscreen");
 			Assert.Contains("FocusedTown3(Clone)/level_1", LastScreen(output));
 		}
 
@@ -420,12 +394,12 @@ namespace Game.Tests
 		{
 			GameRun run = FreeBundle();
 			Menu(run, 3);
-			Assert.Contains("mainmenuUI(Clone)/button_unlock", More(run, "screen"));
+			Assert.Contains("mainmenuUI(Clone)/button_unlock", run.More("screen"));
 
 			// What the store's native side sends once a purchase has gone through.
 			object listener = GameRun.Get(run.Call("AppManager", "GetInstance"), "_externListener");
 			GameRun.Call(listener, "ProcessInAppMessage", "Purchase Completed");
-			string output = More(run, "wait 1\nscreen");
+			string output = run.More("wait 1\nscreen");
 			Assert.DoesNotContain("mainmenuUI(Clone)/button_unlock", LastScreen(output));
 			Assert.Contains("key=\"purchased\" value=\"1\"", File.ReadAllText(Path.Combine(run.SaveFolder, "GM2AppData.xml")));
 			Assert.Contains("sprite town4_unlocked", Map(run));

@@ -22,24 +22,6 @@ namespace Game.Tests
 		const string OFF_B = "down 450 216\nmove 300 280\nmove 120 338\nup 120 338\nwait 0.5\nclick 450 500\nwait 6\nscreen\n";
 		const string TIME_OUT = "wait 9\nscreen\nwait 4\nscreen\n";
 
-		// Runs more player commands in the world the run already has, as the player's own loop would.
-		static string More(GameRun run, string script)
-		{
-			TextWriter old = Console.Out;
-			StringWriter output = new StringWriter();
-			Console.SetOut(output);
-			try
-			{
-				foreach (string line in script.Split('\n'))
-					if (line.Trim().Length > 0) run.Call("Player.Program", "Command", line.Trim());
-			}
-			finally
-			{
-				Console.SetOut(old);
-			}
-			run.Output += output.ToString();
-			return output.ToString();
-		}
 
 		// A player past town 1's tutorials and first customers picks a town 3 level, as the map does.
 		static GameRun StartLevel(int level)
@@ -54,7 +36,7 @@ namespace Game.Tests
 			GameRun.Call(manager, "SetTown", 3);
 			GameRun.Call(manager, "SetLevel", level);
 			GameRun.Call(manager, "PlayLevel", false);
-			More(run, START);
+			run.More(START);
 			return run;
 		}
 
@@ -86,27 +68,27 @@ namespace Game.Tests
 			int index = stationA ? 0 : 1;
 
 			GameRun run = StartLevel(level);
-			string opened = More(run, to + "screen\n");
+			string opened = run.More(to + "screen\n");
 			Assert.Contains(window + "/common_bg", opened);
-			string won = More(run, win + "wait 0.3\nscreen\n");
+			string won = run.More(win + "wait 0.3\nscreen\n");
 			Assert.Contains("text \"Perfect!\"", won);
 			Assert.Contains(window + "/timer/ultra_loca", won);
-			string after = More(run, "wait 3\nscreen\n");
+			string after = run.More("wait 3\nscreen\n");
 			Assert.DoesNotContain(window + "/", after);
 			Assert.Contains((stationA ? "queue_icon [230,160 40x40]" : "queue_icon [430,160 40x40]") + " sprite 2", after);
 			Assert.Equal(1, (int)GameRun.Get(Zombie(run, index), "_queueIndex"));
 			Assert.Equal(20, (int)GameRun.Get(Zombie(run, index), "_totalBill"));
-			int paid = Score(More(run, off));
+			int paid = Score(run.More(off));
 
 			GameRun late = StartLevel(level);
-			More(late, to);
-			string timedOut = More(late, TIME_OUT);
+			late.More(to);
+			string timedOut = late.More(TIME_OUT);
 			Assert.Contains(window + "/timer/omz", timedOut);
 			Assert.DoesNotContain("Perfect!", timedOut);
 			Assert.Equal(1, (int)GameRun.Get(Zombie(late, index), "_queueIndex"));
 			Assert.Equal(10, (int)GameRun.Get(Zombie(late, index), "_totalBill"));
 			Assert.DoesNotContain(window + "/", timedOut.Substring(timedOut.LastIndexOf("scene InteriorScene")));
-			int paidLate = Score(More(late, off));
+			int paidLate = Score(late.More(off));
 			Assert.True(paidLate > 0 && paid > paidLate, paid + " " + paidLate);
 		}
 
@@ -164,18 +146,18 @@ namespace Game.Tests
 		public void WrongPickLosesAtOnce()
 		{
 			GameRun makeup = StartLevel(16);
-			More(makeup, TO_B);
-			string lost = More(makeup, "click 788 476\nwait 2\nscreen\n");
+			makeup.More(TO_B);
+			string lost = makeup.More("click 788 476\nwait 2\nscreen\n");
 			Assert.Contains("MakeupGame/timer/omz", lost);
-			More(makeup, "wait 2.5\n");
+			makeup.More("wait 2.5\n");
 			Assert.Equal(10, (int)GameRun.Get(Zombie(makeup, 1), "_totalBill"));
 
 			GameRun photo = StartLevel(15);
-			More(photo, TO_B);
-			string shot = More(photo, "wait 2.5\nclick 765 131\nwait 0.3\nscreen\n");
+			photo.More(TO_B);
+			string shot = photo.More("wait 2.5\nclick 765 131\nwait 0.3\nscreen\n");
 			Assert.Contains("PhotoGame/booth/zombie_poseset_1", shot);
 			Assert.Contains("PhotoGame/timer/omz", shot);
-			More(photo, "wait 2.5\n");
+			photo.More("wait 2.5\n");
 			Assert.Equal(10, (int)GameRun.Get(Zombie(photo, 1), "_totalBill"));
 		}
 	}
