@@ -99,7 +99,7 @@ namespace Player
 
 		/// <summary>
 		/// Lists each active object of the scene that shows a sprite or a text: its path, its
-		/// screen rectangle (pixels, origin bottom-left) and the sprite's name or the text; then what
+		/// screen rectangle (pixels, origin bottom-left) and the sprite's name (and tint) or the text; then what
 		/// OnGUI drew (labels, buttons, textures).
 		/// </summary>
 		public static void Screen(TextWriter output)
@@ -131,8 +131,12 @@ namespace Player
 			tk2dTextMesh text = go.GetComponent<tk2dTextMesh>();
 			if (text != null) return text.color.a > 0f ? "text \"" + text.text + "\"" : null;
 			tk2dBaseSprite sprite = go.GetComponent<tk2dBaseSprite>();
-			if (sprite != null) return sprite.color.a > 0f ? "sprite " + sprite.CurrentSpriteName : null;
-			return null;
+			if (sprite == null || sprite.color.a <= 0f) return null;
+			// A sprite tinted away from white (e.g. a darkened station) shows its tint.
+			Color c = sprite.color;
+			string tint = c.r == 1f && c.g == 1f && c.b == 1f ? ""
+				: string.Format(CultureInfo.InvariantCulture, " tint {0:0.##},{1:0.##},{2:0.##}", c.r, c.g, c.b);
+			return "sprite " + sprite.CurrentSpriteName + tint;
 		}
 
 		static string Path(Transform t)

@@ -229,5 +229,45 @@ namespace Game.Tests
 		{
 			Assert.Matches(new Regex("(^|\n)[^\n]*" + Regex.Escape(path) + " \\[[^\\]]*\\] " + Regex.Escape(shown) + "\r?(\n|$)"), screen);
 		}
+
+		/// <summary>
+		/// Town 5's second level: the Gravedigger (mess chance 1) leaves the chemical station dark and
+		/// messy after its task; once it is gone the next customer dropped there goes back to its
+		/// stretcher until the tapped station is cleaned by Bonnie, then it is taken and worked on.
+		/// </summary>
+		[Fact]
+		public void MessyStationRefusesTheNextCustomerUntilCleaned()
+		{
+			GameRun run = new GameRun();
+			File.WriteAllText(Path.Combine(run.SaveFolder, "GM2AppData.xml"),
+				"<data><entry key=\"Active_User\" value=\"Player\"/><entry key=\"All_Players\" value=\":Player\"/></data>");
+			string keys = "";
+			foreach (string key in new[] { "CurrentLevel", "Tutorial_1", "Tutorial_2", "Tutorial_3", "ZombieSeen_1", "ZombieSeen_2" })
+				keys += "<entry key=\"" + key + "\" value=\"1\"/>";
+			File.WriteAllText(Path.Combine(run.SaveFolder, "Player.xml"),
+				"<data><entry key=\"GameMode\" value=\"2\"/><entry key=\"CurrentTown\" value=\"5\"/>" + keys + "</data>");
+			// The customer on the near stretcher dropped on the station, which is tapped to send Bonnie.
+			const string TO_STATION = "down 650 173\nmove 450 170\nmove 250 170\nup 250 170\nwait 0.5\n";
+			const string TAP_STATION = "click 250 168\n";
+			string output = run.Play("wait 3\nclick 896 58\nwait 8\nscreen\n" + CARD_OK + "wait 2\n" + TO_STATION + TAP_STATION + "wait 7\nscreen\n"
+				+ "down 250 216\nmove 180 280\nmove 120 338\nup 120 338\nwait 0.5\nclick 450 500\nwait 4\n" + TO_STATION + "wait 0.5\nscreen\n"
+				+ TAP_STATION + "wait 5.5\nscreen\n" + TO_STATION + TAP_STATION + "wait 7\nscreen\n", "--scene", "InteriorScene");
+			string[] screens = Screens(output);
+			Assert.DoesNotContain("Exception", output);
+			Shows(screens[0], "NewZombieWindow/text_title", "text \"New customer: the Gravedigger\"");
+			// Its task done, the Gravedigger waits for the casket on the darkened station.
+			Shows(screens[1], "Stations/station4/sprite1", "sprite station4_1 tint 0.2,0.2,0.2");
+			Assert.Contains("Gravedigger/queue_icon [230,160 40x40] sprite 2", screens[1]);
+			// Launched, it leaves the station empty and messy: Grandma is refused and lies on her
+			// stretcher again, still asking for the station.
+			Shows(screens[2], "Stations/station4/sprite1", "sprite station4_1 tint 0.2,0.2,0.2");
+			Assert.DoesNotContain("Gravedigger", screens[2]);
+			Assert.Contains("Grandma/queue_icon [630,117 40x40] sprite 4", screens[2]);
+			// Tapped, the station is cleaned; then Grandma is taken and worked on there.
+			Shows(screens[3], "Stations/station4/sprite1", "sprite station4_1");
+			Shows(screens[4], "Stations/station4/sprite1", "sprite station4_1");
+			Assert.Contains("Grandma/zombie2/zombie2_0 [215,161 70x110]", screens[4]);
+			Assert.Contains("Grandma/queue_icon [230,160 40x40] sprite 2", screens[4]);
+		}
 	}
 }
