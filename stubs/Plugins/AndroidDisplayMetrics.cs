@@ -1,4 +1,4 @@
-// Stand-in for the AndroidDisplayMetrics helper (android.util.DisplayMetrics of the device's screen).
+// Stand-in for the AndroidDisplayMetrics class (android.util.DisplayMetrics of the device's screen).
 using UnityEngine;
 
 public static class AndroidDisplayMetrics

@@ -28,7 +28,7 @@ public sealed class FB : ScriptableObject
 	public static string AppId = "local-app";
 
 	// The one local user that Login signs in.
-	public const string LocalUserId = "local-user";
+	private const string LocalUserId = "local-user";
 	private static readonly Dictionary<string, object> LocalUser = new Dictionary<string, object> {
 		{ "id", LocalUserId }, { "name", "Local User" }, { "first_name", "Local" }, { "last_name", "User" }
 	};
@@ -213,14 +213,13 @@ namespace Facebook
 
 	public static class FBComponentFactory
 	{
-		public const string GameObjectName = "UnityFacebookSDKPlugin";
 		private static GameObject _object;
 
 		public static T GetComponent<T>() where T : MonoBehaviour
 		{
 			if (_object == null)
 			{
-				_object = new GameObject(GameObjectName);
+				_object = new GameObject("UnityFacebookSDKPlugin");
 				Object.DontDestroyOnLoad(_object);
 			}
 			T component = _object.GetComponent<T>();

@@ -3,11 +3,10 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-// Play() waits delay + Values["delay"], then eases linearly over Values["time"] (default 1 s):
-// MoveTo to Values["position"] or to "x"/"y"/"z" (world space unless "islocal" is true), ScaleTo to
-// "scale" or "x"/"y"/"z", PunchScale by "amount" or "x"/"y"/"z" and back. At the end it sends
-// Values["oncomplete"] (with "oncompleteparams") to the "oncompletetarget" GameObject, else to its
-// own object. A new Play replaces a tween that is still running.
+// Play() waits delay, then eases linearly over Values["time"] (default 1 s): MoveTo to
+// Values["position"] or to "x"/"y"/"z" in world space, ScaleTo to "scale" or "x"/"y"/"z", PunchScale
+// by "amount" or "x"/"y"/"z" and back. At the end it sends Values["oncomplete"] to the
+// "oncompletetarget" GameObject, else to its own object. A new Play replaces a running tween.
 public class iTweenEvent : MonoBehaviour
 {
 	public enum TweenType
@@ -34,7 +33,7 @@ public class iTweenEvent : MonoBehaviour
 	{
 		_args = new Dictionary<string, object>(Values);
 		_type = type;
-		_wait = delay + Number("delay", 0f);
+		_wait = delay;
 		_time = Number("time", 1f);
 		_elapsed = 0f;
 		_started = false;
@@ -54,9 +53,7 @@ public class iTweenEvent : MonoBehaviour
 		switch (_type)
 		{
 		case TweenType.MoveTo:
-			Vector3 position = Vector3.Lerp(_from, _to, t);
-			if (IsLocal()) transform.localPosition = position;
-			else transform.position = position;
+			transform.position = Vector3.Lerp(_from, _to, t);
 			break;
 		case TweenType.ScaleTo:
 			transform.localScale = Vector3.Lerp(_from, _to, t);
@@ -75,7 +72,7 @@ public class iTweenEvent : MonoBehaviour
 		switch (_type)
 		{
 		case TweenType.MoveTo:
-			_from = IsLocal() ? transform.localPosition : transform.position;
+			_from = transform.position;
 			_to = Target("position", _from);
 			break;
 		case TweenType.ScaleTo:
@@ -97,28 +94,15 @@ public class iTweenEvent : MonoBehaviour
 		if (!args.TryGetValue("oncomplete", out method) || method == null) return;
 		object target;
 		GameObject receiver = args.TryGetValue("oncompletetarget", out target) && target is GameObject ? (GameObject)target : gameObject;
-		object parameter;
-		args.TryGetValue("oncompleteparams", out parameter);
-		if (parameter != null) receiver.SendMessage((string)method, parameter, SendMessageOptions.DontRequireReceiver);
-		else receiver.SendMessage((string)method, SendMessageOptions.DontRequireReceiver);
+		receiver.SendMessage((string)method, SendMessageOptions.DontRequireReceiver);
 	}
 
 	// The vector named by key, else the start value with "x"/"y"/"z" put in.
 	private Vector3 Target(string key, Vector3 start)
 	{
 		object value;
-		if (_args.TryGetValue(key, out value))
-		{
-			if (value is Vector3) return (Vector3)value;
-			if (value is Transform) return key == "position" ? ((Transform)value).position : ((Transform)value).localScale;
-		}
+		if (_args.TryGetValue(key, out value) && value is Vector3) return (Vector3)value;
 		return new Vector3(Number("x", start.x), Number("y", start.y), Number("z", start.z));
-	}
-
-	private bool IsLocal()
-	{
-		object value;
-		return _args.TryGetValue("islocal", out value) && value is bool && (bool)value;
 	}
 
 	private float Number(string key, float fallback)

@@ -100,12 +100,6 @@ namespace UnityEngine
 
 		public bool isPlaying { get { return States.Any(s => s.enabled); } }
 
-		/// <summary>True while the named clip, or a queued copy of it, plays.</summary>
-		public bool IsPlaying(string name)
-		{
-			return States.Any(s => s.enabled && (s.name == name || s.name == name + " - Queued Clone"));
-		}
-
 		public bool Play() { return _clip != null && Play(_clip.name, PlayMode.StopSameLayer); }
 		public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
 
@@ -139,7 +133,6 @@ namespace UnityEngine
 		}
 
 		public AnimationState PlayQueued(string animation) { return PlayQueued(animation, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
-		public AnimationState PlayQueued(string animation, QueueMode queue) { return PlayQueued(animation, queue, PlayMode.StopSameLayer); }
 
 		/// <summary>
 		/// Plays a copy of the named state: at once beside the others (PlayNow), or once every other

@@ -10,7 +10,6 @@ namespace UnityEngine
 		public AnimationClip clip;
 		public float time;
 		public float speed = 1f;
-		public float weight;
 		public WrapMode wrapMode = WrapMode.Default;
 
 		internal AnimationState(string name, AnimationClip clip)
@@ -20,12 +19,6 @@ namespace UnityEngine
 		}
 
 		public float length { get { return clip != null ? clip.length : 0f; } }
-
-		public float normalizedTime
-		{
-			get { return length > 0f ? time / length : 0f; }
-			set { time = value * length; }
-		}
 
 		/// <summary>True while it plays; setting it starts or stops it without rewinding.</summary>
 		public bool enabled { get; set; }

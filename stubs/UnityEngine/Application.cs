@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine's Application (the Unity engine can't be had here).
 using System;
-using System.IO;
 
 namespace UnityEngine
 {
@@ -11,8 +10,6 @@ namespace UnityEngine
 		public static bool isEditor { get { return false; } }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 		public static string persistentDataPath { get { return Engine.PersistentDataPath; } }
-		public static string dataPath { get { return Path.GetFullPath(AppContext.BaseDirectory).Replace('\\', '/').TrimEnd('/') + "/Data"; } }
-		public static string loadedLevelName { get { return Host.LoadedScene ?? ""; } }
 
 		// Takes effect at the end of the frame.
 		public static void LoadLevel(string name) { Engine.PendingLevel = name; }

@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine's AssetBundle (the Unity engine can't be had here).
-using System;
-
 namespace UnityEngine
 {
 	/// <summary>A downloaded bundle; nothing can be downloaded here, so it holds nothing.</summary>
@@ -11,8 +9,6 @@ namespace UnityEngine
 		public Object mainAsset { get { return null; } }
 
 		public Object Load(string name) { return null; }
-		public Object Load(string name, Type type) { return null; }
-		public Object[] LoadAll() { return new Object[0]; }
 		public void Unload(bool unloadAllLoadedObjects) { }
 	}
 }

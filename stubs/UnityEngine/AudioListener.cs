@@ -4,7 +4,5 @@ namespace UnityEngine
 	/// <summary>The ears of the scene; no sound is made here.</summary>
 	public sealed class AudioListener : Behaviour
 	{
-		public static float volume = 1f;
-		public static bool pause;
 	}
 }

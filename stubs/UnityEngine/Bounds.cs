@@ -25,27 +25,6 @@ namespace UnityEngine
 
 		public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }
 
-		public void Encapsulate(Bounds bounds)
-		{
-			Encapsulate(bounds.min);
-			Encapsulate(bounds.max);
-		}
-
-		public void Expand(float amount) { _extents += new Vector3(amount, amount, amount) * 0.5f; }
-		public void Expand(Vector3 amount) { _extents += amount * 0.5f; }
-
-		public bool Contains(Vector3 point)
-		{
-			Vector3 lo = min, hi = max;
-			return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
-		}
-
-		public bool Intersects(Bounds bounds)
-		{
-			Vector3 lo = min, hi = max, olo = bounds.min, ohi = bounds.max;
-			return lo.x <= ohi.x && hi.x >= olo.x && lo.y <= ohi.y && hi.y >= olo.y && lo.z <= ohi.z && hi.z >= olo.z;
-		}
-
 		/// <summary>Slab test; distance is along the ray from its origin (0 when the origin is inside).</summary>
 		public bool IntersectRay(Ray ray, out float distance)
 		{
@@ -69,10 +48,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		public bool IntersectRay(Ray ray) { float distance; return IntersectRay(ray, out distance); }
-
-		public static bool operator ==(Bounds a, Bounds b) { return a.center == b.center && a.extents == b.extents; }
-		public static bool operator !=(Bounds a, Bounds b) { return !(a == b); }
 		public override bool Equals(object other) { return other is Bounds && center.Equals(((Bounds)other).center) && extents.Equals(((Bounds)other).extents); }
 		public override int GetHashCode() { return center.GetHashCode() ^ (extents.GetHashCode() << 2); }
 

@@ -5,7 +5,5 @@ namespace UnityEngine
 	public static class Caching
 	{
 		public static bool ready { get { return true; } }
-		public static bool CleanCache() { return true; }
-		public static bool IsVersionCached(string url, int version) { return false; }
 	}
 }

@@ -16,9 +16,6 @@ namespace UnityEngine
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
-		public float depth;
-		public int cullingMask = -1;
-		public Color backgroundColor = new Color(0.192f, 0.302f, 0.475f, 0.02f);
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
 
 		public bool isOrthoGraphic
@@ -92,7 +89,6 @@ namespace UnityEngine
 			return new Vector3(r.x + position.x * r.width, r.y + position.y * r.height, position.z);
 		}
 
-		public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
 		public Vector3 WorldToScreenPoint(Vector3 position) { return ViewportToScreenPoint(WorldToViewportPoint(position)); }
 
 		/// <summary>A ray from the near plane through the screen point, along the camera's view.</summary>

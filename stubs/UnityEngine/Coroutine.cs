@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	// Anything a coroutine can yield that keeps it waiting until KeepWaiting turns false (WWW, AsyncOperation).
+	// Anything a coroutine can yield that keeps it waiting until KeepWaiting turns false (WWW).
 	internal interface IYieldWait
 	{
 		bool KeepWaiting { get; }
@@ -28,11 +28,9 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { _seconds = seconds; }
 	}
 
-	public class AsyncOperation : YieldInstruction, IYieldWait
+	// What Resources.UnloadUnusedAssets returns; the game never waits on it.
+	public class AsyncOperation : YieldInstruction
 	{
-		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
-		bool IYieldWait.KeepWaiting { get { return !isDone; } }
 	}
 
 	// A running IEnumerator of a MonoBehaviour; stepped by the frame loop after Update.
@@ -42,7 +40,6 @@ namespace UnityEngine
 
 		internal MonoBehaviour _owner;
 		internal IEnumerator _routine;
-		internal string _methodName;
 		internal bool _done;
 		int _lastStepFrame = -1;
 		float _resumeAt = -1f;
@@ -52,7 +49,7 @@ namespace UnityEngine
 
 		Coroutine() { }
 
-		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
 		{
 			GameObject go = owner._gameObject;
 			if (routine == null) return null;
@@ -64,7 +61,6 @@ namespace UnityEngine
 			Coroutine c = new Coroutine();
 			c._owner = owner;
 			c._routine = routine;
-			c._methodName = methodName;
 			_all.Add(c);
 			c.Step();
 			return c;
@@ -115,7 +111,7 @@ namespace UnityEngine
 			if (y is WaitForSeconds) _resumeAt = Time.time + ((WaitForSeconds)y)._seconds;
 			else if (y is IYieldWait) _wait = (IYieldWait)y;
 			else if (y is Coroutine) WaitFor((Coroutine)y);
-			else if (y is IEnumerator) WaitFor(Start(_owner, (IEnumerator)y, null));
+			else if (y is IEnumerator) WaitFor(Start(_owner, (IEnumerator)y));
 		}
 
 		void WaitFor(Coroutine child)

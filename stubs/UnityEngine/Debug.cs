@@ -7,19 +7,14 @@ namespace UnityEngine
 	public sealed class Debug
 	{
 		public static void Log(object message) { Write("", message); }
-		public static void Log(object message, Object context) { Write("", message); }
 		public static void LogWarning(object message) { Write("Warning: ", message); }
-		public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
 		public static void LogError(object message) { Write("Error: ", message); }
-		public static void LogError(object message, Object context) { Write("Error: ", message); }
 
 		public static void LogException(Exception exception)
 		{
 			string where = exception.TargetSite == null ? "" : " (at " + exception.TargetSite.DeclaringType?.Name + "." + exception.TargetSite.Name + ")";
 			Write("Error: ", exception.GetType().Name + ": " + exception.Message + where);
 		}
-
-		public static void LogException(Exception exception, Object context) { LogException(exception); }
 
 		static void Write(string prefix, object message)
 		{

@@ -135,7 +135,7 @@ namespace UnityEngine
 			return found;
 		}
 
-		// For SendMessage and StartCoroutine(string): a one-parameter method that can take the value, else a parameterless one.
+		// For SendMessage: a one-parameter method that can take the value, else a parameterless one.
 		internal static MethodInfo FindReceiver(Type type, string name, object value)
 		{
 			for (Type t = type; t != null && t != typeof(Object); t = t.BaseType)
@@ -187,7 +187,6 @@ namespace UnityEngine
 		// Unity logs an exception thrown by a script and goes on with the frame.
 		internal static void ReportException(Exception e)
 		{
-			Host.Exceptions.Add(e);
 			Debug.LogException(e);
 			Console.Error.WriteLine(e);
 		}

@@ -4,6 +4,5 @@ namespace UnityEngine
 	public class GUIStyleState
 	{
 		public Color textColor = Color.black;
-		public Texture2D background;
 	}
 }

@@ -33,16 +33,9 @@ namespace UnityEngine
 			Engine.Attach(this, _transform);
 		}
 
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
-
 		internal bool IsLive { get { return !_isAsset && !_suspended && !_destroyed; } }
 
 		public Transform transform { get { return _transform; } }
-
-		public GameObject gameObject { get { return this; } }
 
 		public bool activeSelf { get { return _activeSelf; } }
 
@@ -82,8 +75,6 @@ namespace UnityEngine
 			foreach (Transform c in go._transform._children) SetFlags(c._gameObject, state);
 		}
 
-		public bool CompareTag(string tag) { return this.tag == tag; }
-
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
 		public Component AddComponent(Type componentType) { return Engine.AddComponent(this, componentType, true); }
@@ -94,14 +85,6 @@ namespace UnityEngine
 		{
 			foreach (Component c in _components)
 				if (type.IsInstanceOfType(c)) return c;
-			return null;
-		}
-
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in _components)
-				for (Type t = c.GetType(); t != null; t = t.BaseType)
-					if (t.Name == type) return c;
 			return null;
 		}
 
@@ -131,8 +114,6 @@ namespace UnityEngine
 			return Array.ConvertAll(GetComponentsInChildren(typeof(T), includeInactive), c => (T)(object)c);
 		}
 
-		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
 		{
 			List<Component> list = new List<Component>();
@@ -157,41 +138,13 @@ namespace UnityEngine
 			}
 		}
 
-		public void SendMessage(string methodName) { Engine.SendMessage(this, methodName, null, SendMessageOptions.RequireReceiver); }
-
-		public void SendMessage(string methodName, object value) { Engine.SendMessage(this, methodName, value, SendMessageOptions.RequireReceiver); }
-
 		public void SendMessage(string methodName, SendMessageOptions options) { Engine.SendMessage(this, methodName, null, options); }
 
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { Engine.SendMessage(this, methodName, value, options); }
 
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			bool found = false;
-			Broadcast(this, methodName, parameter, ref found);
-			if (!found && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
-
-		static void Broadcast(GameObject go, string methodName, object parameter, ref bool found)
-		{
-			if (!go.activeInHierarchy) return;
-			found |= Engine.SendMessage(go, methodName, parameter, SendMessageOptions.DontRequireReceiver);
-			foreach (Transform child in go._transform._children.ToArray()) Broadcast(child._gameObject, methodName, parameter, ref found);
-		}
-
 		// Unity 4 shortcut properties.
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
 		// Active scene objects only. "A/B" finds a B whose parent is named A; "/A" a root named A.
 		public static GameObject Find(string name)
@@ -207,22 +160,6 @@ namespace UnityEngine
 				if (i < 0 && (!rooted || t == null)) return go;
 			}
 			return null;
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> list = new List<GameObject>();
-			foreach (GameObject go in Engine.SceneObjects.ToArray())
-				if (!go._destroyed && !go._isAsset && go.activeInHierarchy && go.tag == tag) list.Add(go);
-			return list.ToArray();
 		}
 	}
 }

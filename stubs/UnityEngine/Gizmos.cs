@@ -4,8 +4,6 @@ namespace UnityEngine
 	/// <summary>Editor-only drawing aids; the player has no scene view, so they draw nothing.</summary>
 	public static class Gizmos
 	{
-		public static Color color = Color.white;
-
 		public static void DrawLine(Vector3 from, Vector3 to) { }
 		public static void DrawWireCube(Vector3 center, Vector3 size) { }
 	}

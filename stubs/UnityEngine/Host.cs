@@ -22,9 +22,6 @@ namespace UnityEngine
 
 		public static string LoadedScene { get; internal set; }
 
-		// Exceptions thrown by the game's scripts during messages and coroutines (each is also logged).
-		public static readonly List<Exception> Exceptions = new List<Exception>();
-
 		// What OnGUI drew in the last frame's Repaint pass, one line each (GUI draws nothing itself).
 		public static readonly List<string> GuiShown = new List<string>();
 
@@ -41,7 +38,6 @@ namespace UnityEngine
 			Engine.PersistentDataPath = persistentDataPath;
 			QuitRequested = false;
 			LoadedScene = null;
-			Exceptions.Clear();
 			GuiShown.Clear();
 		}
 

@@ -25,11 +25,9 @@ namespace UnityEngine
 		static readonly bool[] _held = new bool[3], _down = new bool[3], _up = new bool[3];
 		static readonly HashSet<KeyCode> _keysHeld = new HashSet<KeyCode>(), _keysDown = new HashSet<KeyCode>(), _keysUp = new HashSet<KeyCode>();
 		static readonly List<KeyCode> _releaseNext = new List<KeyCode>();
-		static string _inputString = "";
 
 		public static Vector3 mousePosition { get { return _mouse; } }
 
-		public static bool GetMouseButton(int button) { return Valid(button) && _held[button]; }
 		public static bool GetMouseButtonDown(int button) { return Valid(button) && _down[button]; }
 		public static bool GetMouseButtonUp(int button) { return Valid(button) && _up[button]; }
 
@@ -39,21 +37,6 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) { return _keysDown.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return _keysUp.Contains(key); }
 
-		public static bool GetKey(string name) { return GetKey(KeyByName(name)); }
-		public static bool GetKeyDown(string name) { return GetKeyDown(KeyByName(name)); }
-		public static bool GetKeyUp(string name) { return GetKeyUp(KeyByName(name)); }
-
-		// Unity key names: "a", "escape", "space", "return", "backspace", "1" ...
-		static KeyCode KeyByName(string name)
-		{
-			string n = name.Replace(" ", "");
-			KeyCode k;
-			if (n.Length == 1 && char.IsDigit(n[0]) && Enum.TryParse("Alpha" + n, out k)) return k;
-			if (Enum.TryParse(n, true, out k)) return k;
-			throw new ArgumentException("Input Key named: " + name + " is unknown");
-		}
-
-		public static bool GetButton(string buttonName) { return Button(buttonName, _held, _keysHeld); }
 		public static bool GetButtonDown(string buttonName) { return Button(buttonName, _down, _keysDown); }
 		public static bool GetButtonUp(string buttonName) { return Button(buttonName, _up, _keysUp); }
 
@@ -72,10 +55,6 @@ namespace UnityEngine
 			throw new ArgumentException("Input Button " + name + " is not setup.");
 		}
 
-		public static bool anyKey { get { return _keysHeld.Count > 0 || _held[0] || _held[1] || _held[2]; } }
-		public static bool anyKeyDown { get { return _keysDown.Count > 0 || _down[0] || _down[1] || _down[2] || _inputString.Length > 0; } }
-		public static string inputString { get { return _inputString; } }
-
 		internal static void Enqueue(Action a) { _queue.Add(a); }
 
 		// Applies the queued actions for this frame and returns the GUI events they make, in order.
@@ -86,7 +65,6 @@ namespace UnityEngine
 			Array.Clear(_up, 0, 3);
 			_keysDown.Clear();
 			_keysUp.Clear();
-			_inputString = "";
 			foreach (KeyCode k in _releaseNext)
 			{
 				_keysHeld.Remove(k);
@@ -113,8 +91,6 @@ namespace UnityEngine
 						_held[a.button] = down;
 						mouseUsed = true;
 						Event m = MakeEvent(down ? EventType.MouseDown : EventType.MouseUp);
-						m.button = a.button;
-						m.clickCount = 1;
 						events.Add(m);
 						break;
 					case Kind.Press:
@@ -127,7 +103,6 @@ namespace UnityEngine
 						events.Add(KeyEvent(EventType.KeyDown, a.key, '\0'));
 						break;
 					case Kind.Char:
-						_inputString += a.ch;
 						TouchScreenKeyboard.Type(a.ch);
 						events.Add(KeyEvent(EventType.KeyDown, CharKey(a.ch), a.ch));
 						break;
@@ -175,7 +150,6 @@ namespace UnityEngine
 			_keysDown.Clear();
 			_keysUp.Clear();
 			_releaseNext.Clear();
-			_inputString = "";
 		}
 	}
 }

@@ -45,12 +45,6 @@ namespace UnityEngine
 			return _properties.TryGetValue(propertyName, out value) && value is Color ? (Color)value : new Color(0f, 0f, 0f, 0f);
 		}
 
-		public float GetFloat(string propertyName)
-		{
-			object value;
-			return _properties.TryGetValue(propertyName, out value) && value is float ? (float)value : 0f;
-		}
-
 		public Texture GetTexture(string propertyName)
 		{
 			object value;

@@ -29,8 +29,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int GetInstanceID() { return _instanceId; }
-
 		public override int GetHashCode() { return _instanceId; }
 
 		public override bool Equals(object other)
@@ -82,11 +80,7 @@ namespace UnityEngine
 
 		public static void DestroyObject(Object obj) { Engine.QueueDestroy(obj, 0f); }
 
-		public static void DestroyObject(Object obj, float t) { Engine.QueueDestroy(obj, t); }
-
 		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj, false); }
-
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Engine.DestroyNow(obj, allowDestroyingAssets); }
 
 		public static void DontDestroyOnLoad(Object target)
 		{
@@ -113,8 +107,6 @@ namespace UnityEngine
 			}
 			return found.ToArray();
 		}
-
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{

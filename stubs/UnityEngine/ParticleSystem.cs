@@ -2,8 +2,8 @@
 namespace UnityEngine
 {
 	/// <summary>
-	/// An effect with a play clock and no particles: it plays for its duration (after its start
-	/// delay) and then stops, unless it loops. Deactivating its object stops it.
+	/// An effect with a play clock and no particles: it plays for its duration and then stops,
+	/// unless it loops. Deactivating its object stops it.
 	/// </summary>
 	public sealed class ParticleSystem : Component, IEngineTick
 	{
@@ -13,23 +13,16 @@ namespace UnityEngine
 		public float duration = 5f;
 		public bool loop = true;
 		public bool playOnAwake = true;
-		public float startDelay;
-		public float playbackSpeed = 1f;
-		public bool enableEmission = true;
 
 		/// <summary>The play position in seconds.</summary>
 		public float time;
 
 		public bool isPlaying { get { return _playing && !_paused; } }
-		public bool isPaused { get { return _paused; } }
-		public bool isStopped { get { return !_playing; } }
 
 		private ParticleSystem[] Systems(bool withChildren)
 		{
 			return withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this };
 		}
-
-		public void Play() { Play(true); }
 
 		public void Play(bool withChildren)
 		{
@@ -53,8 +46,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void Pause() { Pause(true); }
-
 		public void Pause(bool withChildren)
 		{
 			foreach (ParticleSystem system in Systems(withChildren))
@@ -63,15 +54,12 @@ namespace UnityEngine
 			}
 		}
 
-		public void Clear() { Clear(true); }
-		public void Clear(bool withChildren) { }
-
 		void IEngineTick.EngineTick()
 		{
 			if (!_playing || _paused) return;
-			time += Time.deltaTime * playbackSpeed;
-			if (time < startDelay + duration) return;
-			if (loop && duration > 0f) time = startDelay + Mathf.Repeat(time - startDelay, duration);
+			time += Time.deltaTime;
+			if (time < duration) return;
+			if (loop && duration > 0f) time = Mathf.Repeat(time, duration);
 			else Stop(false);
 		}
 

@@ -1,12 +1,8 @@
 // Stand-in for UnityEngine's RaycastHit (the Unity engine can't be had here).
 namespace UnityEngine
 {
+	// What a ray hit; the game only asks whether it hit.
 	public struct RaycastHit
 	{
-		public Vector3 point { get; set; }
-		public Vector3 normal { get; set; }
-		public float distance { get; set; }
-		public Collider collider { get; internal set; }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 }

@@ -22,7 +22,6 @@ namespace UnityEngine
 
 		public bool castShadows = true;
 		public bool receiveShadows = true;
-		public int sortingOrder;
 
 		public bool enabled { get { return _enabled; } set { _enabled = value; } }
 
@@ -56,22 +55,6 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Enabled, on an active object, and inside the view of an enabled camera.</summary>
-		public bool isVisible
-		{
-			get
-			{
-				if (!_enabled || !gameObject.activeInHierarchy) return false;
-				Bounds b = bounds;
-				foreach (Camera camera in Camera.allCameras)
-				{
-					Vector3 lo = camera.WorldToViewportPoint(b.min), hi = camera.WorldToViewportPoint(b.max);
-					if (Mathf.Max(lo.x, hi.x) >= 0f && Mathf.Min(lo.x, hi.x) <= 1f && Mathf.Max(lo.y, hi.y) >= 0f && Mathf.Min(lo.y, hi.y) <= 1f) return true;
-				}
-				return false;
-			}
-		}
-
 		public Material sharedMaterial
 		{
 			get { return _sharedMaterials.Length > 0 ? _sharedMaterials[0] : null; }
@@ -81,12 +64,6 @@ namespace UnityEngine
 				materials[0] = value;
 				_sharedMaterials = materials;
 			}
-		}
-
-		public Material[] sharedMaterials
-		{
-			get { return (Material[])_sharedMaterials.Clone(); }
-			set { _sharedMaterials = value != null ? (Material[])value.Clone() : new Material[0]; }
 		}
 
 		/// <summary>
@@ -106,18 +83,6 @@ namespace UnityEngine
 				return own;
 			}
 			set { sharedMaterial = value; }
-		}
-
-		public Material[] materials
-		{
-			get
-			{
-				Material first = material;
-				Material[] result = sharedMaterials;
-				result[0] = first;
-				return result;
-			}
-			set { sharedMaterials = value; }
 		}
 	}
 }

@@ -18,8 +18,6 @@ namespace UnityEngine
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 
-		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
-
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			Type type = systemTypeInstance ?? typeof(Object);
@@ -53,8 +51,6 @@ namespace UnityEngine
 
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
 
-		public static void UnloadAsset(Object assetToUnload) { }
-
 		static GameObject LoadPrefab(string path)
 		{
 			string file = FindFile(path, ".prefab");
@@ -76,8 +72,7 @@ namespace UnityEngine
 			if (file == null) return null;
 			TextAsset t = new TextAsset();
 			t.name = Path.GetFileNameWithoutExtension(file);
-			t._bytes = File.ReadAllBytes(file);
-			t._text = new StreamReader(new MemoryStream(t._bytes), Encoding.UTF8, true).ReadToEnd();
+			t._text = File.ReadAllText(file, Encoding.UTF8);
 			return t;
 		}
 

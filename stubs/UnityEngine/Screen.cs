@@ -5,7 +5,6 @@ namespace UnityEngine
 	{
 		public int width { get; set; }
 		public int height { get; set; }
-		public int refreshRate { get; set; }
 	}
 
 	// 1024x768 unless the host sets another size.
@@ -20,10 +19,8 @@ namespace UnityEngine
 
 		public static Resolution currentResolution
 		{
-			get { Resolution r = new Resolution(); r.width = _width; r.height = _height; r.refreshRate = 60; return r; }
+			get { Resolution r = new Resolution(); r.width = _width; r.height = _height; return r; }
 		}
-
-		public static Resolution[] resolutions { get { return new Resolution[] { currentResolution }; } }
 
 		public static void SetResolution(int width, int height, bool fullscreen) { SetResolution(width, height, fullscreen, 0); }
 

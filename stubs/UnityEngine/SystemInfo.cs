@@ -6,8 +6,6 @@ namespace UnityEngine
 	{
 		public static string deviceModel { get { return "Android stand-in"; } }
 		public static string deviceName { get { return "stand-in"; } }
-		public static string deviceUniqueIdentifier { get { return "0000000000000000"; } }
-		public static string operatingSystem { get { return "Android OS (stand-in)"; } }
 		public static int systemMemorySize { get { return 1024; } }
 	}
 }

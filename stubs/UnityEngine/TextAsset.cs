@@ -5,10 +5,8 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		internal string _text = "";
-		internal byte[] _bytes = new byte[0];
 
 		public string text { get { return _text; } }
-		public byte[] bytes { get { return _bytes; } }
 
 		public override string ToString() { return _text; }
 	}

@@ -13,8 +13,6 @@ namespace UnityEngine
 		public bool active { get; set; }
 		public bool done { get; private set; }
 
-		public static bool visible { get { return _open != null && _open.active; } }
-
 		TouchScreenKeyboard(string text)
 		{
 			this.text = text ?? "";

@@ -1,12 +1,11 @@
 // Stand-in for UnityEngine's Transform (the Unity engine can't be had here).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	// Local position, rotation and scale under a parent; world values are the parents' TRS applied in turn.
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform _parent;
 		internal readonly List<Transform> _children = new List<Transform>();
@@ -40,12 +39,6 @@ namespace UnityEngine
 			set { _localRotation = _parent == null ? value : Mul(Inverse(_parent.rotation), value); }
 		}
 
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
-
 		public Vector3 lossyScale
 		{
 			get { return _parent == null ? _localScale : Scale(_parent.lossyScale, _localScale); }
@@ -55,16 +48,6 @@ namespace UnityEngine
 		{
 			get { return _parent; }
 			set { SetParent(value, true); }
-		}
-
-		public Transform root
-		{
-			get
-			{
-				Transform t = this;
-				while (t._parent != null) t = t._parent;
-				return t;
-			}
 		}
 
 		public int childCount { get { return _children.Count; } }
@@ -94,13 +77,6 @@ namespace UnityEngine
 
 		public Transform FindChild(string name) { return Find(name); }
 
-		public bool IsChildOf(Transform parent)
-		{
-			for (Transform t = this; t != null; t = t._parent)
-				if (t == (object)parent) return true;
-			return false;
-		}
-
 		public void DetachChildren()
 		{
 			foreach (Transform c in _children.ToArray()) c.SetParent(null, true);
@@ -113,8 +89,6 @@ namespace UnityEngine
 			return _parent == null ? p : _parent.TransformPoint(p);
 		}
 
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
-
 		public Vector3 InverseTransformPoint(Vector3 position)
 		{
 			Vector3 p = _parent == null ? position : _parent.InverseTransformPoint(position);
@@ -123,29 +97,8 @@ namespace UnityEngine
 			return new Vector3(Div(p.x, _localScale.x), Div(p.y, _localScale.y), Div(p.z, _localScale.z));
 		}
 
-		public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
-
-		public Vector3 TransformDirection(Vector3 direction) { return Rotate(rotation, direction); }
-
-		public Vector3 InverseTransformDirection(Vector3 direction) { return Rotate(Inverse(rotation), direction); }
-
 		// Relative to the object's own axes, as Unity's default Space.Self.
 		public void Rotate(Vector3 axis, float angle) { _localRotation = Mul(_localRotation, Quaternion.AngleAxis(angle, axis)); }
-
-		public void Rotate(Vector3 eulerAngles) { _localRotation = Mul(_localRotation, Quaternion.Euler(eulerAngles)); }
-
-		public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle)); }
-
-		public void Translate(Vector3 translation)
-		{
-			Vector3 d = TransformDirection(translation);
-			Vector3 p = position;
-			position = new Vector3(p.x + d.x, p.y + d.y, p.z + d.z);
-		}
-
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-
-		public IEnumerator GetEnumerator() { return _children.ToArray().GetEnumerator(); }
 
 		// Setting parent keeps the world position, rotation and scale, as in Unity.
 		internal void SetParent(Transform newParent, bool keepWorld)
