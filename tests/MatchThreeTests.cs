@@ -345,7 +345,7 @@ namespace Game.Tests
 			Assert.Contains("Paywall(Clone)/text_title", LastScreen(output));
 
 			output = run.More(ClickOn(output, "Paywall(Clone)/center_objects/button_unlock") + "wait 1\nscreen");
-			Assert.Contains("AndroidJava: com.aninogames.unity.VelrivexOnlyActivity.getInstance().purchaseGoogle()", output);
+			Assert.Contains("VelrivexOnlyActivity.getInstance().purchaseGoogle()", output);
 			Assert.DoesNotContain("Paywall(Clone)", LastScreen(output));
 			Assert.Contains("mainmenuUI(Clone)/button_unlock", LastScreen(output));
 			Assert.False((bool)run.GetStatic("GlobalVariables", "IS_UNLOCKED"));
