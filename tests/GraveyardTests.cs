@@ -10,15 +10,12 @@ namespace Game.Tests
 	/// The graveyard games, each started from its level and played with scripted taps through its
 	/// load, entrance, play and end states to the summary, whose Continue leaves for the map (or the
 	/// town's closing scene) with the score kept on the profile. Each game's pause menu is opened
-	/// and resumed on the way. Towns 1 to 3 are reached on the map from a returning player's save;
-	/// towns 4 and 5 are past the free towns, so their level is started as the map would start it.
+	/// and resumed on the way. Each level is reached on the map from a returning player's save.
 	/// </summary>
 	public class GraveyardTests
 	{
 		// A save with a game mode: the intro runs out, then Play opens the map.
 		const string TO_MAP = "wait 12\nclick 512 415\nwait 3\n";
-		// A fresh save: through the intro to the main menu.
-		const string TO_MENU = GameRun.TO_MENU;
 		// The town's sixth level: the first tap selects it, the second starts it.
 		const string LEVEL_6 = "tap /level_6 \nwait 1\ntap /level_6 \nwait 8\n";
 		const string PAUSE = "tap /button_pause \nwait 1\nscreen\ntap /button_resume \nwait 1\n";
@@ -32,7 +29,7 @@ namespace Game.Tests
 		public void WhackPatternFromTheMapToTheSummary()
 		{
 			GameRun run = new GameRun(Save(1));
-			string output = Play(run, TO_MAP + "tap town1/icon \nwait 2\n" + LEVEL_6 + "screen\n" + PAUSE
+			string output = Play(run, FromMap(1) + "screen\n" + PAUSE
 				+ Repeat(GRAVES + "wait 1\n", 20) + "wait 14\n" + CONTINUE);
 			Assert.Contains("scene WhackPatternScene", output);
 			Assert.Contains("WhackPatternHud/slot1", output);
@@ -45,7 +42,7 @@ namespace Game.Tests
 		public void StoneDefenseFromTheMapToTheSummary()
 		{
 			GameRun run = new GameRun(Save(2));
-			string output = Play(run, TO_MAP + "tap town2/icon \nwait 2\n" + LEVEL_6 + "screen\n" + PAUSE
+			string output = Play(run, FromMap(2) + "screen\n" + PAUSE
 				+ Repeat("tap /zombie[0-9abc]+_0 0 -30\nwait 0.7\n", 45) + "wait 8\n" + CONTINUE);
 			Assert.Contains("scene StoneDefenseScene", output);
 			Assert.Contains("Parachute(Clone)/sprite", output);
@@ -57,7 +54,7 @@ namespace Game.Tests
 		public void WhackFromTheMapToTheSummary()
 		{
 			GameRun run = new GameRun(Save(3));
-			string output = Play(run, TO_MAP + "tap town3/icon \nwait 2\n" + LEVEL_6 + "screen\n" + PAUSE
+			string output = Play(run, FromMap(3) + "screen\n" + PAUSE
 				+ GRAVES + "wait 1\nscreen\n" + HELPER + "wait 0.2\nscreen\n"
 				+ Repeat(GRAVES + "wait 2\n", 14) + "wait 12\n" + CONTINUE);
 			Assert.Contains("scene WhackScene", output);
@@ -73,10 +70,10 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void RailDefenseFromItsLevelToTheSummary()
+		public void RailDefenseFromTheMapToTheSummary()
 		{
-			GameRun run = new GameRun();
-			string output = Play(run, TO_MENU + "playlevel 4\nwait 8\nscreen\n" + PAUSE
+			GameRun run = new GameRun(Save(4));
+			string output = Play(run, FromMap(4) + "screen\n" + PAUSE
 				+ Repeat("tap /zombie[0-9abc]+_0 \nwait 1\n", 28) + "wait 8\n" + CONTINUE);
 			Assert.Contains("scene RailDefenseScene", output);
 			Assert.Contains("rail/cartSprite", output);
@@ -85,10 +82,10 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void PuzzleFromItsLevelToTheSummary()
+		public void PuzzleFromTheMapToTheSummary()
 		{
-			GameRun run = new GameRun();
-			string output = Play(run, TO_MENU + "playlevel 5\nwait 8\nscreen\n" + PAUSE + "solve\nwait 6\n" + CONTINUE);
+			GameRun run = new GameRun(Save(5));
+			string output = Play(run, FromMap(5) + "screen\n" + PAUSE + "solve\nwait 6\n" + CONTINUE);
 			Assert.Contains("scene PuzzleScene", output);
 			Assert.Contains("PuzzleManager/puzzleHead_6/icon", output);
 			Paused(output);
@@ -100,16 +97,17 @@ namespace Game.Tests
 		[Fact]
 		public void LosingEndsWithTheConsolationCashOnly()
 		{
-			// Stone defense with no shots: six landings empty the five-point life meter long before
-			// the 30 s clock, and the score is dropped.
-			GameRun stone = new GameRun();
-			string output = Play(stone, TO_MENU + "playlevel 2\nwait 8\nwait 20\n" + CONTINUE);
+			// Stone defense with no shots: the landings empty the five-point life meter, and the day
+			// ends (on the empty meter, or on the 30 s clock when two landings come within the
+			// meter's 0.25 s slide) with the score dropped.
+			GameRun stone = new GameRun(Save(2));
+			string output = Play(stone, FromMap(2) + "wait 32\n" + CONTINUE);
 			Assert.Contains("text \"Consolation cash\"", Between(output, "> screen", "> tap /button_continue", true));
 			Assert.Equal(10, Ended(stone, output, 2));
 
 			// An unsolved puzzle when the clock runs out scores nothing either.
-			GameRun puzzle = new GameRun();
-			output = Play(puzzle, TO_MENU + "playlevel 5\nwait 8\nwait 44\n" + CONTINUE);
+			GameRun puzzle = new GameRun(Save(5));
+			output = Play(puzzle, FromMap(5) + "wait 44\n" + CONTINUE);
 			Assert.Contains("sprite stamp_no_bonus", Between(output, "> screen", "> tap /button_continue", true));
 			Assert.Equal(10, Ended(puzzle, output, 5));
 		}
@@ -118,8 +116,8 @@ namespace Game.Tests
 		public void RetryAndLeavingFromThePauseMenuKeepNoScore()
 		{
 			// Retry on the summary plays the level again; nothing is saved.
-			GameRun run = new GameRun();
-			string output = Play(run, TO_MENU + "playlevel 4\nwait 8\nwait 34\nscreen\ntap /button_retry \nwait 8\nscreen\n");
+			GameRun run = new GameRun(Save(4));
+			string output = Play(run, FromMap(4) + "wait 34\nscreen\ntap /button_retry \nwait 8\nscreen\n");
 			Assert.Contains("GraveSummary/button_retry", Between(output, "> screen", "> tap /button_retry", true));
 			string again = After(output, "> tap /button_retry");
 			Assert.Contains("scene RailDefenseScene", again);
@@ -128,8 +126,8 @@ namespace Game.Tests
 			Assert.Equal(0, Score(run, 4));
 
 			// The pause menu's Map asks first, then leaves for the map without the score.
-			run = new GameRun();
-			output = Play(run, TO_MENU + "playlevel 1\nwait 8\n" + Repeat(GRAVES + "wait 1\n", 5) + "screen\n"
+			run = new GameRun(Save(1));
+			output = Play(run, FromMap(1) + Repeat(GRAVES + "wait 1\n", 5) + "screen\n"
 				+ "tap /button_pause \nwait 1\ntap /button_map \nwait 1\nscreen\ntap /button_ok \nwait 4\nscreen\n");
 			Assert.Matches("WhackHud/text_scorevalue \\[[^]]*\\] text \"\\$[1-9]", Between(output, "> screen", "> tap /button_pause"));
 			Assert.Contains("ConfirmationWindow/button_ok", Between(output, "> tap /button_map", "> tap /button_ok"));
@@ -170,21 +168,16 @@ namespace Game.Tests
 			return scenes[town - 1];
 		}
 
-		/// <summary>
-		/// A returning player (the Android profile) who has passed every level before the sixth of
-		/// the given town.
-		/// </summary>
+		/// <summary>A returning player who has passed every level before the sixth of the given town.</summary>
 		static string Save(int town)
 		{
-			string folder = Directory.CreateTempSubdirectory("game-save").FullName;
-			File.WriteAllText(Path.Combine(folder, "GM2AppData.xml"), "<data><entry key=\"Active_User\" value=\"AndroidLoca\"/>"
-				+ "<entry key=\"All_Players\" value=\":AndroidLoca\"/></data>");
-			string entries = "<entry key=\"GameMode\" value=\"1\"/>";
-			for (int t = 1; t <= town; t++)
-				for (int level = 0; level < (t < town ? 6 : LEVEL); level++)
-					entries += "<entry key=\"Score_" + t + "_" + level + "\" value=\"2000\"/>";
-			File.WriteAllText(Path.Combine(folder, "AndroidLoca.xml"), "<data>" + entries + "</data>");
-			return folder;
+			return GameRun.SaveWithScores(town, LEVEL, "GameMode=1");
+		}
+
+		/// <summary>From the save's start: the map, the town, its sixth level started.</summary>
+		static string FromMap(int town)
+		{
+			return TO_MAP + "tap town" + town + "/icon \nwait 2\n" + LEVEL_6;
 		}
 
 		static string Repeat(string text, int count)
@@ -229,8 +222,8 @@ namespace Game.Tests
 		/// <summary>
 		/// The script's lines, plus lines that read what the screen shows, as a player does:
 		/// "tap REGEX [DX DY]" clicks the middle of the first shown thing matching REGEX (moved by
-		/// DX, DY pixels), "tapall REGEX" clicks each one, "solve" swaps the puzzle heads into
-		/// place, and "playlevel TOWN" starts the town's sixth level as the map does.
+		/// DX, DY pixels), "tapall REGEX" clicks each one, "drag FROM TO" slides the first onto
+		/// the second, and "solve" swaps the puzzle heads into place.
 		/// </summary>
 		sealed class Script : TextReader
 		{
@@ -250,7 +243,7 @@ namespace Game.Tests
 				if (_lines.Count == 0) return null;
 				string line = _lines.Dequeue();
 				string[] parts = line.Trim().Split(' ', 2);
-				if (parts[0] == "tap" || parts[0] == "tapall" || parts[0] == "drag" || parts[0] == "solve" || parts[0] == "playlevel")
+				if (parts[0] == "tap" || parts[0] == "tapall" || parts[0] == "drag" || parts[0] == "solve")
 					Console.WriteLine("> " + line.Trim());
 				switch (parts[0])
 				{
@@ -268,13 +261,6 @@ namespace Game.Tests
 						return "# " + line;
 					case "solve":
 						Solve();
-						return "# " + line;
-					case "playlevel":
-						object levels = _run.Call("LevelManager", "GetInstance");
-						GameRun.Call(levels, "SetTown", int.Parse(parts[1]));
-						int[] list = (int[])GameRun.Get(GameRun.Get(levels, "_townData"), "_levelList");
-						GameRun.Call(levels, "SetLevel", list[LEVEL]);
-						GameRun.Call(levels, "PlayLevel", true);
 						return "# " + line;
 				}
 				return line;

@@ -1,14 +1,13 @@
 using System.Globalization;
-using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Game.Tests
 {
 	/// <summary>
-	/// Side quests, butlers, power-ups and mystery crates in funeraria levels. Town 2 and 3 levels are
-	/// started from the map; town 5's, which the unpaid game keeps locked on the map, in InteriorScene
-	/// on a profile that stands at it.
+	/// Side quests, butlers, power-ups and mystery crates in funeraria levels, each level started
+	/// from the map on a profile that has played the levels before it.
 	/// </summary>
 	public class LevelExtrasTests
 	{
@@ -31,41 +30,16 @@ namespace Game.Tests
 		const string CLEAN_BOTH = "click 250 168\nwait 6\nclick 450 168\nwait 7\n";
 
 		// Tutorials of the first level, the crate, power-ups and butlers done; the zombies met.
-		static readonly string[] SEEN = { "Tutorial_1=1", "Tutorial_2=1", "Tutorial_3=1", "Tutorial_22=1", "Tutorial_24=1",
+		static readonly string[] SEEN = { "GameMode=2", "Tutorial_1=1", "Tutorial_2=1", "Tutorial_3=1", "Tutorial_22=1", "Tutorial_24=1",
 			"Tutorial_25=1", "Tutorial_26=1", "Tutorial_27=1", "Tutorial_28=1", "Tutorial_29=1", "ZombieSeen_1=1",
 			"ZombieSeen_2=1", "ZombieSeen_8=1" };
-		static readonly string[] TOWN_1_DONE = { "Score_1_0=800", "Score_1_1=450", "Score_1_2=500", "Score_1_3=600",
-			"Score_1_4=700", "Score_1_5=50", "HighestTown=1", "HighestLevel=5" };
 		static readonly string[] BUTLER_1_FOUND = { "AssistantPart_1_0=1", "AssistantPart_1_1=1", "AssistantPart_1_2=1",
 			"AssistantPart_1_3=1", "AssistantPart_1_4=1" };
 
-		/// <summary>A fresh run whose only profile stands at the town's level (index from 0).</summary>
-		static GameRun AtLevel(int town, int level, params string[] keys)
+		/// <summary>A fresh run whose profile has played every level before the town's level (index from 0).</summary>
+		static GameRun Before(int town, int level, params string[] keys)
 		{
-			GameRun run = new GameRun();
-			File.WriteAllText(Path.Combine(run.SaveFolder, "GM2AppData.xml"),
-				"<data><entry key=\"Active_User\" value=\"Player\"/><entry key=\"All_Players\" value=\":Player\"/></data>");
-			string entries = Entry("GameMode=2") + Entry("CurrentTown=" + town) + Entry("CurrentLevel=" + level);
-			foreach (string kv in SEEN) entries += Entry(kv);
-			foreach (string kv in keys) entries += Entry(kv);
-			File.WriteAllText(Path.Combine(run.SaveFolder, "Player.xml"), "<data>" + entries + "</data>");
-			return run;
-		}
-
-		static string Entry(string kv)
-		{
-			string[] p = kv.Split('=');
-			return "<entry key=\"" + p[0] + "\" value=\"" + p[1] + "\"/>";
-		}
-
-		/// <summary>A profile that has played town 1 and, in town 2, the levels before levelIndex.</summary>
-		static GameRun TownTwoOpen(int levelIndex, params string[] keys)
-		{
-			string[] all = new string[TOWN_1_DONE.Length + levelIndex + keys.Length];
-			TOWN_1_DONE.CopyTo(all, 0);
-			for (int i = 0; i < levelIndex; i++) all[TOWN_1_DONE.Length + i] = "Score_2_" + i + "=100";
-			keys.CopyTo(all, TOWN_1_DONE.Length + levelIndex);
-			return AtLevel(1, 5, all);
+			return new GameRun(GameRun.SaveWithScores(town, level, SEEN.Concat(keys).ToArray()));
 		}
 
 		/// <summary>On the map: town 2, then its level (index from 0); the upgrade shop loads.</summary>
@@ -115,7 +89,7 @@ namespace Game.Tests
 		/// bonus, the day lost.</summary>
 		static void AssertQuestFailed(int levelIndex, int noMessBonus)
 		{
-			GameRun run = TownTwoOpen(levelIndex);
+			GameRun run = Before(2, levelIndex);
 			string summary = Shot(Play(run, MapToTownTwo(levelIndex) + SHOP_CONTINUE + "wait 5\n" + DAY_OVER, "MapScene"), 1);
 			Assert.Matches("FunerariaSummary/text_totalvalue \\S+ \\S+ text \"" + noMessBonus + "\"", summary);
 			Assert.Contains("FunerariaSummary/result [726,314 48x48] sprite icon_failed", summary);
@@ -132,7 +106,7 @@ namespace Game.Tests
 		[Fact]
 		public void CleaningQuestPaysOnceBothStationsAreClean()
 		{
-			GameRun run = TownTwoOpen(0);
+			GameRun run = Before(2, 0);
 			string output = Play(run, MapToTownTwo(0) + SHOP_CONTINUE + "wait 8\nscreen\nclick 250 168\nwait 6\nscreen\n"
 				+ "click 450 168\nwait 7\nscreen\n" + DAY_OVER + SUMMARY_CONTINUE, "MapScene");
 			string start = Shot(output, 1);
@@ -152,7 +126,7 @@ namespace Game.Tests
 		[Fact]
 		public void RepairQuestPaysWhenTheBrokenStationIsMended()
 		{
-			GameRun run = TownTwoOpen(1);
+			GameRun run = Before(2, 1);
 			string output = Play(run, MapToTownTwo(1) + SHOP_CONTINUE + "wait 8\nscreen\nclick 450 168\nwait 8\nscreen\n"
 				+ DAY_OVER + SUMMARY_CONTINUE, "MapScene");
 			string broken = Shot(output, 1);
@@ -170,7 +144,7 @@ namespace Game.Tests
 		[Fact]
 		public void CollectQuestPaysForTheThreeKeepsakes()
 		{
-			GameRun run = TownTwoOpen(2);
+			GameRun run = Before(2, 2);
 			string output = Play(run, MapToTownTwo(2) + SHOP_CONTINUE + "wait 8\nscreen\nclick 90 518\nwait 1\nclick 704 595\n"
 				+ "wait 1\nscreen\nclick 934 77\nwait 1\nscreen\n" + DAY_OVER + SUMMARY_CONTINUE, "MapScene");
 			string start = Shot(output, 1);
@@ -196,7 +170,7 @@ namespace Game.Tests
 			// 0.2 s catches it as it passes.
 			string taps = "";
 			for (int i = 0; i < 120; i++) taps += "click 350 190\nframes 4\n";
-			GameRun run = TownTwoOpen(3);
+			GameRun run = Before(2, 3);
 			string output = Play(run, MapToTownTwo(3) + SHOP_CONTINUE + "wait 6\n" + taps + "screen\n" + DAY_OVER
 				+ SUMMARY_CONTINUE, "MapScene");
 			string caught = Shot(output, 1);
@@ -214,7 +188,7 @@ namespace Game.Tests
 			// The VIP window comes once Bonnie is in; the wrestler is then carried in and is put in
 			// the casket before it wakes, and Bonnie pulls the lever.
 			const string VIP_OK = "wait 8\nscreen\nclick 512 211\nwait 8\n";
-			GameRun run = TownTwoOpen(4);
+			GameRun run = Before(2, 4);
 			string output = Play(run, MapToTownTwo(4) + SHOP_CONTINUE + VIP_OK + "down 650 170\nmove 400 250\nmove 150 330\n"
 				+ "up 120 338\nwait 0.5\nclick 450 500\nwait 11\nscreen\n" + SUMMARY_CONTINUE, "MapScene");
 			string intro = Shot(output, 1);
@@ -228,7 +202,7 @@ namespace Game.Tests
 			AssertSaved(run, 4, 155);
 
 			// Left alone, the wrestler wakes and goes for the mayor: two hits and the day is lost.
-			GameRun lost = TownTwoOpen(4);
+			GameRun lost = Before(2, 4);
 			string failed = Shot(Play(lost, MapToTownTwo(4) + SHOP_CONTINUE + VIP_OK + "wait 20\nscreen\n", "MapScene"), 2);
 			Assert.Contains("sidequest_ani_0 [211,384 80x120] sprite mayor_faint", failed);
 			Assert.Contains("FunerariaSummary/text_title [384,552 256x32] text \"The VIP fainted!\"", failed);
@@ -244,7 +218,7 @@ namespace Game.Tests
 		public void ButlerPartFoundInALevelShowsInTheCollection()
 		{
 			// Town 2's first level hides the butler's head by the door; the day is won by cleaning.
-			GameRun run = TownTwoOpen(0);
+			GameRun run = Before(2, 0);
 			string output = Play(run, MapToTownTwo(0) + SHOP_CONTINUE + "wait 8\nscreen\nclick 850 240\nwait 3\nscreen\n"
 				+ CLEAN_BOTH + DAY_OVER + SUMMARY_CONTINUE + MapToTownTwo(1) + "screen\n" + BUTLERS + "screen\n", "MapScene");
 			Assert.Contains("assistant_body_button [818,208 64x64] sprite part_head", Shot(output, 1));
@@ -270,7 +244,7 @@ namespace Game.Tests
 		{
 			// All five parts found: the butler comes in as a zombie. A press on its path let go as it
 			// walks under sends Bonnie after it; the hook takes it away, and a won day hires it.
-			GameRun run = TownTwoOpen(0, BUTLER_1_FOUND);
+			GameRun run = Before(2, 0, BUTLER_1_FOUND);
 			string output = Play(run, MapToTownTwo(0) + SHOP_CONTINUE + "wait 10\nscreen\ndown 650 430\nwait 2.3\nup 650 430\n"
 				+ "wait 6\nscreen\n" + CLEAN_BOTH + DAY_OVER + SUMMARY_CONTINUE, "MapScene");
 			Assert.Matches("Assistant-Igor/assistant_images/assistant3_0 \\S+ \\S+ sprite assistant3_walk_", Shot(output, 1));
@@ -283,14 +257,7 @@ namespace Game.Tests
 		/// <summary>Town 3's fifth level, opened from the map; its one customer wants station 4, then a casket.</summary>
 		static GameRun TownThreeFifth(params string[] keys)
 		{
-			string[] town = { "Score_2_0=100", "Score_2_1=100", "Score_2_2=100", "Score_2_3=100", "Score_2_4=100", "Score_2_5=50",
-				"Score_3_0=300", "Score_3_1=400", "Score_3_2=500", "Score_3_3=600", "HighestTown=3", "HighestLevel=3", "Assistant_1=1" };
-			string[] all = new string[TOWN_1_DONE.Length + town.Length + BUTLER_1_FOUND.Length + keys.Length];
-			TOWN_1_DONE.CopyTo(all, 0);
-			town.CopyTo(all, TOWN_1_DONE.Length);
-			BUTLER_1_FOUND.CopyTo(all, TOWN_1_DONE.Length + town.Length);
-			keys.CopyTo(all, TOWN_1_DONE.Length + town.Length + BUTLER_1_FOUND.Length);
-			return AtLevel(1, 5, all);
+			return Before(3, 4, BUTLER_1_FOUND.Concat(keys).Append("Assistant_1=1").ToArray());
 		}
 
 		const string MAP_TO_TOWN_3_LEVEL_5 = "wait 3\nclick 550 230\nwait 1\nclick 627 346\nwait 1\nclick 627 346\nwait 4\n";
@@ -341,13 +308,18 @@ namespace Game.Tests
 
 		// ---------------------------------------------------------------- power-ups
 
+		// Towns 1 to 4 played: on the map, town 5, its first level; the upgrade shop loads.
+		const string MAP_TO_TOWN_5 = "wait 3\nclick 147 173\nwait 1\nclick 166 346\nwait 2\n";
+
 		[Fact]
 		public void AnvilKnocksOutTheLooseZombieAndItsCrateOpensForMoreTime()
 		{
-			// Town 5, level 1: the wrestler wakes at once and goes after Bonnie.
-			GameRun run = AtLevel(5, 0);
-			string output = Play(run, SHOP_CONTINUE + "wait 20\nscreen\n" + ANVIL + "wait 2\nscreen\n"
-				+ "click 587 242\nwait 0.3\nscreen\nwait 2\nscreen\n", "InteriorScene");
+			// Town 5, level 1: the wrestler wakes at once and goes after Bonnie. The crate's bonus
+			// comes from the run's seeded random numbers, which the shop's idle seconds use up; 17 s
+			// there lead to the time bonus.
+			GameRun run = Before(5, 0);
+			string output = Play(run, MAP_TO_TOWN_5 + "wait 14\n" + SHOP_CONTINUE + "wait 20\nscreen\n" + ANVIL + "wait 2\nscreen\n"
+				+ "click 587 242\nwait 0.3\nscreen\nwait 2\nscreen\n", "MapScene");
 			string before = Shot(output, 1);
 			Assert.Contains("background/town5/powerup_3", before);
 			Assert.Matches("Wrestler/zombie8/zombie8_0 .* sprite (attack|walk)_", before);
@@ -369,9 +341,9 @@ namespace Game.Tests
 		public void ChamomileAddsAStarAndTheGramophoneHoldsPatience()
 		{
 			const string GRANDMA_STAR = "Grandma/patience_halo/star\\d \\S+ \\S+ sprite ";
-			GameRun run = AtLevel(5, 0);
-			string output = Play(run, SHOP_CONTINUE + "wait 11\nscreen\n" + CHAMOMILE + "screen\n" + GRAMOPHONE
-				+ "screen\nwait 9\nscreen\nwait 6\nscreen\n", "InteriorScene");
+			GameRun run = Before(5, 0);
+			string output = Play(run, MAP_TO_TOWN_5 + SHOP_CONTINUE + "wait 11\nscreen\n" + CHAMOMILE + "screen\n" + GRAMOPHONE
+				+ "screen\nwait 9\nscreen\nwait 6\nscreen\n", "MapScene");
 			Assert.Equal(3, Count(Shot(output, 1), GRANDMA_STAR + "yellow"));
 			string calmed = Shot(output, 2);
 			Assert.Equal(4, Count(calmed, GRANDMA_STAR + "yellow"));
@@ -389,13 +361,13 @@ namespace Game.Tests
 		public void SharedGameGivesChamomileTwoStarsAndLowerTownsNoPowerUps()
 		{
 			// The Facebook share boost: two stars instead of one.
-			GameRun run = AtLevel(5, 0, "PowerUpBoost=1");
-			string output = Play(run, SHOP_CONTINUE + "wait 11\n" + CHAMOMILE + "screen\n", "InteriorScene");
+			GameRun run = Before(5, 0, "PowerUpBoost=1");
+			string output = Play(run, MAP_TO_TOWN_5 + SHOP_CONTINUE + "wait 11\n" + CHAMOMILE + "screen\n", "MapScene");
 			Assert.Equal(5, Count(Shot(output, 1), "Grandma/patience_halo/star\\d \\S+ \\S+ sprite yellow"));
 
 			// Town 2 is below every power-up's town: no buttons, and a click there does nothing.
-			GameRun low = AtLevel(2, 0);
-			string screen = Shot(Play(low, SHOP_CONTINUE + "wait 6\n" + CHAMOMILE + "screen\n", "InteriorScene"), 1);
+			GameRun low = Before(2, 0);
+			string screen = Shot(Play(low, MapToTownTwo(0) + SHOP_CONTINUE + "wait 6\n" + CHAMOMILE + "screen\n", "MapScene"), 1);
 			Assert.DoesNotContain("powerup_", screen);
 			Assert.DoesNotContain("PowerupsWindow", screen);
 		}

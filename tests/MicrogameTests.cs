@@ -1,16 +1,17 @@
-using System;
-using System.IO;
 using Xunit;
 
 namespace Game.Tests
 {
 	/// <summary>
-	/// The eight microgames, each opened the way the game does: in a town 3 level (levels 13-16 hold
-	/// two microgame stations each) a zombie is dragged from its stretcher onto its microgame station
-	/// and Bonnie is sent there; the station's window then plays to a win or to a time-out.
+	/// The eight microgames, each opened the way the game does: in a town 3 level started from the
+	/// map (levels 13-16 hold two microgame stations each) a zombie is dragged from its stretcher
+	/// onto its microgame station and Bonnie is sent there; the station's window then plays to a
+	/// win or to a time-out.
 	/// </summary>
 	public class MicrogameTests
 	{
+		// The map: town 3's panel.
+		const string TO_TOWN_3 = "wait 3\nclick 550 230\nwait 1\n";
 		// Upgrade shop: Continue; then both zombies are carried in and wait on the stretchers.
 		const string START = "wait 8\nclick 896 58\nwait 12\n";
 		// The first zombie (lower stretcher) onto station A, the second (upper) onto station B; Bonnie
@@ -23,20 +24,16 @@ namespace Game.Tests
 		const string TIME_OUT = "wait 9\nscreen\nwait 4\nscreen\n";
 
 
-		// A player past town 1's tutorials and first customers picks a town 3 level, as the map does.
+		// A player past towns 1 and 2 (their tutorials and first customers seen) and the town 3 levels
+		// before this one picks it on the map's town 3 panel: the first level is already selected, a
+		// later one is selected by its first tap.
 		static GameRun StartLevel(int level)
 		{
-			GameRun run = new GameRun();
-			run.Play("frames 1", "--scene", "InteriorScene");
-			object profile = GameRun.Call(run.Call("PlayerDataManager", "GetInstance"), "GetActiveProfile");
-			for (int i = 1; i <= 3; i++) GameRun.Call(profile, "SaveTutorial", i, 1);
-			GameRun.Call(profile, "SetNewZombieAsSeen", 1);
-			GameRun.Call(profile, "SetNewZombieAsSeen", 2);
-			object manager = run.Call("LevelManager", "GetInstance");
-			GameRun.Call(manager, "SetTown", 3);
-			GameRun.Call(manager, "SetLevel", level);
-			GameRun.Call(manager, "PlayLevel", false);
-			run.More(START);
+			int index = level - 13;
+			GameRun run = new GameRun(GameRun.SaveWithScores(3, index, "GameMode=2", "Tutorial_1=1", "Tutorial_2=1",
+				"Tutorial_3=1", "ZombieSeen_1=1", "ZombieSeen_2=1"));
+			string tap = "click " + (166 + 115 * index) + " 346\nwait 1\n";
+			run.Play(TO_TOWN_3 + (index == 0 ? "" : tap) + tap + "wait 1\n" + START, "--scene", "MapScene");
 			return run;
 		}
 
