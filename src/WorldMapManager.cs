@@ -69,6 +69,7 @@ public class WorldMapManager
 	private int _unlockedTown;
 	private float _unlockTimer;
 	private bool _mapTutorialAdvanced;
+	private float _pressMapAngle;
 	private bool _refocusAfterTutorial;
 
 	private static WorldMapManager SINGLE_INSTANCE = null;
@@ -213,13 +214,14 @@ public class WorldMapManager
 
 	/// <summary>
 	/// Takes LevelManager's town as the selected one, preselects its level in that town's panel
-	/// and turns the globe to it.
+	/// and turns the globe to it, from its lowest angle (town 1's).
 	/// </summary>
 	public void SyncWithLevelManager()
 	{
 		LevelManager levelManager = LevelManager.GetInstance();
 		_selectedTown = levelManager._townData._ID;
 		_focusedTowns[_selectedTown]._selectedLevel = levelManager._levelIndex + 1;
+		_worldMap.SetDefaultAngle();
 		_worldMap.SetTownAngle(_selectedTown);
 	}
 
@@ -615,12 +617,14 @@ public class WorldMapManager
 
 	/// <summary>
 	/// Called by the globe as it turns during the map tutorial: turning it answers a page that has
-	/// no continue button, once per press.
+	/// no continue button, once per press. A press that leaves the globe where it was (the tap that
+	/// continued the page before also reaches the globe) turns nothing.
 	/// </summary>
 	public void UpdateWorldTutorials()
 	{
 		TutorialManager tutorialManager = TutorialManager.GetInstance();
-		if (_mapTutorialAdvanced || tutorialManager.GetCurrentTutorialID() != _MAP_TUTORIAL || tutorialManager._tutorialWindow._hasCC)
+		if (_mapTutorialAdvanced || tutorialManager.GetCurrentTutorialID() != _MAP_TUTORIAL || tutorialManager._tutorialWindow._hasCC
+		    || Mathf.Abs(_worldMap.transform.localRotation.eulerAngles.z - _pressMapAngle) < 0.01f)
 		{
 			return;
 		}
@@ -657,12 +661,15 @@ public class WorldMapManager
 			}
 		}
 
-		// When a map tutorial has ended, the next pending one starts once no popup is up.
+		// When a map tutorial has ended, the next pending one starts once no popup is up; when none
+		// is left, or one was skipped, a played level's town opens.
 		TutorialManager tutorialManager = TutorialManager.GetInstance();
-		if ((_withMapTutorial || _withCompassTutorial || _withAchievementTutorial)
-		    && tutorialManager.GetCurrentTutorialID() == -1 && !IsPopupShown())
+		if (tutorialManager.GetCurrentTutorialID() == -1 && !IsPopupShown())
 		{
-			CheckForTutorials();
+			if (_withMapTutorial || _withCompassTutorial || _withAchievementTutorial)
+			{
+				CheckForTutorials();
+			}
 			if (tutorialManager.GetCurrentTutorialID() == -1 && _refocusAfterTutorial && _focusedTown == null && _toFocusEvent != null)
 			{
 				_refocusAfterTutorial = false;
@@ -678,6 +685,7 @@ public class WorldMapManager
 			return;
 		}
 		_mapTutorialAdvanced = false;
+		_pressMapAngle = _worldMap.transform.localRotation.eulerAngles.z;
 
 		foreach (Button button in _buttons.Values)
 		{

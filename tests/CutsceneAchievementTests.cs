@@ -28,6 +28,7 @@ namespace Game.Tests
 		{
 			GameRun run = new GameRun();
 			run.Play(MENU);
+			run.MapTutorialsDone();
 			object level = Level(run);
 
 			// The town's first level has a start cutscene: it plays, then the level's scene loads.
@@ -201,6 +202,7 @@ namespace Game.Tests
 		{
 			GameRun run = new GameRun();
 			run.Play(MENU);
+			run.MapTutorialsDone();
 			FinishFirstLevel(run);
 			Raise(run, "POW_CRATE_OPEN", 4);
 			GameRun.Call(Level(run), "GoToAchievementScene");

@@ -14,7 +14,7 @@ namespace Game.Tests
 	{
 		// From a fresh save: intro, main menu, Play, Normal mode, OK, town 1 opened on the map.
 		const string NEW_PROFILE_TO_TOWN_1 = "wait 1\nwait 4.5\nclick 896 48\nwait 1\nclick 896 48\nwait 2\n"
-			+ "click 512 415\nwait 2\nclick 512 269\nclick 378 192\nwait 6\nclick 282 422\nwait 3\n";
+			+ "click 512 415\nwait 2\nclick 512 269\nclick 378 192\nwait 6\n" + GameRun.CLOSE_MAP_TUTORIAL + "click 282 422\nwait 3\n";
 		// A later start on a saved profile: the intro runs out, Play, town 1.
 		const string SAVED_TO_TOWN_1 = "wait 12\nclick 512 415\nwait 3\nclick 282 422\nwait 3\n";
 		// Level 1 with its story skipped: the new customer's card comes down; closed, the doors open
@@ -45,7 +45,7 @@ namespace Game.Tests
 			GameRun run = new GameRun();
 			string output = run.Play(NEW_PROFILE_TO_TOWN_1 + LEVEL_1_CARD + "screen\n" + CARD_OK + "screen\n" + TUTORIAL_PAGES + "screen\n"
 				+ FAR_TO_CASKET + "screen\n" + CLOSE_PAGE + FAR_TO_CASKET + "screen\n" + WHACK_AND_CASKET + "screen\n"
-				+ SUMMARY_CONTINUE + "screen\n");
+				+ SUMMARY_CONTINUE + GameRun.CLOSE_MAP_TUTORIAL + "screen\n");
 			string[] screens = Screens(output);
 			Assert.DoesNotContain("Exception", output);
 			Shows(screens[0], "NewZombieWindow/text_title", "text \"New customer: the Tourist\"");

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -171,7 +172,7 @@ namespace Game.Tests
 		/// <summary>A returning player who has passed every level before the sixth of the given town.</summary>
 		static string Save(int town)
 		{
-			return GameRun.SaveWithScores(town, LEVEL, "GameMode=1");
+			return GameRun.SaveWithScores(town, LEVEL, GameRun.MAP_TUTORIALS_DONE.Append("GameMode=1").ToArray());
 		}
 
 		/// <summary>From the save's start: the map, the town, its sixth level started.</summary>

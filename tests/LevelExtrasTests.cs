@@ -39,7 +39,7 @@ namespace Game.Tests
 		/// <summary>A fresh run whose profile has played every level before the town's level (index from 0).</summary>
 		static GameRun Before(int town, int level, params string[] keys)
 		{
-			return new GameRun(GameRun.SaveWithScores(town, level, SEEN.Concat(keys).ToArray()));
+			return new GameRun(GameRun.SaveWithScores(town, level, SEEN.Concat(GameRun.MAP_TUTORIALS_DONE).Concat(keys).ToArray()));
 		}
 
 		/// <summary>On the map: town 2, then its level (index from 0); the upgrade shop loads.</summary>

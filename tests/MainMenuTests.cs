@@ -224,7 +224,8 @@ namespace Game.Tests
 		public void GameModeWindowShowsOnPlayUntilAModeIsChosen()
 		{
 			GameRun run = new GameRun();
-			string output = run.Play(MENU + PLAY + "screen\nclick 646 192\nwait 2\nscreen\n" + PLAY + "click 742 384\nwait 0.5\nclick 378 192\nwait 3\nscreen");
+			string output = run.Play(MENU + PLAY + "screen\nclick 646 192\nwait 2\nscreen\n" + PLAY + "click 742 384\nwait 0.5\nclick 378 192\nwait 3\n"
+				+ GameRun.CLOSE_MAP_TUTORIAL + "screen");
 			string[] screens = Screens(output);
 			Assert.Contains("GameModeWindow/header_title", screens[0]);
 			Assert.Contains("text \"Choose a Game Mode\"", screens[0]);
@@ -240,7 +241,7 @@ namespace Game.Tests
 		{
 			GameRun run = new GameRun();
 			WriteSave(run.SaveFolder, "GM2AppData.xml", "All_Players", "AndroidLoca", "Active_User", "AndroidLoca");
-			WriteSave(run.SaveFolder, "AndroidLoca.xml", "GameMode", "2");
+			WriteSave(run.SaveFolder, "AndroidLoca.xml", "GameMode", "2", "Tutorial_30", "1", "Tutorial_20", "1", "Tutorial_38", "1");
 			string output = run.Play(MENU + PLAY + "screen");
 			Assert.DoesNotContain("GameModeWindow/", output);
 			Assert.Contains("scene MapScene", Screens(output)[0]);

@@ -10,9 +10,11 @@ namespace Game.Tests
 	/// </summary>
 	public class MapTests
 	{
-		// From a fresh save: intro, main menu, Play, game mode OK, map loaded.
-		const string NEW_PROFILE_TO_MAP = GameRun.TO_MENU
+		// From a fresh save: intro, main menu, Play, game mode OK, map loaded with its tutorial.
+		const string NEW_PROFILE_TO_MAP_TUTORIAL = GameRun.TO_MENU
 			+ "click 512 415\nwait 1\nclick 378 192\nwait 3\n";
+		// The same with the map tutorial skipped.
+		const string NEW_PROFILE_TO_MAP = NEW_PROFILE_TO_MAP_TUTORIAL + GameRun.CLOSE_MAP_TUTORIAL;
 		// A later start on a profile that has its game mode: the intro runs out, then Play.
 		const string SAVED_TO_MAP = "wait 12\nclick 512 415\nwait 3\n";
 		const string TOWN_1 = "click 282 422\nwait 1\n";
@@ -24,6 +26,11 @@ namespace Game.Tests
 		const string GRAVE_SUMMARY_PLAY = "click 646 230\nwait 2\n";
 		// Town 1's first level opens with its story scene; Skip goes on to the level.
 		const string SKIP_CUTSCENE = "click 128 48\nwait 2\n";
+		// A tap on a tutorial page away from its Skip button; a drag that turns the globe.
+		const string TUTORIAL_TAP = "click 512 560\nwait 1\n";
+		const string TURN_GLOBE = "down 600 400\nmove 560 400\nup 560 400\nwait 1\n";
+		const string COMPASS = "click 954 69\nwait 2\n";
+		const string AWARDS = "click 954 699\nwait 3\n";
 
 		// Town 1 complete: gold, bronze on the next four, and the graveyard played.
 		static readonly int[] TOWN_1_SCORES = { 800, 450, 500, 600, 700, 50 };
@@ -163,6 +170,52 @@ namespace Game.Tests
 			string arrived = After(output, "> wait 8");
 			Assert.DoesNotContain("MapBonnie(Clone)/sprite", arrived);
 			Shows(arrived, "FocusedTown2(Clone)/level_1", "sprite normal_unlocked");
+		}
+
+		[Fact]
+		public void NewPlayersFirstMapShowsTheMapTutorialTurnedOnByTheGlobe()
+		{
+			GameRun run = new GameRun();
+			string[] screens = run.Play(NEW_PROFILE_TO_MAP_TUTORIAL + "screen\n" + TUTORIAL_TAP + "screen\n" + TURN_GLOBE + "screen\n"
+				+ TUTORIAL_TAP + "screen\n").Split("> screen\n");
+			Assert.Contains("This is the world map.", screens[1]);
+			Shows(screens[1], "TutorialWindow/text_continue", "text \"Tap to continue\"");
+			// The second page waits for the globe to turn; its arrow points at the dial.
+			Assert.Contains("Drag the globe", screens[2]);
+			Assert.DoesNotContain("TutorialWindow/text_continue", screens[2]);
+			Shows(screens[2], "TutorialArrow(Clone)", "sprite sidearrow");
+			Assert.Contains("Tap a town to see its", screens[3]);
+			Shows(screens[3], "TutorialWindow/text_continue", "text \"Tap to close\"");
+			Assert.DoesNotContain("TutorialWindow/", screens[4]);
+			Assert.Equal(1, GameRun.Call(run.Profile(), "GetTutorial", 30));
+		}
+
+		[Fact]
+		public void CompassTutorialPointsAtTheCompassThenGoesOnInsideIt()
+		{
+			GameRun run = new GameRun(GameRun.SaveWithScores(4, 0, "GameMode=2", "Tutorial_30=1"));
+			string[] screens = run.Play(SAVED_TO_MAP + "screen\n" + COMPASS + "screen\n" + TUTORIAL_TAP + "screen\n").Split("> screen\n");
+			Assert.Contains("A bonus round is open!", screens[1]);
+			Assert.Contains("MapButtons(Clone)/button_compass [906,21 ", screens[1]);
+			Assert.Contains("TutorialArrow(Clone) [908,116 ", screens[1]);
+			Assert.Contains("CompassWindow/button_town3", screens[2]);
+			Assert.Contains("Pick a town here", screens[2]);
+			Shows(screens[2], "TutorialWindow/text_continue", "text \"Tap to close\"");
+			Assert.Contains("CompassWindow/button_town3", screens[3]);
+			Assert.DoesNotContain("TutorialWindow/", screens[3]);
+			Assert.Equal(1, GameRun.Call(run.Profile(), "GetTutorial", 20));
+		}
+
+		[Fact]
+		public void AchievementsTutorialFollowsAnUnlockedAchievementToItsScene()
+		{
+			GameRun run = new GameRun(GameRun.SaveWithScores(1, 1, "GameMode=2", "Tutorial_30=1", "A_ACHIEVEMENT1=1"));
+			string[] screens = run.Play(SAVED_TO_MAP + "screen\n" + AWARDS + "screen\n").Split("> screen\n");
+			Assert.Contains("You earned an award!", screens[1]);
+			Assert.Contains("MapButtons(Clone)/button_achievements [906,651 ", screens[1]);
+			Assert.Contains("TutorialArrow(Clone) [908,746 ", screens[1]);
+			Assert.Contains("scene AchievementsScene", screens[2]);
+			Assert.Equal(1, GameRun.Call(run.Profile(), "GetTutorial", 38));
 		}
 
 		/// <summary>A save whose profile has played all of town 1, written by the game's own save.</summary>

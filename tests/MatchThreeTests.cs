@@ -20,12 +20,13 @@ namespace Game.Tests
 
 		/// <summary>
 		/// At the main menu with a profile that has passed every level of towns 1 to `towns`, as
-		/// if they had been played.
+		/// if they had been played, and has seen the map's tutorials.
 		/// </summary>
 		static void Menu(GameRun run, int towns)
 		{
 			run.Play(MENU);
 			object profile = run.Profile();
+			run.MapTutorialsDone();
 			for (int town = 1; town <= towns; town++)
 				for (int level = 0; level < 6; level++) GameRun.Call(profile, "SaveScore", town, level, 5000);
 		}
