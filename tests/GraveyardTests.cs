@@ -136,6 +136,24 @@ namespace Game.Tests
 			Assert.Equal(0, Score(run, 1));
 		}
 
+		[Fact]
+		public void TheGamesTutorialShowsOnTheFirstPlayAndIsSavedAsDoneWhenClosed()
+		{
+			// Whack pattern, never played: its three pages open over the game, which waits for them.
+			GameRun run = new GameRun(GameRun.SaveWithScores(1, LEVEL, GameRun.MAP_TUTORIALS_DONE.Append("GameMode=1").ToArray()));
+			string output = Play(run, FromMap(1) + "screen\n" + "tap GraveTutorialWindow/button_right \nwait 1\n"
+				+ "tap GraveTutorialWindow/button_right \nwait 1\nscreen\ntap GraveTutorialWindow/button_continue \nwait 1\nscreen\n");
+			string[] screens = output.Split("> screen\n");
+			Assert.Contains("GraveTutorialWindow/text_instructions", screens[1]);
+			Assert.Contains("Zombies pop out of the graves in", screens[1]);
+			Assert.Contains("sprite s4-3a", screens[1]);
+			Assert.DoesNotContain("GraveTutorialWindow/button_continue", screens[1]);
+			Assert.Contains("Every pattern you match pays.", screens[2]);
+			Assert.Contains("GraveTutorialWindow/button_continue", screens[2]);
+			Assert.DoesNotContain("GraveTutorialWindow/", screens[3]);
+			Assert.Equal(1, GameRun.Call(run.Profile(), "GetTutorial", 35));
+		}
+
 		static int Score(GameRun run, int town)
 		{
 			object profile = GameRun.Call(run.Call("PlayerDataManager", "GetInstance"), "GetActiveProfile");
@@ -172,7 +190,7 @@ namespace Game.Tests
 		/// <summary>A returning player who has passed every level before the sixth of the given town.</summary>
 		static string Save(int town)
 		{
-			return GameRun.SaveWithScores(town, LEVEL, GameRun.MAP_TUTORIALS_DONE.Append("GameMode=1").ToArray());
+			return GameRun.SaveWithScores(town, LEVEL, GameRun.MAP_TUTORIALS_DONE.Concat(GameRun.GRAVE_TUTORIALS_DONE).Append("GameMode=1").ToArray());
 		}
 
 		/// <summary>From the save's start: the map, the town, its sixth level started.</summary>
