@@ -20,13 +20,14 @@ namespace Game.Tests
 
 		/// <summary>
 		/// At the main menu with a profile that has passed every level of towns 1 to `towns`, as
-		/// if they had been played, and has seen the map's tutorials.
+		/// if they had been played, and has seen the map's tutorials (and the chase's, unless not).
 		/// </summary>
-		static void Menu(GameRun run, int towns)
+		static void Menu(GameRun run, int towns, bool chaseTutorialSeen = true)
 		{
 			run.Play(MENU);
 			object profile = run.Profile();
 			run.MapTutorialsDone();
+			if (chaseTutorialSeen) run.TutorialsDone(GameRun.MATCH_THREE_TUTORIAL_DONE);
 			for (int town = 1; town <= towns; town++)
 				for (int level = 0; level < 6; level++) GameRun.Call(profile, "SaveScore", town, level, 5000);
 		}
@@ -64,6 +65,7 @@ namespace Game.Tests
 		static string StoryChase(GameRun run)
 		{
 			run.Play(MENU);
+			run.TutorialsDone(GameRun.MATCH_THREE_TUTORIAL_DONE);
 			object levels = run.Call("LevelManager", "GetInstance");
 			GameRun.Call(levels, "SetTown", 3);
 			int[] town = (int[])GameRun.Get(GameRun.Get(levels, "_townData"), "_levelList");
@@ -219,6 +221,24 @@ namespace Game.Tests
 			Assert.Contains("Heroes/idle", chase);
 			Assert.Equal(64, Count(chase, "MatchThreeGrid/item_"));
 			Assert.Equal(3, GameRun.Get(run.Call("LevelManager", "GetInstance"), "_townID"));
+		}
+
+		[Fact]
+		public void TheFirstChaseShowsItsTutorialAndSavesItAsDoneWhenClosed()
+		{
+			GameRun run = new GameRun();
+			Menu(run, 3, false);
+			string output = ChaseFromCompass(run, 3);
+			Assert.Contains("GraveTutorialWindow/text_instructions", LastScreen(output));
+			Assert.Contains("sprite match1", LastScreen(output));
+
+			output = run.More(ClickOn(output, "GraveTutorialWindow/button_right") + "wait 1\nscreen");
+			output = run.More(ClickOn(output, "GraveTutorialWindow/button_right") + "wait 1\nscreen");
+			Assert.Contains("sprite match3", LastScreen(output));
+			output = run.More(ClickOn(output, "GraveTutorialWindow/button_continue") + INTRO);
+			Assert.DoesNotContain("GraveTutorialWindow/", LastScreen(output));
+			Assert.Equal(64, Count(output, "MatchThreeGrid/item_"));
+			Assert.Equal(1, GameRun.Call(run.Profile(), "GetTutorial", 16));
 		}
 
 		[Fact]
