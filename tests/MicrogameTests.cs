@@ -25,14 +25,15 @@ namespace Game.Tests
 		const string TIME_OUT = "wait 9\nscreen\nwait 4\nscreen\n";
 
 
-		// A player past towns 1 and 2 (their tutorials and first customers seen) and the town 3 levels
+		// A player past towns 1 and 2 (their tutorials, the microgames' unless not, and first customers seen) and the town 3 levels
 		// before this one picks it on the map's town 3 panel: the first level is already selected, a
 		// later one is selected by its first tap.
-		static GameRun StartLevel(int level)
+		static GameRun StartLevel(int level, bool microgameTutorialsSeen = true)
 		{
 			int index = level - 13;
 			GameRun run = new GameRun(GameRun.SaveWithScores(3, index, GameRun.MAP_TUTORIALS_DONE.Concat(new[] { "GameMode=2",
-				"Tutorial_1=1", "Tutorial_2=1", "Tutorial_3=1", "ZombieSeen_1=1", "ZombieSeen_2=1" }).ToArray()));
+				"Tutorial_1=1", "Tutorial_2=1", "Tutorial_3=1", "ZombieSeen_1=1", "ZombieSeen_2=1" })
+				.Concat(microgameTutorialsSeen ? GameRun.MICROGAME_TUTORIALS_DONE : new string[0]).ToArray()));
 			string tap = "click " + (166 + 115 * index) + " 346\nwait 1\n";
 			run.Play(TO_TOWN_3 + (index == 0 ? "" : tap) + tap + "wait 1\n" + START, "--scene", "MapScene");
 			return run;
@@ -88,6 +89,24 @@ namespace Game.Tests
 			Assert.DoesNotContain(window + "/", timedOut.Substring(timedOut.LastIndexOf("scene InteriorScene")));
 			int paidLate = Score(late.More(off));
 			Assert.True(paidLate > 0 && paid > paidLate, paid + " " + paidLate);
+		}
+
+		[Fact]
+		public void TheFirstRoundAtAStationShowsItsTutorialUntilItEndsAndSavesItAsDone()
+		{
+			GameRun run = StartLevel(13, false);
+			string opened = run.More(TO_A + "screen\n");
+			Assert.Contains("ChemicalZ/common_bg", opened);
+			Assert.Contains("TutorialWindow/text_instructions", opened);
+			Assert.Contains("Chemicals: tap the", opened);
+			// The window stands further right to leave the tutorial room, so its pipes are tapped there.
+			Assert.Contains("ChemicalZ/grids/grid_2x2/pipe_top_left [498,342 ", opened);
+			string won = run.More("click 618 462\nwait 0.3\nclick 867 462\nwait 0.3\nscreen\n");
+			Assert.Contains("text \"Perfect!\"", won);
+			string after = run.More("wait 3\nscreen\n");
+			Assert.DoesNotContain("TutorialWindow/", after);
+			Assert.DoesNotContain("ChemicalZ/", after);
+			Assert.Equal(1, GameRun.Call(run.Profile(), "GetTutorial", 7));
 		}
 
 		[Fact]
