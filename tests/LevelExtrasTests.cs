@@ -39,7 +39,8 @@ namespace Game.Tests
 		/// <summary>A fresh run whose profile has played every level before the town's level (index from 0).</summary>
 		static GameRun Before(int town, int level, params string[] keys)
 		{
-			return new GameRun(GameRun.SaveWithScores(town, level, SEEN.Concat(GameRun.MAP_TUTORIALS_DONE).Concat(keys).ToArray()));
+			return new GameRun(GameRun.SaveWithScores(town, level, SEEN.Concat(GameRun.MAP_TUTORIALS_DONE).Concat(GameRun.SIDEQUEST_TUTORIALS_DONE)
+				.Concat(keys).ToArray()));
 		}
 
 		/// <summary>On the map: town 2, then its level (index from 0); the upgrade shop loads.</summary>
@@ -139,6 +140,20 @@ namespace Game.Tests
 			AssertSaved(run, 1, 85);
 
 			AssertQuestFailed(1, 0);
+		}
+
+		[Fact]
+		public void RepairQuestTutorialShowsAtTheStartAndIsSavedWhenClosed()
+		{
+			GameRun run = new GameRun(GameRun.SaveWithScores(2, 1, SEEN.Concat(GameRun.MAP_TUTORIALS_DONE).ToArray()));
+			string output = Play(run, MapToTownTwo(1) + SHOP_CONTINUE + "wait 8\nscreen\nclick 512 483\nwait 1\nscreen\n"
+				+ "click 450 168\nwait 8\nscreen\n", "MapScene");
+			string shown = Shot(output, 1);
+			Assert.Contains("TutorialWindow/text_instructions [328,515 368x128] text \"A station is broken!", shown);
+			Assert.Contains("TutorialWindow/text_continue [416,467 192x32] text \"Tap to close\"", shown);
+			Assert.DoesNotContain("TutorialWindow/", Shot(output, 2));
+			Assert.Equal(1, GameRun.Call(run.Profile(), "GetTutorial", 34));
+			Assert.Contains("text \"1/1\"", Shot(output, 3));
 		}
 
 		[Fact]
