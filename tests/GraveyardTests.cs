@@ -154,6 +154,21 @@ namespace Game.Tests
 			Assert.Equal(1, GameRun.Call(run.Profile(), "GetTutorial", 35));
 		}
 
+		[Fact]
+		public void TheCrateTutorialShowsWithTheFirstCrateAndIsSavedAsDoneWhenClosed()
+		{
+			// Whack, crate tutorial not seen: the first zombie whacked leaves a crate, and its page opens.
+			GameRun run = new GameRun(GameRun.SaveWithScores(3, LEVEL, GameRun.MAP_TUTORIALS_DONE
+				.Concat(GameRun.GRAVE_TUTORIALS_DONE.Where(key => key != "Tutorial_22=1")).Append("GameMode=1").ToArray()));
+			string output = Play(run, FromMap(3) + Repeat(GRAVES + "wait 2\n", 5) + "screen\ntap TutorialWindow/continuebg \nwait 1\nscreen\n");
+			string[] screens = output.Split("> screen\n");
+			Assert.Contains("ZombieManager/powerup_crate/crate/crate_body", screens[1]);
+			Assert.Contains("TutorialWindow/text_instructions [550,355 384x96] text \"A mystery crate!", screens[1]);
+			Assert.Contains("TutorialWindow/text_continue [646,291 192x32] text \"Tap to close\"", screens[1]);
+			Assert.DoesNotContain("TutorialWindow/", screens[2]);
+			Assert.Equal(1, GameRun.Call(run.Profile(), "GetTutorial", 22));
+		}
+
 		static int Score(GameRun run, int town)
 		{
 			object profile = GameRun.Call(run.Call("PlayerDataManager", "GetInstance"), "GetActiveProfile");
