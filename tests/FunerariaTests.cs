@@ -109,6 +109,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void FreezerTutorialShowsInTheSecondLevelsShopAndIsSavedWhenClosed()
+		{
+			GameRun run = new GameRun(SaveAfterLevelOne(false));
+			string output = run.Play(SAVED_TO_TOWN_1 + LEVEL_2_SHOP + "screen\nclick 512 483\nwait 1\nscreen\nclick 650 498\nwait 2\nscreen\n");
+			string[] screens = Screens(output);
+			Assert.Contains("TutorialWindow/text_instructions [320,515 384x128] text \"The freezer is open!", screens[0]);
+			Shows(screens[0], "TutorialWindow/text_continue", "text \"Tap to close\"");
+			Assert.DoesNotContain("TutorialWindow/", screens[1]);
+			Assert.Equal(1, (int)GameRun.Call(Profile(run), "GetTutorial", 19));
+			// Closed, the shop takes taps again: the freezer's price.
+			Shows(screens[2], "UpgradeConfirmWindow/text_title", "text \"Freezer\"");
+		}
+
+		[Fact]
 		public void CustomersLeftAloneEscapeAfterClosingTimeAndTheLevelFails()
 		{
 			GameRun run = new GameRun(SaveAfterLevelOne());
@@ -194,13 +208,14 @@ namespace Game.Tests
 		/// A save whose profile has played the first level (its score, money and tutorials), written
 		/// by the game's own save.
 		/// </summary>
-		static string SaveAfterLevelOne()
+		static string SaveAfterLevelOne(bool upgradeTutorialsSeen = true)
 		{
 			GameRun run = new GameRun();
 			run.Play(NEW_PROFILE_TO_TOWN_1);
 			object profile = Profile(run);
 			GameRun.Call(profile, "SaveScore", 1, 0, 625);
 			for (int id = 1; id <= 3; id++) GameRun.Call(profile, "SaveTutorial", id, 1);
+			if (upgradeTutorialsSeen) run.TutorialsDone(GameRun.UPGRADE_TUTORIALS_DONE);
 			GameRun.Call(profile, "SetNewZombieAsSeen", 1);
 			GameRun.Call(profile, "Save", false);
 			return run.SaveFolder;
