@@ -6,7 +6,8 @@ using UnityEngine;
 /// One player's progress, stored in that player's key/value file through PlayerData. The fields
 /// below are copied into the store by Save and read back by Load; the values kept per id (level
 /// scores, tutorials, stations, assistants, zombies) are read and written in the store directly.
-/// Save writes the whole store to the player's file.
+/// Save writes the whole store to the player's file; the saves of a result (scores, tutorials,
+/// bonuses, found body parts) call it themselves.
 /// </summary>
 public class ProfileData {
 	private const float _UPGRADE_DISCOUNT = 0.75f;
@@ -130,6 +131,7 @@ public class ProfileData {
 		if (score > GetScore(town, level)) {
 			SetInt("Score_" + town + "_" + level, score);
 		}
+		Save(false);
 	}
 
 	public int GetMatchThreeScore(int town) {
@@ -141,6 +143,7 @@ public class ProfileData {
 		if (score > _townMatch3Scores[town]) {
 			_townMatch3Scores[town] = score;
 		}
+		Save(false);
 	}
 
 	/// <summary>
@@ -162,6 +165,7 @@ public class ProfileData {
 
 	public void SaveTutorial(int id, int value) {
 		SetInt("Tutorial_" + id, value);
+		Save(false);
 	}
 
 	// ZOMBIES ==========================================================================
@@ -207,6 +211,7 @@ public class ProfileData {
 
 	public void ActivateUpgradeDiscounts() {
 		_hasUpgradeDiscounts = true;
+		Save(false);
 	}
 
 	public float GetUpgradePriceModifier() {
@@ -215,6 +220,7 @@ public class ProfileData {
 
 	public void ActivatePowerupBoost() {
 		_hasPowerUpBoost = true;
+		Save(false);
 	}
 
 	public float GetPowerUpBoostModifier() {
@@ -255,6 +261,7 @@ public class ProfileData {
 
 	public void SaveAssistantBodyPart(int id, int part, int value) {
 		SetInt("AssistantPart_" + id + "_" + part, value);
+		Save(false);
 	}
 
 	/// <summary>

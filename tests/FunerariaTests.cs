@@ -80,6 +80,29 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AWonLevelAndAWonChaseAreOnDiskAtTheNextStart()
+		{
+			GameRun run = new GameRun();
+			run.Play(NEW_PROFILE_TO_TOWN_1 + LEVEL_1 + TUTORIAL_PAGES + FAR_TO_CASKET + CLOSE_PAGE + FAR_TO_CASKET + WHACK_AND_CASKET + SUMMARY_CONTINUE);
+			GameRun next = new GameRun(run.SaveFolder);
+			string screen = Screens(next.Play(SAVED_TO_TOWN_1 + "screen\n"))[0];
+			Shows(screen, "FocusedTown1(Clone)/level_1", "sprite normal_silver");
+			Shows(screen, "FocusedTown1(Clone)/level_2", "sprite normal_unlocked");
+			Assert.Equal(625, (int)GameRun.Get(Profile(next), "_money"));
+
+			GameRun chase = MatchThreeTests.Chase(3);
+			int money = (int)GameRun.Get(Profile(chase), "_money");
+			string output = MatchThreeTests.PlayToSummary(chase, chase.More("screen"));
+			chase.More(MatchThreeTests.ClickOn(output, "Match3Summary/button_continue") + "wait 2\n");
+			int score = (int)GameRun.Call(Profile(chase), "GetMatchThreeScore", 3);
+			Assert.True(score > 0);
+			next = new GameRun(chase.SaveFolder);
+			next.Play("wait 12\n");
+			Assert.Equal(score, (int)GameRun.Call(Profile(next), "GetMatchThreeScore", 3));
+			Assert.Equal(money + score, (int)GameRun.Get(Profile(next), "_money"));
+		}
+
+		[Fact]
 		public void ShopBuysTheUpgradeTheMoneyCoversAndRefusesTheNext()
 		{
 			GameRun run = new GameRun(SaveAfterLevelOne());

@@ -50,7 +50,7 @@ namespace Game.Tests
 			return output + run.More(ClickOn(output, "Match3Summary/button_continue") + "wait 2\n" + INTRO);
 		}
 
-		static GameRun Chase(int town, string mode = "panel_normal")
+		internal static GameRun Chase(int town, string mode = "panel_normal")
 		{
 			GameRun run = new GameRun();
 			Menu(run, town);
@@ -88,7 +88,7 @@ namespace Game.Tests
 
 
 		/// <summary>The last screen listing of the output.</summary>
-		static string LastScreen(string output)
+		internal static string LastScreen(string output)
 		{
 			int at = output.LastIndexOf("> screen", StringComparison.Ordinal);
 			return at < 0 ? output : output.Substring(at);
@@ -102,7 +102,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>A click on the centre of what the last screen listing shows at that path.</summary>
-		static string ClickOn(string output, string path)
+		internal static string ClickOn(string output, string path)
 		{
 			Match m = Box(output, path);
 			int x = int.Parse(m.Groups[2].Value) + int.Parse(m.Groups[4].Value) / 2;
@@ -176,7 +176,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>Plays matching moves until the round's summary shows.</summary>
-		static string PlayToSummary(GameRun run, string output)
+		internal static string PlayToSummary(GameRun run, string output)
 		{
 			for (int i = 0; i < 15 && !LastScreen(output).Contains("Match3Summary/"); i++)
 			{
