@@ -1,7 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// Values are 0 to 19 in declaration order, and LEVEL_START is the default.
+/// Values are 0 to 19 in declaration order, and LEVEL_START is the default. The names after
+/// ACHIEVEMENTS are other names of earlier triggers, as TutorialManager tests them: the butler
+/// part's (24, and 14-16 outdoors), the mystery crate's (22), the speed bonus's (21), the
+/// microgames' and the complete butler's.
 /// </summary>
 public enum TutorialTriggerDisplay
 {
@@ -25,9 +28,9 @@ public enum TutorialTriggerDisplay
 	COMPASS,
 	SIDEQUEST,
 	ACHIEVEMENTS,
-	CHEMICAL_TUTORIAL,
-	WHACK_TUTORIAL,
-	CLEAN_TUTORIAL,
+	CHEMICAL_TUTORIAL = BUTLER_PART,
+	WHACK_TUTORIAL = MYSTERY_CRATE,
+	CLEAN_TUTORIAL = SPEED_BONUS,
 	MICROGAME = MICROGAME_START,
 	ROMERO_BUTTON = BUTLER_AVAILABLE
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -27,55 +28,82 @@ namespace Game.Tests
 		// Shop left, the new customer's card closed, the doors open.
 		const string SHOP_TO_PLAY = "click 896 58\nwait 7\nclick 512 211\nwait 3\n";
 		const string TUTORIAL_PAGES = "click 512 300\nwait 0.5\nclick 512 300\nwait 3\n";
-		// The customer lying on the far stretcher (or the near one) dragged into the first casket,
-		// then the casket tapped: Bonnie pulls the lever.
-		const string FAR_TO_CASKET = "down 650 170\nmove 400 300\nmove 120 338\nup 120 338\nclick 120 338\nwait 6\n";
-		const string CLOSE_PAGE = "click 512 300\nwait 5\n";
-		// The third customer wakes up in the tutorial; tapped, Bonnie knocks it out, then it is
+		// The first customer picked up from the far stretcher, dropped on the chemical bath and the
+		// bath tapped: Bonnie treats them.
+		const string FIRST_PICKED_UP = "down 650 170\nmove 400 170\n";
+		const string FIRST_TO_BATH = "move 250 170\nup 250 170\nwait 0.5\nclick 250 168\nwait 7\n";
+		// Past the page, onto the bone table (tapped); then past two pages, picked up for the casket,
+		// dropped in and the casket tapped: Bonnie pulls the lever.
+		const string BATH_TO_BONES = "click 512 300\nwait 1\ndown 250 200\nmove 450 170\nup 450 170\nwait 0.5\nclick 450 168\nwait 7\n";
+		const string BONES_PICKED_UP = "click 512 300\nwait 1\nclick 512 300\nwait 1\ndown 450 200\nmove 120 338\n";
+		const string INTO_CASKET = "up 120 338\nclick 120 338\nwait 6\n";
+		// Past the page, the second customer onto the bath (tapped); its flashing timer tapped.
+		const string SECOND_TO_BATH = "click 512 300\nwait 1\ndown 650 170\nmove 250 170\nup 250 170\nwait 0.5\nclick 250 168\nwait 3\n";
+		const string TIMER = "click 345 245\nwait 4.5\n";
+		// It leaves the bath messy: into the casket, then the empty bath tapped: Bonnie cleans it.
+		const string CASKET_AND_CLEAN = "down 250 200\nmove 120 338\nup 120 338\nclick 120 338\nwait 5\nclick 250 168\nwait 6\n";
+		// Past the page, the third customer wakes up; tapped, Bonnie knocks it out, then it is
 		// carried to the casket from where it fell.
-		const string WHACK_AND_CASKET = "click 470 165\nwait 3\nclick 900 600\n"
-			+ "down 450 257\nmove 300 300\nmove 120 338\nup 120 338\nclick 120 338\nwait 12\n";
+		const string WHACK_AND_CASKET = "click 512 300\nwait 5\nclick 450 245\nwait 3\nclick 900 600\nwait 1\n"
+			+ "down 430 430\nmove 300 400\nmove 120 338\nup 120 338\nclick 120 338\nwait 12\n";
+		const string FIRST_LEVEL = FIRST_PICKED_UP + FIRST_TO_BATH + BATH_TO_BONES + BONES_PICKED_UP + INTO_CASKET + SECOND_TO_BATH + TIMER
+			+ CASKET_AND_CLEAN + WHACK_AND_CASKET;
 		const string SUMMARY_CONTINUE = "click 512 211\nwait 6\n";
 		const string PAUSE = "click 957 720\nwait 1\n";
 		const string CONFIRM_OK = "click 378 250\nwait 5\n";
 
 		[Fact]
-		public void FirstLevelPlayedWithDragsEndsWithTheSummaryAndSavesTheScore()
+		public void FirstLevelTutorialWalksTheCustomersThroughTheStationsAndEndsWithTheSummary()
 		{
 			GameRun run = new GameRun();
 			string output = run.Play(NEW_PROFILE_TO_TOWN_1 + LEVEL_1_CARD + "screen\n" + CARD_OK + "screen\n" + TUTORIAL_PAGES + "screen\n"
-				+ FAR_TO_CASKET + "screen\n" + CLOSE_PAGE + FAR_TO_CASKET + "screen\n" + WHACK_AND_CASKET + "screen\n"
-				+ SUMMARY_CONTINUE + GameRun.CLOSE_MAP_TUTORIAL + "screen\n");
+				+ FIRST_PICKED_UP + "screen\n" + FIRST_TO_BATH + "screen\n" + BATH_TO_BONES + "screen\n" + BONES_PICKED_UP + "screen\n"
+				+ INTO_CASKET + "screen\n" + SECOND_TO_BATH + "screen\n" + TIMER + "screen\n" + CASKET_AND_CLEAN + "screen\n"
+				+ WHACK_AND_CASKET + "screen\n" + SUMMARY_CONTINUE + GameRun.CLOSE_MAP_TUTORIAL + "screen\n");
 			string[] screens = Screens(output);
 			Assert.DoesNotContain("Exception", output);
 			Shows(screens[0], "NewZombieWindow/text_title", "text \"New customer: the Tourist\"");
 			// The doors open on the level's notice and the tutorial's greeting.
 			Shows(screens[1], "NotificationLevel(Clone)/text", "text \"Level 1\"");
 			Shows(screens[1], "TutorialWindow/text_continue", "text \"Tap to continue\"");
-			// Then it points at the first customer on its stretcher.
-			Assert.Contains("This customer wants a", screens[2]);
+			// Then it points at the first customer on its stretcher, who wants the chemical bath; picked
+			// up, the page says to drop them there and tap it.
+			Assert.Contains("text \"This customer wants the", screens[2]);
 			Assert.Contains("TutorialArrow(Clone)", screens[2]);
-			// Launched: the tip of four patience stars is on the score.
-			Assert.Contains("Well done!", screens[3]);
-			Shows(screens[3], "MainHud/text_scorevalue", "text \"$240\"");
-			// The third customer wakes up and the tutorial asks for a whack.
-			Assert.Contains("sprite walk_side", screens[4]);
-			Assert.Contains("Oh no, this customer", screens[4]);
-			// All three served: 60 a patience star for each (two stars left on the woken one), plus the
-			// clean bonus.
-			Shows(screens[5], "FunerariaSummary/text_prepared", "text \"3 of 3\"");
-			Shows(screens[5], "FunerariaSummary/text_totalvalue", "text \"625\"");
-			Shows(screens[5], "FunerariaSummary/result", "sprite icon_expert");
-			Shows(screens[5], "FunerariaSummary/button_continue/text", "text \"Continue\"");
-			Assert.Contains("scene MapScene", screens[6]);
-			Shows(screens[6], "FocusedTown1(Clone)/level_1", "sprite normal_silver");
+			Assert.Contains("text \"Drop them on the \nChemical Bath", screens[3]);
+			// Treated, the customer wants the bone table; set, the casket.
+			Assert.Contains("text \"All clean!", screens[4]);
+			Assert.Contains("Tourist/queue_icon [230,160 40x40] sprite 5", screens[4]);
+			Assert.Contains("text \"The bones are set!", screens[5]);
+			Assert.Contains("Tourist/queue_icon [430,160 40x40] sprite 2", screens[5]);
+			// Carried to the casket, the page says to drop them in and tap it; launched, the tip.
+			Assert.Contains("text \"Drag the customer into \nthe casket, then tap", screens[6]);
+			Assert.Contains("text \"Well done!", screens[7]);
+			// The second customer's task on the bath has a speed bonus: the page points at its timer,
+			// which waits until tapped.
+			Assert.Contains("text \"A speed bonus!", screens[8]);
+			Assert.Contains("Stations/station4/timer_Chemical Bath/bg", screens[8]);
+			// The task done, the bath is messy: the page says to clean it, and when Bonnie does, that a
+			// messy station takes no one.
+			Shows(screens[9], "Stations/station4/sprite1", "sprite station4_1 tint 0.2,0.2,0.2");
+			Assert.Contains("text \"The customer left the", screens[9]);
+			Shows(screens[10], "Stations/station4/sprite1", "sprite station4_1");
+			Assert.Contains("text \"A messy station takes", screens[10]);
+			// All three served: 60 a patience star for each (two stars left on the woken one), 10 for each of
+			// the three station tasks, plus the clean bonus.
+			Shows(screens[11], "FunerariaSummary/text_prepared", "text \"3 of 3\"");
+			Shows(screens[11], "FunerariaSummary/text_totalvalue", "text \"655\"");
+			Shows(screens[11], "FunerariaSummary/result", "sprite icon_expert");
+			Shows(screens[11], "FunerariaSummary/button_continue/text", "text \"Continue\"");
+			Assert.Contains("scene MapScene", screens[12]);
+			Shows(screens[12], "FocusedTown1(Clone)/level_1", "sprite normal_silver");
 
 			object profile = Profile(run);
-			Assert.Equal(625, (int)GameRun.Call(profile, "GetScore", 1, 0));
-			Assert.Equal(625, (int)GameRun.Get(profile, "_money"));
-			// The tutorial's end and the first level's achievement are written to the save.
+			Assert.Equal(655, (int)GameRun.Call(profile, "GetScore", 1, 0));
+			Assert.Equal(655, (int)GameRun.Get(profile, "_money"));
+			// Every tutorial of the level and its achievement are written to the save.
 			string save = File.ReadAllText(Path.Combine(run.SaveFolder, "AndroidLoca.xml"));
-			Assert.Contains("key=\"Tutorial_3\" value=\"1\"", save);
+			foreach (int id in new[] { 1, 2, 3, 18, 21 }) Assert.Contains("key=\"Tutorial_" + id + "\" value=\"1\"", save);
 			Assert.Contains("key=\"A_ACHIEVEMENT1\" value=\"1\"", save);
 		}
 
@@ -83,12 +111,12 @@ namespace Game.Tests
 		public void AWonLevelAndAWonChaseAreOnDiskAtTheNextStart()
 		{
 			GameRun run = new GameRun();
-			run.Play(NEW_PROFILE_TO_TOWN_1 + LEVEL_1 + TUTORIAL_PAGES + FAR_TO_CASKET + CLOSE_PAGE + FAR_TO_CASKET + WHACK_AND_CASKET + SUMMARY_CONTINUE);
+			run.Play(NEW_PROFILE_TO_TOWN_1 + LEVEL_1 + TUTORIAL_PAGES + FIRST_LEVEL + SUMMARY_CONTINUE);
 			GameRun next = new GameRun(run.SaveFolder);
 			string screen = Screens(next.Play(SAVED_TO_TOWN_1 + "screen\n"))[0];
 			Shows(screen, "FocusedTown1(Clone)/level_1", "sprite normal_silver");
 			Shows(screen, "FocusedTown1(Clone)/level_2", "sprite normal_unlocked");
-			Assert.Equal(625, (int)GameRun.Get(Profile(next), "_money"));
+			Assert.Equal(655, (int)GameRun.Get(Profile(next), "_money"));
 
 			GameRun chase = MatchThreeTests.Chase(3);
 			int money = (int)GameRun.Get(Profile(chase), "_money");
@@ -143,6 +171,28 @@ namespace Game.Tests
 			Assert.Equal(1, (int)GameRun.Call(Profile(run), "GetTutorial", 19));
 			// Closed, the shop takes taps again: the freezer's price.
 			Shows(screens[2], "UpgradeConfirmWindow/text_title", "text \"Freezer\"");
+		}
+
+		[Fact]
+		public void QueueTutorialWaitsForTwoTappedStationsThenBonnieWorksThemInTurn()
+		{
+			GameRun run = new GameRun(SaveAfterLevelOne(true, "Tutorial_4=1"));
+			string output = run.Play(SAVED_TO_TOWN_1 + LEVEL_2_SHOP + SHOP_TO_PLAY + "wait 6\n"
+				// The first customer into the casket, the second onto the chemical bath.
+				+ "down 650 170\nmove 400 300\nmove 120 338\nup 120 338\nwait 0.5\ndown 650 300\nmove 400 200\nmove 250 170\nup 250 170\nwait 0.5\n"
+				+ "screen\nclick 250 168\nwait 0.5\nscreen\nclick 120 338\nwait 0.5\nscreen\nclick 512 300\nwait 1\nscreen\n");
+			string[] screens = Screens(output);
+			// Two customers wait at stations: the page names both, and Bonnie stands still while the
+			// first is tapped.
+			Assert.Contains("text \"Customers wait at the \nCasket and the Chemical \nBath.", screens[0]);
+			Assert.Contains("text \"Customers wait at the", screens[1]);
+			Assert.Contains("Bonnie/bonnie_normal/bonnie_normal_0 [410,240 80x120]", screens[1]);
+			// With the second tapped, the last page; closed, it is saved and Bonnie walks to her first task.
+			Assert.Contains("text \"Bonnie keeps a list of", screens[2]);
+			Shows(screens[2], "TutorialWindow/text_continue", "text \"Tap to close\"");
+			Assert.DoesNotContain("TutorialWindow/", screens[3]);
+			Assert.Matches("Bonnie/bonnie_normal/bonnie_normal_0 \\S+ \\S+ sprite walk", screens[3]);
+			Assert.Equal(1, (int)GameRun.Call(Profile(run), "GetTutorial", 4));
 		}
 
 		[Fact]
@@ -228,16 +278,17 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// A save whose profile has played the first level (its score, money and tutorials), written
-		/// by the game's own save.
+		/// A save whose profile has played the first level (its score, money and tutorials; the other
+		/// level tutorials done but the unseen one), written by the game's own save.
 		/// </summary>
-		static string SaveAfterLevelOne(bool upgradeTutorialsSeen = true)
+		static string SaveAfterLevelOne(bool upgradeTutorialsSeen = true, string unseen = "")
 		{
 			GameRun run = new GameRun();
 			run.Play(NEW_PROFILE_TO_TOWN_1);
 			object profile = Profile(run);
 			GameRun.Call(profile, "SaveScore", 1, 0, 625);
 			for (int id = 1; id <= 3; id++) GameRun.Call(profile, "SaveTutorial", id, 1);
+			run.TutorialsDone(GameRun.LEVEL_TUTORIALS_DONE.Where(key => key != unseen).ToArray());
 			if (upgradeTutorialsSeen) run.TutorialsDone(GameRun.UPGRADE_TUTORIALS_DONE);
 			GameRun.Call(profile, "SetNewZombieAsSeen", 1);
 			GameRun.Call(profile, "Save", false);
@@ -280,7 +331,8 @@ namespace Game.Tests
 			File.WriteAllText(Path.Combine(run.SaveFolder, "GM2AppData.xml"),
 				"<data><entry key=\"Active_User\" value=\"Player\"/><entry key=\"All_Players\" value=\":Player\"/></data>");
 			string keys = "";
-			foreach (string key in new[] { "CurrentLevel", "Tutorial_1", "Tutorial_2", "Tutorial_3", "ZombieSeen_1", "ZombieSeen_2" })
+			foreach (string key in new[] { "CurrentLevel", "Tutorial_1", "Tutorial_2", "Tutorial_3", "ZombieSeen_1", "ZombieSeen_2" }
+				.Concat(GameRun.LEVEL_TUTORIALS_DONE.Select(done => done.Split('=')[0])))
 				keys += "<entry key=\"" + key + "\" value=\"1\"/>";
 			File.WriteAllText(Path.Combine(run.SaveFolder, "Player.xml"),
 				"<data><entry key=\"GameMode\" value=\"2\"/><entry key=\"CurrentTown\" value=\"5\"/>" + keys + "</data>");

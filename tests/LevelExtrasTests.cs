@@ -29,10 +29,9 @@ namespace Game.Tests
 			+ "up 110 110\nwait 0.5\n";
 		const string CLEAN_BOTH = "click 250 168\nwait 6\nclick 450 168\nwait 7\n";
 
-		// Tutorials of the first level, the crate, power-ups and butlers done; the zombies met.
+		// Tutorials of the first level, the crate and butlers done; the zombies met.
 		static readonly string[] SEEN = { "GameMode=2", "Tutorial_1=1", "Tutorial_2=1", "Tutorial_3=1", "Tutorial_22=1", "Tutorial_24=1",
-			"Tutorial_25=1", "Tutorial_26=1", "Tutorial_27=1", "Tutorial_28=1", "Tutorial_29=1", "ZombieSeen_1=1",
-			"ZombieSeen_2=1", "ZombieSeen_8=1" };
+			"Tutorial_25=1", "Tutorial_26=1", "ZombieSeen_1=1", "ZombieSeen_2=1", "ZombieSeen_8=1" };
 		static readonly string[] BUTLER_1_FOUND = { "AssistantPart_1_0=1", "AssistantPart_1_1=1", "AssistantPart_1_2=1",
 			"AssistantPart_1_3=1", "AssistantPart_1_4=1" };
 
@@ -40,7 +39,7 @@ namespace Game.Tests
 		static GameRun Before(int town, int level, params string[] keys)
 		{
 			return new GameRun(GameRun.SaveWithScores(town, level, SEEN.Concat(GameRun.MAP_TUTORIALS_DONE).Concat(GameRun.SIDEQUEST_TUTORIALS_DONE)
-				.Concat(keys).ToArray()));
+				.Concat(GameRun.LEVEL_TUTORIALS_DONE).Concat(keys).ToArray()));
 		}
 
 		/// <summary>On the map: town 2, then its level (index from 0); the upgrade shop loads.</summary>
@@ -145,7 +144,7 @@ namespace Game.Tests
 		[Fact]
 		public void RepairQuestTutorialShowsAtTheStartAndIsSavedWhenClosed()
 		{
-			GameRun run = new GameRun(GameRun.SaveWithScores(2, 1, SEEN.Concat(GameRun.MAP_TUTORIALS_DONE).ToArray()));
+			GameRun run = new GameRun(GameRun.SaveWithScores(2, 1, SEEN.Concat(GameRun.MAP_TUTORIALS_DONE).Concat(GameRun.LEVEL_TUTORIALS_DONE).ToArray()));
 			string output = Play(run, MapToTownTwo(1) + SHOP_CONTINUE + "wait 8\nscreen\nclick 512 483\nwait 1\nscreen\n"
 				+ "click 450 168\nwait 8\nscreen\n", "MapScene");
 			string shown = Shot(output, 1);
@@ -325,6 +324,22 @@ namespace Game.Tests
 
 		// Towns 1 to 4 played: on the map, town 5, its first level; the upgrade shop loads.
 		const string MAP_TO_TOWN_5 = "wait 3\nclick 147 173\nwait 1\nclick 166 346\nwait 2\n";
+
+		[Fact]
+		public void ChamomileUnlockedInTownThreeShowsItsTutorialAtTheButtonAndSavesItWhenClosed()
+		{
+			GameRun run = new GameRun(GameRun.SaveWithScores(3, 0, SEEN.Concat(GameRun.MAP_TUTORIALS_DONE)
+				.Concat(GameRun.LEVEL_TUTORIALS_DONE.Where(key => key != "Tutorial_28=1")).ToArray()));
+			string output = Play(run, "wait 3\nclick 550 230\nwait 1\nclick 166 346\nwait 2\n" + SHOP_CONTINUE
+				+ "wait 12\nscreen\nclick 512 300\nwait 1\nscreen\n", "MapScene");
+			string shown = Shot(output, 1);
+			Assert.Contains("background/town3/powerup_1", shown);
+			Assert.Contains("TutorialWindow/text_instructions [328,499 368x160] text \"New power-up: \nchamomile!", shown);
+			Assert.Contains("TutorialWindow/text_continue [416,467 192x32] text \"Tap to close\"", shown);
+			Assert.Contains("TutorialArrow(Clone) [11,100 48x64]", shown);
+			Assert.DoesNotContain("TutorialWindow/", Shot(output, 2));
+			Assert.Equal(1, GameRun.Call(run.Profile(), "GetTutorial", 28));
+		}
 
 		[Fact]
 		public void AnvilKnocksOutTheLooseZombieAndItsCrateOpensForMoreTime()

@@ -32,7 +32,7 @@ namespace Game.Tests
 		{
 			int index = level - 13;
 			GameRun run = new GameRun(GameRun.SaveWithScores(3, index, GameRun.MAP_TUTORIALS_DONE.Concat(new[] { "GameMode=2",
-				"Tutorial_1=1", "Tutorial_2=1", "Tutorial_3=1", "ZombieSeen_1=1", "ZombieSeen_2=1" })
+				"Tutorial_1=1", "Tutorial_2=1", "Tutorial_3=1", "ZombieSeen_1=1", "ZombieSeen_2=1" }).Concat(GameRun.LEVEL_TUTORIALS_DONE)
 				.Concat(microgameTutorialsSeen ? GameRun.MICROGAME_TUTORIALS_DONE : new string[0]).ToArray()));
 			string tap = "click " + (166 + 115 * index) + " 346\nwait 1\n";
 			run.Play(TO_TOWN_3 + (index == 0 ? "" : tap) + tap + "wait 1\n" + START, "--scene", "MapScene");
