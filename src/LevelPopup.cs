@@ -127,6 +127,11 @@ public class LevelPopup {
         }
         GameObject _template = (GameObject)UnityEngine.Object.Instantiate(PrefabManager.GetInstance().GetPrefab(_prefabName));
         _template.name = "popup_obj";
+        // The start and upgrade popups hold their text's key in a GMText; the end popup has none.
+        GMText _text = _template.GetComponentInChildren<GMText>();
+        if(_text != null) {
+            _text.LocalizeText();
+        }
         _template.transform.parent = _gameObject.transform;
         // The popup stays hidden until StartIntro.
         _template.SetActive(false);

@@ -42,6 +42,7 @@ public class Notification : MonoBehaviour
         if (textTransform != null)
         {
             _text = textTransform.gameObject.GetComponent<GMText>();
+            _text.LocalizeText();
         }
 
         // Starts hidden; Show makes it active and plays the clip set by SetAnimation.

@@ -216,6 +216,22 @@ namespace Game.Tests
 			Assert.Equal(0, (int)GameRun.Call(Profile(run), "GetScore", 1, 1));
 		}
 
+		// Town 4's first level, from the map: its funeral home and door load, the day runs out on its
+		// late customer and the summary's Map goes back to the map.
+		[Fact]
+		public void TownFourLevelPlaysFromTheMapToItsSummary()
+		{
+			GameRun run = new GameRun(GameRun.SaveWithScores(4, 0, GameRun.MAP_TUTORIALS_DONE.Concat(GameRun.UPGRADE_TUTORIALS_DONE)
+				.Concat(GameRun.LEVEL_TUTORIALS_DONE).Concat(new[] { "GameMode=2", "Tutorial_1=1", "Tutorial_2=1", "Tutorial_3=1", "Tutorial_24=1", "ZombieSeen_2=1" }).ToArray()));
+			string output = run.Play("wait 3\nclick 877 288\nwait 1\nclick 166 346\nwait 3\nscreen\nclick 896 58\nwait 60\nscreen\n"
+				+ "click 646 211\nwait 3\nscreen\n", "--scene", "MapScene");
+			string[] screens = Screens(output);
+			Assert.DoesNotContain("Error", output);
+			Assert.Contains("background/town4/animated door/door4/door4_0", screens[0]);
+			Shows(screens[1], "FunerariaSummary/text_title", "text \"Day's Summary\"");
+			Assert.Contains("scene MapScene", screens[2]);
+		}
+
 		[Fact]
 		public void WrongDropReturnsTheCustomerAndTheNextStretcherWalksToTheFreedPlace()
 		{

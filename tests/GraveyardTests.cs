@@ -56,11 +56,12 @@ namespace Game.Tests
 		{
 			GameRun run = new GameRun(Save(3));
 			string output = Play(run, FromMap(3) + "screen\n" + PAUSE
-				+ GRAVES + "wait 1\nscreen\n" + HELPER + "wait 0.2\nscreen\n"
+				+ GRAVES + "wait 4\nscreen\n" + HELPER + "wait 0.2\nscreen\n"
 				+ Repeat(GRAVES + "wait 2\n", 14) + "wait 12\n" + CONTINUE);
 			Assert.Contains("scene WhackScene", output);
 			Assert.Contains("casket_move", output);
-			// The arrow shows over the first grave being buried; sliding it finishes the burial at once.
+			// Evvadex first knocks down the zombie walking out under the last tap; then the arrow shows over
+			// the first grave being buried, and sliding it finishes the burial at once.
 			Assert.Contains("GraveWhackHelper(Clone)/button", Between(output, "> tapall", "> drag"));
 			string helped = Between(output, "> drag", "> tapall");
 			Assert.DoesNotContain("GraveWhackHelper(Clone)/button", helped);
@@ -68,6 +69,35 @@ namespace Game.Tests
 			Assert.Contains("text \"$30\"", helped);
 			Paused(output);
 			Ended(run, output, 3);
+		}
+
+		[Fact]
+		public void AnEscapingZombieIsWhackedAndCarriedBackIntoAnEmptyGrave()
+		{
+			GameRun run = new GameRun(Save(3));
+			string output = Play(run, FromMap(3) + "wait 5.5\ntap Tourist/zombie1/zombie1_0 \nwait 2.5\nscreen\n"
+				+ "drag Tourist/zombie1/zombie1_0 station11/sprite1\\s\\[432,170\nwait 0.5\nscreen\n");
+			string[] screens = output.Split("> screen\n");
+			// Tapped on its way out, Evvadex runs after it and knocks it down.
+			Assert.Contains("Tourist/zombie1/zombie1_0 [581,350 70x110] sprite hit", screens[1]);
+			Assert.Contains("station11/sprite1 [432,170 160x120] sprite grave_opened", screens[1]);
+			Assert.DoesNotContain("Tourist/zombie1/", screens[2]);
+			Assert.Contains("station11/sprite1 [432,170 160x120] sprite grave_closed", screens[2]);
+			Assert.Contains("station11/casket_move/casket_move_0 [439,182 150x110] sprite lid", screens[2]);
+		}
+
+		[Fact]
+		public void AStoneDefenseCrateGivesTheScatterShot()
+		{
+			// Shot down, a zombie leaves a crate; tapped, it gives five scatter shots of three stones.
+			GameRun run = new GameRun(Save(2));
+			string output = Play(run, FromMap(2) + Repeat("tap /zombie[0-9abc]+_0 0 -10\nwait 0.6\ntap crate/crate_body \nwait 0.3\n", 15)
+				+ "screen\nclick 512 500\nwait 0.1\nscreen\n");
+			string[] screens = output.Split("> screen\n");
+			Assert.Contains("SlingShotUI/slingshot [66,590 48x48] sprite scatter", screens[1]);
+			Assert.Contains("SlingShotUI/text_shots [131,598 32x32] text \"x5\"", screens[1]);
+			Assert.Contains("SlingShotUI/text_shots [131,598 32x32] text \"x4\"", screens[2]);
+			Assert.Equal(3, Regex.Matches(screens[2], "Bullets/bullet_\\d+/sprite .* sprite stone").Count);
 		}
 
 		[Fact]
@@ -160,7 +190,7 @@ namespace Game.Tests
 			// Whack, crate tutorial not seen: the first zombie whacked leaves a crate, and its page opens.
 			GameRun run = new GameRun(GameRun.SaveWithScores(3, LEVEL, GameRun.MAP_TUTORIALS_DONE
 				.Concat(GameRun.GRAVE_TUTORIALS_DONE.Where(key => key != "Tutorial_22=1")).Append("GameMode=1").ToArray()));
-			string output = Play(run, FromMap(3) + Repeat(GRAVES + "wait 2\n", 5) + "screen\ntap TutorialWindow/continuebg \nwait 1\nscreen\n");
+			string output = Play(run, FromMap(3) + Repeat(GRAVES + "wait 2\n", 2) + "screen\ntap TutorialWindow/continuebg \nwait 1\nscreen\n");
 			string[] screens = output.Split("> screen\n");
 			Assert.Contains("ZombieManager/powerup_crate/crate/crate_body", screens[1]);
 			Assert.Contains("TutorialWindow/text_instructions [550,355 384x96] text \"A mystery crate!", screens[1]);

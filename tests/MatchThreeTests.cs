@@ -266,7 +266,7 @@ namespace Game.Tests
 			GameRun run = Chase(3);
 			string output = PlayToSummary(run, run.More("screen"));
 			string summary = LastScreen(output);
-			Assert.Contains("text \"You beat the maniac!\"", summary);
+			Assert.Contains("text \"Goal: beat the maniac!\"", summary);
 			Assert.Contains("Match3Summary/result_success", summary);
 			Assert.DoesNotContain("Match3Summary/result_failed", summary);
 			Assert.Contains("GraveManiac/lose", summary);
@@ -282,8 +282,11 @@ namespace Game.Tests
 		public void TheHeroesEscapeAtTheFinishLineOrTheManiacCatchesThem()
 		{
 			GameRun escape = Chase(4);
-			string output = escape.More("wait 12\nscreen");
-			Assert.Contains("text \"You escaped the maniac!\"", LastScreen(output));
+			// Matches keep the maniac back until the wagon has covered the distance.
+			string output = escape.More("screen");
+			for (int i = 0; i < 8; i++) output = escape.More(Move(output) + "wait 5\nscreen");
+			output = escape.More("wait 20\nscreen");
+			Assert.Contains("text \"Goal: escape the maniac!\"", LastScreen(output));
 			Assert.Contains("Match3Summary/result_success", LastScreen(output));
 			Assert.Contains("Heroes/win", LastScreen(output));
 
@@ -347,7 +350,7 @@ namespace Game.Tests
 		{
 			GameRun run = FreeBundle();
 			string output = PlayToSummary(run, StoryChase(run));
-			Assert.Contains("text \"You beat the maniac!\"", LastScreen(output));
+			Assert.Contains("text \"Goal: beat the maniac!\"", LastScreen(output));
 
 			output = run.More(ClickOn(output, "Match3Summary/button_continue") + "wait 2\nscreen");
 			string menu = LastScreen(output);

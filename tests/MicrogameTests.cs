@@ -157,6 +157,23 @@ namespace Game.Tests
 			Play(16, false, "MakeupGame", "click 788 338\nwait 0.5\n");
 		}
 
+		// Both customers of town 3's first level won at their microgames and sent off: the summary's
+		// perfect day is the map's gold cup, and the next level is open.
+		[Fact]
+		public void APerfectDayWinsTheCupAndOpensTheNextLevel()
+		{
+			GameRun run = StartLevel(13);
+			// Once the first customer is gone, the second lies on the lower stretcher.
+			string output = run.More(TO_A + "click 388 462\nwait 0.3\nclick 636 462\nwait 3\n" + OFF_A
+				+ "down 650 173\nmove 550 250\nmove 450 170\nup 450 170\nwait 0.5\nclick 450 168\nwait 4\n"
+				+ "click 512 315\nwait 0.2\nclick 512 315\nwait 0.2\nclick 374 315\nwait 0.2\nclick 650 315\nwait 3\n" + OFF_B
+				+ "wait 15\nscreen\nclick 512 211\nwait 6\nscreen\n");
+			Assert.Contains("FunerariaSummary/text_prepared [579,483 96x32] text \"2 of 2\"", output);
+			Assert.Contains("FunerariaSummary/result [726,314 48x48] sprite icon_perfect", output);
+			Assert.Contains("FocusedTown3(Clone)/level_1 [118,298 96x96] sprite normal_gold", output);
+			Assert.Contains("FocusedTown3(Clone)/level_2 [234,298 96x96] sprite normal_unlocked", output);
+		}
+
 		// A wrong pick ends the round at once where the game says so: the makeup item that does not
 		// fit the outline (the level's data fails on error) and the shutter pressed on another pose.
 		[Fact]

@@ -202,7 +202,7 @@ namespace Game.Tests
 			Assert.Contains("text \"Current UI: PAUSE_MENU\"", screens[1]);
 			Assert.Contains("PauseWindow/bg", screens[1]);
 			Assert.Contains("currentDetails [280,7 464x32] text \"Intro, node 2 :  INTRO_SCENE1\"", screens[2]);
-			Assert.Contains("CutsceneTestWindow/text [408,426 208x32] text \"INTRO_SCENE1 \"", screens[2]);
+			Assert.Contains("CutsceneTestWindow/text [96,410 832x64] text \"The dead of the nearby towns", screens[2]);
 			Assert.DoesNotContain("PauseWindow/bg", screens[2]);
 			Assert.Contains("text \"Current UI: FUNERARIA_SUMMARY\"", screens[3]);
 			Assert.DoesNotContain("CutsceneTestWindow/", screens[3]);
