@@ -44,8 +44,8 @@ namespace Game.Tests
 		const string CASKET_AND_CLEAN = "down 250 200\nmove 120 338\nup 120 338\nclick 120 338\nwait 5\nclick 250 168\nwait 6\n";
 		// Past the page, the third customer wakes up; tapped, Bonnie knocks it out, then it is
 		// carried to the casket from where it fell.
-		const string WHACK_AND_CASKET = "click 512 300\nwait 5\nclick 450 245\nwait 3\nclick 900 600\nwait 1\n"
-			+ "down 430 430\nmove 300 400\nmove 120 338\nup 120 338\nclick 120 338\nwait 12\n";
+		const string WHACK_AND_CASKET = "click 512 300\nwait 5\nclick 622 435\nwait 3\nclick 900 600\nwait 1\n"
+			+ "down 482 435\nmove 300 400\nmove 120 338\nup 120 338\nclick 120 338\nwait 12\n";
 		const string FIRST_LEVEL = FIRST_PICKED_UP + FIRST_TO_BATH + BATH_TO_BONES + BONES_PICKED_UP + INTO_CASKET + SECOND_TO_BATH + TIMER
 			+ CASKET_AND_CLEAN + WHACK_AND_CASKET;
 		const string SUMMARY_CONTINUE = "click 512 211\nwait 6\n";
@@ -223,7 +223,7 @@ namespace Game.Tests
 		{
 			GameRun run = new GameRun(GameRun.SaveWithScores(4, 0, GameRun.MAP_TUTORIALS_DONE.Concat(GameRun.UPGRADE_TUTORIALS_DONE)
 				.Concat(GameRun.LEVEL_TUTORIALS_DONE).Concat(new[] { "GameMode=2", "Tutorial_1=1", "Tutorial_2=1", "Tutorial_3=1", "Tutorial_24=1", "ZombieSeen_2=1" }).ToArray()));
-			string output = run.Play("wait 3\nclick 877 288\nwait 1\nclick 166 346\nwait 3\nscreen\nclick 896 58\nwait 60\nscreen\n"
+			string output = run.Play("wait 3\nclick 877 288\nwait 1\nclick 166 346\nwait 2\nclick 128 48\nwait 5\nscreen\nclick 896 58\nwait 60\nscreen\n"
 				+ "click 646 211\nwait 3\nscreen\n", "--scene", "MapScene");
 			string[] screens = Screens(output);
 			Assert.DoesNotContain("Error", output);

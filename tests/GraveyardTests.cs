@@ -56,7 +56,7 @@ namespace Game.Tests
 		{
 			GameRun run = new GameRun(Save(3));
 			string output = Play(run, FromMap(3) + "screen\n" + PAUSE
-				+ GRAVES + "wait 4\nscreen\n" + HELPER + "wait 0.2\nscreen\n"
+				+ GRAVES + "wait 5.5\nscreen\n" + HELPER + "wait 0.2\nscreen\n"
 				+ Repeat(GRAVES + "wait 2\n", 14) + "wait 12\n" + CONTINUE);
 			Assert.Contains("scene WhackScene", output);
 			Assert.Contains("casket_move", output);
@@ -74,12 +74,13 @@ namespace Game.Tests
 		[Fact]
 		public void AnEscapingZombieIsWhackedAndCarriedBackIntoAnEmptyGrave()
 		{
+			const string TOURIST = "Tourist/zombie1[a-c]?/zombie1[a-c]?_0";
 			GameRun run = new GameRun(Save(3));
-			string output = Play(run, FromMap(3) + "wait 5.5\ntap Tourist/zombie1/zombie1_0 \nwait 2.5\nscreen\n"
-				+ "drag Tourist/zombie1/zombie1_0 station11/sprite1\\s\\[432,170\nwait 0.5\nscreen\n");
+			string output = Play(run, FromMap(3) + "wait 3.5\ntap " + TOURIST + " \nwait 2.5\nscreen\n"
+				+ "drag " + TOURIST + " station11/sprite1\\s\\[432,170\nwait 0.5\nscreen\n");
 			string[] screens = output.Split("> screen\n");
 			// Tapped on its way out, Evvadex runs after it and knocks it down.
-			Assert.Contains("Tourist/zombie1/zombie1_0 [581,350 70x110] sprite hit", screens[1]);
+			Assert.Matches(TOURIST + " \\[233,140 70x110\\] sprite hit", screens[1]);
 			Assert.Contains("station11/sprite1 [432,170 160x120] sprite grave_opened", screens[1]);
 			Assert.DoesNotContain("Tourist/zombie1/", screens[2]);
 			Assert.Contains("station11/sprite1 [432,170 160x120] sprite grave_closed", screens[2]);
@@ -91,7 +92,7 @@ namespace Game.Tests
 		{
 			// Shot down, a zombie leaves a crate; tapped, it gives five scatter shots of three stones.
 			GameRun run = new GameRun(Save(2));
-			string output = Play(run, FromMap(2) + Repeat("tap /zombie[0-9abc]+_0 0 -10\nwait 0.6\ntap crate/crate_body \nwait 0.3\n", 15)
+			string output = Play(run, FromMap(2) + "wait 2.5\n" + Repeat("tap /zombie[0-9abc]+_0 0 -10\nwait 0.6\ntap crate/crate_body \nwait 0.3\n", 6)
 				+ "screen\nclick 512 500\nwait 0.1\nscreen\n");
 			string[] screens = output.Split("> screen\n");
 			Assert.Contains("SlingShotUI/slingshot [66,590 48x48] sprite scatter", screens[1]);
@@ -105,7 +106,7 @@ namespace Game.Tests
 		{
 			GameRun run = new GameRun(Save(4));
 			string output = Play(run, FromMap(4) + "screen\n" + PAUSE
-				+ Repeat("tap /zombie[0-9abc]+_0 \nwait 1\n", 28) + "wait 8\n" + CONTINUE);
+				+ Repeat("tap /zombie[0-9abc]+_0 0 -30\nwait 1\n", 28) + "wait 8\n" + CONTINUE);
 			Assert.Contains("scene RailDefenseScene", output);
 			Assert.Contains("rail/cartSprite", output);
 			Paused(output);
@@ -123,6 +124,57 @@ namespace Game.Tests
 			int saved = Ended(run, output, 5);
 			// A solved puzzle pays for the time left on top of the base.
 			Assert.True(saved > 100 + 10, "puzzle score " + saved);
+		}
+
+		[Fact]
+		public void Town8sStoneDefenseWithPlanesToTheSummary()
+		{
+			GameRun run = new GameRun(Save(8, "CurrentTown=8"));
+			string output = Play(run, FromMap(8) + "screen\n"
+				+ Repeat("tap /zombie[0-9abc]+_0 0 -30\nwait 0.7\n", 45) + "wait 8\n" + CONTINUE);
+			Assert.Contains("scene StoneDefenseScene", output);
+			Assert.Contains("town8/g_planeleft", output);
+			Assert.Matches("StoneHud/icon \\[[^]]*\\] sprite hud_icon_plane", output);
+			Assert.Contains("Parachute(Clone)/sprite", output);
+			Ended(run, output, 8);
+		}
+
+		[Fact]
+		public void Town9sRailDefenseOnWaterToTheSummary()
+		{
+			GameRun run = new GameRun(Save(9, "CurrentTown=9"));
+			string output = Play(run, FromMap(9) + "wait 8\nscreen\n"
+				+ Repeat("tap /zombie[0-9abc]+_0 0 -30\nwait 1\n", 28) + "wait 8\n" + CONTINUE);
+			Assert.Contains("scene RailDefenseScene", output);
+			Assert.Matches("rail/cartSprite \\[[^]]*\\] sprite cart2", output);
+			Assert.Contains("RopeRail(Clone)/rope1", output);
+			Assert.Contains("Waves(Clone)/wave", output);
+			Assert.Contains("sprite leaves_float", output);
+			Assert.Contains("/waterwalk/waterwalk_0", output);
+			Ended(run, output, 9);
+		}
+
+		[Fact]
+		public void WinningTown10sLastLevelLeadsThroughTheEndingAndTheCreditsToTheMainMenu()
+		{
+			GameRun run = new GameRun(Save(10, "CurrentTown=10"));
+			string output = Play(run, FromMap(10) + Repeat(GRAVES + "wait 2\n", 14) + "wait 12\n" + CONTINUE);
+			Assert.Contains("scene WhackScene", output);
+			Ended(run, output, 10);
+			object cutscenes = run.Call("CutSceneManager", "GetInstance");
+			Assert.Equal("Town10_End", GameRun.Get(cutscenes, "_currentCutscene"));
+
+			// Skip on the town's closing scene rolls on into the ending, and the ending into the
+			// credits, which show only OK; OK returns to the main menu.
+			output = run.More("click 128 48\nwait 2\nscreen");
+			Assert.Equal("Ending", GameRun.Get(cutscenes, "_currentCutscene"));
+			Assert.Contains("scene CutScene", output);
+			output = run.More("click 128 48\nwait 2\nscreen");
+			Assert.Equal("Credits", GameRun.Get(cutscenes, "_currentCutscene"));
+			Assert.Contains("text \"OK\"", output);
+			Assert.DoesNotContain("text \"Skip\"", output);
+			output = run.More("click 896 48\nwait 2\nscreen");
+			Assert.Contains("scene MainMenuScene", output);
 		}
 
 		[Fact]
@@ -190,7 +242,7 @@ namespace Game.Tests
 			// Whack, crate tutorial not seen: the first zombie whacked leaves a crate, and its page opens.
 			GameRun run = new GameRun(GameRun.SaveWithScores(3, LEVEL, GameRun.MAP_TUTORIALS_DONE
 				.Concat(GameRun.GRAVE_TUTORIALS_DONE.Where(key => key != "Tutorial_22=1")).Append("GameMode=1").ToArray()));
-			string output = Play(run, FromMap(3) + Repeat(GRAVES + "wait 2\n", 2) + "screen\ntap TutorialWindow/continuebg \nwait 1\nscreen\n");
+			string output = Play(run, FromMap(3) + "wait 3.5\ntap Tourist/zombie1[a-c]?/zombie1[a-c]?_0 \nwait 3\n" + "screen\ntap TutorialWindow/continuebg \nwait 1\nscreen\n");
 			string[] screens = output.Split("> screen\n");
 			Assert.Contains("ZombieManager/powerup_crate/crate/crate_body", screens[1]);
 			Assert.Contains("TutorialWindow/text_instructions [550,355 384x96] text \"A mystery crate!", screens[1]);
@@ -228,14 +280,15 @@ namespace Game.Tests
 
 		static string GameScene(int town)
 		{
-			string[] scenes = { "WhackPatternScene", "StoneDefenseScene", "WhackScene", "RailDefenseScene", "PuzzleScene" };
+			string[] scenes = { "WhackPatternScene", "StoneDefenseScene", "WhackScene", "RailDefenseScene", "PuzzleScene",
+				"WhackPatternScene", "PuzzleScene", "StoneDefenseScene", "RailDefenseScene", "WhackScene" };
 			return scenes[town - 1];
 		}
 
-		/// <summary>A returning player who has passed every level before the sixth of the given town.</summary>
-		static string Save(int town)
+		/// <summary>A returning player who has passed every level before the sixth of the given town, plus the given keys.</summary>
+		static string Save(int town, params string[] keys)
 		{
-			return GameRun.SaveWithScores(town, LEVEL, GameRun.MAP_TUTORIALS_DONE.Concat(GameRun.GRAVE_TUTORIALS_DONE).Append("GameMode=1").ToArray());
+			return GameRun.SaveWithScores(town, LEVEL, GameRun.MAP_TUTORIALS_DONE.Concat(GameRun.GRAVE_TUTORIALS_DONE).Append("GameMode=1").Concat(keys).ToArray());
 		}
 
 		/// <summary>From the save's start: the map, the town, its sixth level started.</summary>

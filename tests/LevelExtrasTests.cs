@@ -322,15 +322,15 @@ namespace Game.Tests
 
 		// ---------------------------------------------------------------- power-ups
 
-		// Towns 1 to 4 played: on the map, town 5, its first level; the upgrade shop loads.
-		const string MAP_TO_TOWN_5 = "wait 3\nclick 147 173\nwait 1\nclick 166 346\nwait 2\n";
+		// Towns 1 to 4 played: on the map, town 5, its first level (Skip on the town's story scene); the upgrade shop loads.
+		const string MAP_TO_TOWN_5 = "wait 3\nclick 147 173\nwait 1\nclick 166 346\nwait 2\nclick 128 48\nwait 2\n";
 
 		[Fact]
 		public void ChamomileUnlockedInTownThreeShowsItsTutorialAtTheButtonAndSavesItWhenClosed()
 		{
 			GameRun run = new GameRun(GameRun.SaveWithScores(3, 0, SEEN.Concat(GameRun.MAP_TUTORIALS_DONE)
 				.Concat(GameRun.LEVEL_TUTORIALS_DONE.Where(key => key != "Tutorial_28=1")).ToArray()));
-			string output = Play(run, "wait 3\nclick 550 230\nwait 1\nclick 166 346\nwait 2\n" + SHOP_CONTINUE
+			string output = Play(run, "wait 3\nclick 550 230\nwait 1\nclick 166 346\nwait 2\nclick 128 48\nwait 2\n" + SHOP_CONTINUE
 				+ "wait 12\nscreen\nclick 512 300\nwait 1\nscreen\n", "MapScene");
 			string shown = Shot(output, 1);
 			Assert.Contains("background/town3/powerup_1", shown);
@@ -345,10 +345,10 @@ namespace Game.Tests
 		public void AnvilKnocksOutTheLooseZombieAndItsCrateOpensForMoreTime()
 		{
 			// Town 5, level 1: the wrestler wakes at once and goes after Bonnie. The crate's bonus
-			// comes from the run's seeded random numbers, which the shop's idle seconds use up; 17 s
+			// comes from the run's seeded random numbers, which the shop's idle seconds use up; 8 s
 			// there lead to the time bonus.
 			GameRun run = Before(5, 0);
-			string output = Play(run, MAP_TO_TOWN_5 + "wait 14\n" + SHOP_CONTINUE + "wait 20\nscreen\n" + ANVIL + "wait 2\nscreen\n"
+			string output = Play(run, MAP_TO_TOWN_5 + "wait 5\n" + SHOP_CONTINUE + "wait 20\nscreen\n" + ANVIL + "wait 2\nscreen\n"
 				+ "click 587 242\nwait 0.3\nscreen\nwait 2\nscreen\n", "MapScene");
 			string before = Shot(output, 1);
 			Assert.Contains("background/town5/powerup_3", before);

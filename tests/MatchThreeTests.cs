@@ -279,6 +279,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheChaseByPlaneAgainstTheFlyingManiacSavesTheTownsScore()
+		{
+			GameRun run = Chase(8);
+			string output = run.More("screen");
+			string chase = LastScreen(output);
+			Assert.Matches("Heroes/idle \\[[^]]*\\] sprite plane_idle", chase);
+			Assert.Matches("GraveManiac/idle \\[[^]]*\\] sprite maniacflying_idle", chase);
+			Assert.Contains("MovingBackgrounds/cloud1", chase);
+			Assert.Contains("text \"Our plane\"", chase);
+
+			output = PlayToSummary(run, output);
+			Assert.Contains("Match3Summary/result_success", LastScreen(output));
+			int score = int.Parse(Regex.Match(LastScreen(output), "text_totalvalue .* text \"\\$([0-9,]+)\"").Groups[1].Value.Replace(",", ""));
+			run.More(ClickOn(output, "Match3Summary/button_continue") + "wait 2");
+			Assert.Equal(score, GameRun.Call(run.Profile(), "GetMatchThreeScore", 8));
+		}
+
+		[Fact]
 		public void TheHeroesEscapeAtTheFinishLineOrTheManiacCatchesThem()
 		{
 			GameRun escape = Chase(4);
@@ -314,7 +332,7 @@ namespace Game.Tests
 			Assert.True(Width(output, "ManiacHP/hp_cover") < 200, "the maniac is down");
 
 			// Zombies that climb onto the vehicle hurt the heroes until matches knock them off.
-			output = run.More("wait 8\nscreen");
+			output = run.More("wait 11\nscreen");
 			int attackers = Count(output, "Heroes/minizombie");
 			Assert.True(attackers > 0, "no zombie attacks");
 			Assert.True(Width(output, "HeroesHP/hp_cover") > 0, "the attacking zombie did no damage");

@@ -35,7 +35,8 @@ namespace Game.Tests
 				"Tutorial_1=1", "Tutorial_2=1", "Tutorial_3=1", "ZombieSeen_1=1", "ZombieSeen_2=1" }).Concat(GameRun.LEVEL_TUTORIALS_DONE)
 				.Concat(microgameTutorialsSeen ? GameRun.MICROGAME_TUTORIALS_DONE : new string[0]).ToArray()));
 			string tap = "click " + (166 + 115 * index) + " 346\nwait 1\n";
-			run.Play(TO_TOWN_3 + (index == 0 ? "" : tap) + tap + "wait 1\n" + START, "--scene", "MapScene");
+			// The first level opens with the town's story scene: Skip.
+			run.Play(TO_TOWN_3 + (index == 0 ? "" : tap) + tap + "wait 1\n" + (index == 0 ? "click 128 48\nwait 2\n" : "") + START, "--scene", "MapScene");
 			return run;
 		}
 
