@@ -375,5 +375,27 @@ namespace Game.Tests
 			Assert.Contains("Grandma/zombie2/zombie2_0 [215,161 70x110]", screens[4]);
 			Assert.Contains("Grandma/queue_icon [230,160 40x40] sprite 2", screens[4]);
 		}
+
+		/// <summary>
+		/// The same level with butler 1 upgraded and placed at the chemical station: he works the
+		/// Gravedigger there himself, and once it is launched cleans the messy station untapped.
+		/// </summary>
+		[Fact]
+		public void UpgradedButlerCleansTheMessyStation()
+		{
+			GameRun run = new GameRun(GameRun.SaveWithScores(0, 0, new[] { "GameMode=2", "CurrentTown=5", "CurrentLevel=1", "Tutorial_1=1",
+				"Tutorial_2=1", "Tutorial_3=1", "ZombieSeen_1=1", "ZombieSeen_2=1", "AssistantPart_1_0=1", "AssistantPart_1_1=1",
+				"AssistantPart_1_2=1", "AssistantPart_1_3=1", "AssistantPart_1_4=1", "Assistant_1=2", "AssistantStation_1=4" }
+				.Concat(GameRun.LEVEL_TUTORIALS_DONE).ToArray()));
+			string output = run.Play("wait 3\nclick 896 58\nwait 8\n" + CARD_OK + "wait 2\ndown 650 173\nmove 450 170\nmove 250 170\nup 250 170\n"
+				+ "wait 7.5\nscreen\ndown 250 216\nmove 180 280\nmove 120 338\nup 120 338\nwait 0.5\nclick 450 500\nwait 1\nscreen\nwait 3\nscreen\n",
+				"--scene", "InteriorScene");
+			string[] screens = Screens(output);
+			Assert.DoesNotContain("Exception", output);
+			Shows(screens[0], "Stations/station4/sprite1", "sprite station4_1 tint 0.2,0.2,0.2");
+			Assert.Contains("Gravedigger/queue_icon [230,160 40x40] sprite 2", screens[0]);
+			Assert.Contains("Assistant-Igor/assistant_images/assistant4_0 [200,110 100x140] sprite assistant4_work_u", screens[1]);
+			Shows(screens[2], "Stations/station4/sprite1", "sprite station4_1");
+		}
 	}
 }
