@@ -1,11 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// The MOVING_TARGET slot keeps PROTECT_VIP at 1, and COUNT equals 5.
+/// Values are 0 to 5: MOVING_TARGET (also named MOVE_ITEMS) is 0, PROTECT_VIP 1, and COUNT equals 5.
 /// </summary>
 public enum SideQuestType
 {
-	MOVING_TARGET,		//not being used, this is here so we still have an enumeration slot in SideQuest.SideQuestType
+	MOVING_TARGET,		// the moving target quest (MovingSideQuest), reached as MOVE_ITEMS
 	PROTECT_VIP,
 	REPAIR_STATION,
 	COLLECT_ITEMS,

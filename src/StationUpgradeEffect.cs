@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Values are explicitly fixed at 0 to 2.
+/// Values are explicitly fixed at 0 to 2; SUE_MAX (3) is their count.
 /// </summary>
 public enum StationUpgradeEffect {
 	SLOW_PATIENCE = 0,

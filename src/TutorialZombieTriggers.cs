@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Values are 0 to 7, with each TO_ member followed by its FINISHED_ member.
+/// Values are 0 to 8, with each TO_ member followed by its FINISHED_ member.
 /// </summary>
 public enum TutorialZombieTriggers
 {

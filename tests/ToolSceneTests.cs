@@ -223,7 +223,7 @@ namespace Game.Tests
 			Assert.DoesNotContain("Error", output);
 		}
 
-		static object Find(GameRun run, string type) { return run.Call("UnityEngine.Object", "FindObjectOfType", run.Type(type)); }
+		static object Find(GameRun run, string type) { return GameRun.Call(run.Call("UnityEngine.GameObject", "Find", type), "GetComponent", run.Type(type)); }
 
 		static object Transform(GameRun run, string path) { return GameRun.Get(run.Call("UnityEngine.GameObject", "Find", path), "transform"); }
 

@@ -13,7 +13,6 @@ namespace UnityEngine
 		// the game's own screen maths (384 pixels a unit at 768 high) expects.
 		public bool orthographic = true;
 		public float orthographicSize = 1f;
-		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
@@ -55,16 +54,10 @@ namespace UnityEngine
 		public float pixelHeight { get { return pixelRect.height; } }
 		public float aspect { get { return pixelHeight > 0f ? pixelWidth / pixelHeight : 1f; } }
 
-		/// <summary>Half the visible height at the given distance in front of the camera.</summary>
-		private float HalfHeight(float distance)
-		{
-			return orthographic ? orthographicSize : distance * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-		}
-
 		/// <summary>A viewport point (0..1 across the camera's rect, z = distance) in world space.</summary>
 		public Vector3 ViewportToWorldPoint(Vector3 position)
 		{
-			float h = HalfHeight(position.z);
+			float h = orthographicSize;
 			Vector3 local = new Vector3((position.x * 2f - 1f) * h * aspect, (position.y * 2f - 1f) * h, position.z);
 			return transform.position + transform.rotation * local;
 		}
@@ -72,8 +65,7 @@ namespace UnityEngine
 		public Vector3 WorldToViewportPoint(Vector3 position)
 		{
 			Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-			float h = HalfHeight(local.z);
-			if (h == 0f) return new Vector3(0.5f, 0.5f, local.z);
+			float h = orthographicSize;
 			return new Vector3(local.x / (h * aspect) * 0.5f + 0.5f, local.y / h * 0.5f + 0.5f, local.z);
 		}
 
@@ -95,8 +87,7 @@ namespace UnityEngine
 		public Ray ViewportPointToRay(Vector3 position)
 		{
 			Vector3 start = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-			if (orthographic) return new Ray(start, transform.rotation * Vector3.forward);
-			return new Ray(start, start - transform.position);
+			return new Ray(start, transform.rotation * Vector3.forward);
 		}
 
 		public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }

@@ -4,10 +4,6 @@ namespace UnityEngine
 	/// <summary>A shape for hit tests, placed by the object's transform. There is no physics.</summary>
 	public class Collider : Component
 	{
-		private bool _enabled = true;
-
-		public bool enabled { get { return _enabled; } set { _enabled = value; } }
-
 		/// <summary>The box of the shape in the object's own space.</summary>
 		internal virtual Bounds LocalShape() { return new Bounds(); }
 
@@ -15,7 +11,7 @@ namespace UnityEngine
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
 		{
 			hitInfo = new RaycastHit();
-			if (!_enabled || !gameObject.activeInHierarchy) return false;
+			if (!gameObject.activeInHierarchy) return false;
 			Vector3 origin = transform.InverseTransformPoint(ray.origin);
 			Vector3 direction = transform.InverseTransformPoint(ray.origin + ray.direction) - origin;
 			Ray localRay = new Ray(origin, direction);

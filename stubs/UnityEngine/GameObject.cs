@@ -21,7 +21,6 @@ namespace UnityEngine
 		internal bool _dying;
 
 		public string tag = "Untagged";
-		public int layer;
 
 		public GameObject() : this("New Game Object") { }
 

@@ -55,7 +55,6 @@ namespace UnityEngine
 			map[src] = dst;
 			map[src._transform] = dst._transform;
 			dst.tag = src.tag;
-			dst.layer = src.layer;
 			dst._activeSelf = src._activeSelf;
 			if (parent != null) dst._transform.SetParent(parent, false);
 			dst._transform.localPosition = src._transform.localPosition;

@@ -9,7 +9,7 @@ using System.Xml.Linq;
 
 namespace UnityEngine
 {
-	// Reads the XML format described in the README: <GameObject name active tag layer> holding child
+	// Reads the XML format described in the README: <GameObject name active tag> holding child
 	// <GameObject>s, a <Transform .../> and component elements named by class; attributes set members.
 	internal static class PrefabReader
 	{
@@ -99,7 +99,6 @@ namespace UnityEngine
 			GameObject go = new GameObject((string)el.Attribute("name") ?? "GameObject");
 			if (parent != null) go._transform.SetParent(parent, false);
 			if (el.Attribute("tag") != null) go.tag = (string)el.Attribute("tag");
-			if (el.Attribute("layer") != null) go.layer = int.Parse((string)el.Attribute("layer"), Inv);
 			if (el.Attribute("active") != null) go._activeSelf = bool.Parse((string)el.Attribute("active"));
 			List<Type> added = new List<Type>();
 			foreach (XElement child in el.Elements())
