@@ -21,7 +21,7 @@ namespace UnityEngine
 			get { return (float)_generator.NextDouble(); }
 		}
 
-		/// <summary>A number between min and max, both included.</summary>
+		/// <summary>A number from min up to max, max left out.</summary>
 		public static float Range(float min, float max)
 		{
 			return min + (max - min) * value;
