@@ -25,6 +25,10 @@ namespace Game.Tests
 		// The whack helper's arrow over a burying grave: its knob slid along to the far end.
 		const string HELPER = "drag GraveWhackHelper\\(Clone\\)/button GraveWhackHelper\\(Clone\\)/t1\n";
 		const int LEVEL = 5;
+		// Stone and rail defense: each zombie in sight tapped, a little above its feet, until the night
+		// ends; then the summary and its Continue.
+		static readonly string STONE_DEFENSE_PLAY = Repeat("tap /zombie[0-9abc]+_0 0 -30\nwait 0.7\n", 45) + "wait 8\n" + CONTINUE;
+		static readonly string RAIL_DEFENSE_PLAY = Repeat("tap /zombie[0-9abc]+_0 0 -30\nwait 1\n", 28) + "wait 8\n" + CONTINUE;
 
 		[Fact]
 		public void WhackPatternFromTheMapToTheSummary()
@@ -44,7 +48,7 @@ namespace Game.Tests
 		{
 			GameRun run = new GameRun(Save(2));
 			string output = Play(run, FromMap(2) + "screen\n" + PAUSE
-				+ Repeat("tap /zombie[0-9abc]+_0 0 -30\nwait 0.7\n", 45) + "wait 8\n" + CONTINUE);
+				+ STONE_DEFENSE_PLAY);
 			Assert.Contains("scene StoneDefenseScene", output);
 			Assert.Contains("Parachute(Clone)/sprite", output);
 			Paused(output);
@@ -106,7 +110,7 @@ namespace Game.Tests
 		{
 			GameRun run = new GameRun(Save(4));
 			string output = Play(run, FromMap(4) + "screen\n" + PAUSE
-				+ Repeat("tap /zombie[0-9abc]+_0 0 -30\nwait 1\n", 28) + "wait 8\n" + CONTINUE);
+				+ RAIL_DEFENSE_PLAY);
 			Assert.Contains("scene RailDefenseScene", output);
 			Assert.Contains("rail/cartSprite", output);
 			Paused(output);
@@ -131,7 +135,7 @@ namespace Game.Tests
 		{
 			GameRun run = new GameRun(Save(8, "CurrentTown=8"));
 			string output = Play(run, FromMap(8) + "screen\n"
-				+ Repeat("tap /zombie[0-9abc]+_0 0 -30\nwait 0.7\n", 45) + "wait 8\n" + CONTINUE);
+				+ STONE_DEFENSE_PLAY);
 			Assert.Contains("scene StoneDefenseScene", output);
 			Assert.Contains("town8/g_planeleft", output);
 			Assert.Matches("StoneHud/icon \\[[^]]*\\] sprite hud_icon_plane", output);
@@ -144,7 +148,7 @@ namespace Game.Tests
 		{
 			GameRun run = new GameRun(Save(9, "CurrentTown=9"));
 			string output = Play(run, FromMap(9) + "wait 8\nscreen\n"
-				+ Repeat("tap /zombie[0-9abc]+_0 0 -30\nwait 1\n", 28) + "wait 8\n" + CONTINUE);
+				+ RAIL_DEFENSE_PLAY);
 			Assert.Contains("scene RailDefenseScene", output);
 			Assert.Matches("rail/cartSprite \\[[^]]*\\] sprite cart2", output);
 			Assert.Contains("RopeRail(Clone)/rope1", output);

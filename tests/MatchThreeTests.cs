@@ -110,6 +110,12 @@ namespace Game.Tests
 			return "click " + x + " " + y + "\n";
 		}
 
+		/// <summary>The earnings that a summary's listing shows.</summary>
+		static int Earned(string summary)
+		{
+			return int.Parse(Regex.Match(summary, "text_totalvalue .* text \"\\$([0-9,]+)\"").Groups[1].Value.Replace(",", ""));
+		}
+
 		static int Width(string output, string path)
 		{
 			return int.Parse(Box(output, path).Groups[4].Value);
@@ -270,7 +276,7 @@ namespace Game.Tests
 			Assert.Contains("Match3Summary/result_success", summary);
 			Assert.DoesNotContain("Match3Summary/result_failed", summary);
 			Assert.Contains("GraveManiac/lose", summary);
-			int score = int.Parse(Regex.Match(summary, "text_totalvalue .* text \"\\$([0-9,]+)\"").Groups[1].Value.Replace(",", ""));
+			int score = Earned(summary);
 			Assert.True(score >= 1000);
 
 			output = run.More(ClickOn(output, "Match3Summary/button_continue") + "wait 2\nscreen");
@@ -291,7 +297,7 @@ namespace Game.Tests
 
 			output = PlayToSummary(run, output);
 			Assert.Contains("Match3Summary/result_success", LastScreen(output));
-			int score = int.Parse(Regex.Match(LastScreen(output), "text_totalvalue .* text \"\\$([0-9,]+)\"").Groups[1].Value.Replace(",", ""));
+			int score = Earned(LastScreen(output));
 			run.More(ClickOn(output, "Match3Summary/button_continue") + "wait 2");
 			Assert.Equal(score, GameRun.Call(run.Profile(), "GetMatchThreeScore", 8));
 		}
