@@ -176,10 +176,10 @@ namespace Game.Tests
 			object maxed = Enum.Parse(run.Type("AchievementTriggerType"), "ALL_STATIONS_MAXED");
 
 			// A graveyard game ends in each town (the town id is the item); again, or a town
-			// that is not in the data, counts for nothing.
-			foreach (int town in new[] { 1, 2, 2, 3, 4, 7 }) GameRun.Call(manager, "CustomTrigger", played, town);
+			// that is not in the data, counts for nothing: only the last town's unlocks it.
+			foreach (int town in new[] { 1, 2, 2, 3, 4, 5, 6, 7, 8, 9, 11 }) GameRun.Call(manager, "CustomTrigger", played, town);
 			Assert.False(Unlocked(run, 24));
-			GameRun.Call(manager, "CustomTrigger", played, 5);
+			GameRun.Call(manager, "CustomTrigger", played, 10);
 			Assert.True(Unlocked(run, 24));
 
 			// Every station of an id has to reach its last upgrade (two of station 1 here).
@@ -193,7 +193,7 @@ namespace Game.Tests
 
 			Assert.Contains("text \"State of the Art \"", Flat(run.More("frames 5\nscreen")));
 			Assert.Equal("1", Saved(run, "A_ACHIEVEMENT25"));
-			Assert.Equal("1", Saved(run, "AC_ALL_GRAVEYARDGAMES_PLAYED_5"));
+			Assert.Equal("1", Saved(run, "AC_ALL_GRAVEYARDGAMES_PLAYED_10"));
 			Assert.Equal("2", Saved(run, "AC_STATION_1"));
 		}
 

@@ -216,20 +216,27 @@ namespace Game.Tests
 			Assert.Equal(0, (int)GameRun.Call(Profile(run), "GetScore", 1, 1));
 		}
 
-		// Town 4's first level, from the map: its funeral home and door load, the day runs out on its
-		// late customer and the summary's Map goes back to the map.
+		// Town 4's first level, from the map: its funeral home and door load, its four customers
+		// come within the day and, each carried to its stations and the casket, win it; the summary's
+		// Continue opens the town's next level on the map.
 		[Fact]
-		public void TownFourLevelPlaysFromTheMapToItsSummary()
+		public void TownFourLevelIsWonByPlayAndOpensTheNext()
 		{
 			GameRun run = new GameRun(GameRun.SaveWithScores(4, 0, GameRun.MAP_TUTORIALS_DONE.Concat(GameRun.UPGRADE_TUTORIALS_DONE)
-				.Concat(GameRun.LEVEL_TUTORIALS_DONE).Concat(new[] { "GameMode=2", "Tutorial_1=1", "Tutorial_2=1", "Tutorial_3=1", "Tutorial_24=1", "ZombieSeen_2=1" }).ToArray()));
-			string output = run.Play("wait 3\nclick 877 288\nwait 1\nclick 166 346\nwait 2\nclick 128 48\nwait 5\nscreen\nclick 896 58\nwait 60\nscreen\n"
-				+ "click 646 211\nwait 3\nscreen\n", "--scene", "MapScene");
+				.Concat(GameRun.LEVEL_TUTORIALS_DONE).Concat(new[] { "GameMode=2", "Tutorial_1=1", "Tutorial_2=1", "Tutorial_3=1", "Tutorial_24=1", "ZombieSeen_1=1", "ZombieSeen_2=1" }).ToArray()));
+			const string INTO_CASKET_FROM = "down {0}\nmove 120 338\nup 120 338\nclick 120 338\n";
+			string output = run.Play("wait 3\nclick 877 288\nwait 1\nclick 166 346\nwait 2\nclick 128 48\nwait 5\nscreen\nclick 896 58\nwait 11\n"
+				+ string.Format(INTO_CASKET_FROM, "650 170") + "wait 4\ndown 650 170\nmove 250 170\nup 250 170\nclick 250 168\nwait 8\n"
+				+ "down 650 170\nmove 450 170\nup 450 170\nclick 450 168\n" + string.Format(INTO_CASKET_FROM, "250 200") + "wait 6\n"
+				+ string.Format(INTO_CASKET_FROM, "450 200") + "wait 6\n" + string.Format(INTO_CASKET_FROM, "650 170") + "wait 30\nscreen\n"
+				+ SUMMARY_CONTINUE + "screen\n", "--scene", "MapScene");
 			string[] screens = Screens(output);
 			Assert.DoesNotContain("Error", output);
 			Assert.Contains("background/town4/animated door/door4/door4_0", screens[0]);
-			Shows(screens[1], "FunerariaSummary/text_title", "text \"Day's Summary\"");
-			Assert.Contains("scene MapScene", screens[2]);
+			Shows(screens[1], "FunerariaSummary/text_prepared", "text \"4 of 4\"");
+			Shows(screens[1], "FunerariaSummary/result", "sprite icon_perfect");
+			Shows(screens[2], "FocusedTown4(Clone)/level_2", "sprite normal_unlocked");
+			Assert.True((int)GameRun.Call(Profile(run), "GetScore", 4, 0) >= 400);
 		}
 
 		[Fact]

@@ -368,6 +368,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void InfectedBonnieStillWalksWhereSheIsSent()
+		{
+			// Town 5, level 1: the wrestler's bites empty Bonnie's health and infect her (the heal
+			// timer shows). Sent to the lever for the customer dropped in the casket, she walks there.
+			GameRun run = Before(5, 0);
+			string output = Play(run, MAP_TO_TOWN_5 + SHOP_CONTINUE + "wait 25\nscreen\n"
+				+ "down 650 170\nmove 120 338\nup 120 338\nclick 120 338\nwait 2\nscreen\n", "MapScene");
+			string infected = Shot(output, 1);
+			Assert.Contains("Bonnie/timer_bonnie/bg", infected);
+			Assert.Contains("Bonnie/bonnie_normal/bonnie_normal_0 [410,240 80x120]", infected);
+			Assert.Contains("Bonnie/bonnie_normal/bonnie_normal_0 [410,380 80x120] sprite pull_lever", Shot(output, 2));
+		}
+
+		[Fact]
 		public void ChamomileAddsAStarAndTheGramophoneHoldsPatience()
 		{
 			const string GRANDMA_STAR = "Grandma/patience_halo/star\\d \\S+ \\S+ sprite ";
