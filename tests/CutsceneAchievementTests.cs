@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -7,7 +8,7 @@ namespace Game.Tests
 {
 	public class CutsceneAchievementTests
 	{
-		// From a fresh save: splash, the two intro pages (Continue), then the main menu.
+		// From a fresh save: splash, the intro (Continue, then Skip), then the main menu.
 		const string MENU = GameRun.TO_MENU;
 		const string CONTINUE = "click 896 48\nwait 0.5\n";
 		const string SKIP = "click 128 48\nwait 1\n";
@@ -33,7 +34,7 @@ namespace Game.Tests
 
 			// The town's first level has a start cutscene: it plays, then the level's scene loads.
 			GameRun.Call(level, "PlayLevel", true);
-			string start = run.More("frames 2\nscreen\n" + CONTINUE + "screen\n" + CONTINUE + CONTINUE + "wait 1\nscreen");
+			string start = run.More("frames 2\nscreen\n" + CONTINUE + "screen\n" + string.Concat(Enumerable.Repeat(CONTINUE, 6)) + "wait 1\nscreen");
 			Assert.Contains("scene CutScene", start);
 			Assert.Contains("Our first night in town", start);
 			Assert.Contains("text \"Skip\"", start);
@@ -85,8 +86,8 @@ namespace Game.Tests
 			Assert.StartsWith("CutScene", last);
 			Assert.Contains("text \"OK\"", last);
 			Assert.DoesNotContain("text \"Skip\"", last);
-			Assert.Contains("Created by", last);
-			string after = run.More("wait 9.5\nscreen\nclick 896 48\nwait 1\nscreen");
+			Assert.Contains("Developed by", last);
+			string after = run.More("wait 51.5\nscreen\nclick 896 48\nwait 1\nscreen");
 			Assert.Contains("Thank you for playing!", after);
 			Assert.Contains("scene MainMenuScene", after);
 

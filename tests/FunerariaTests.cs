@@ -14,10 +14,10 @@ namespace Game.Tests
 	public class FunerariaTests
 	{
 		// From a fresh save: intro, main menu, Play, Normal mode, OK, town 1 opened on the map.
-		const string NEW_PROFILE_TO_TOWN_1 = "wait 1\nwait 4.5\nclick 896 48\nwait 1\nclick 896 48\nwait 2\n"
+		const string NEW_PROFILE_TO_TOWN_1 = GameRun.TO_MENU
 			+ "click 512 415\nwait 2\nclick 512 269\nclick 378 192\nwait 6\n" + GameRun.CLOSE_MAP_TUTORIAL + "click 282 422\nwait 3\n";
 		// A later start on a saved profile: the intro runs out, Play, town 1.
-		const string SAVED_TO_TOWN_1 = "wait 12\nclick 512 415\nwait 3\nclick 282 422\nwait 3\n";
+		const string SAVED_TO_TOWN_1 = "wait 20\nclick 512 415\nwait 3\nclick 282 422\nwait 3\n";
 		// Level 1 with its story skipped: the new customer's card comes down; closed, the doors open
 		// and the first tutorial page is up.
 		const string LEVEL_1_CARD = "click 166 346\nwait 3\nclick 128 48\nwait 7\n";
@@ -125,7 +125,7 @@ namespace Game.Tests
 			int score = (int)GameRun.Call(Profile(chase), "GetMatchThreeScore", 3);
 			Assert.True(score > 0);
 			next = new GameRun(chase.SaveFolder);
-			next.Play("wait 12\n");
+			next.Play("wait 20\n");
 			Assert.Equal(score, (int)GameRun.Call(Profile(next), "GetMatchThreeScore", 3));
 			Assert.Equal(money + score, (int)GameRun.Get(Profile(next), "_money"));
 		}
@@ -157,6 +157,17 @@ namespace Game.Tests
 			Assert.Contains("key=\"Station_12_0\" value=\"1\"", save);
 			Assert.DoesNotContain("key=\"Station_2_1\" value=\"1\"", save);
 			Assert.Contains("LogLevelStart: town 1  level 2", output);
+		}
+
+		// The chemical bath at level 1 opens the upgrade window with its next level's name and
+		// confirm text.
+		[Fact]
+		public void ShopUpgradeWindowShowsTheStationsConfirmText()
+		{
+			GameRun run = new GameRun(SaveAfterLevelOne());
+			string[] screens = Screens(run.Play(SAVED_TO_TOWN_1 + LEVEL_2_SHOP + "click 250 168\nwait 2\nscreen\n"));
+			Shows(screens[0], "UpgradeConfirmWindow/text_title", "text \"Improved Chemical Bath\"");
+			Assert.Matches("UpgradeConfirmWindow/text_description \\[[^\\]]*\\] text \"A bigger tub with\\s+fresh chemicals", screens[0]);
 		}
 
 		[Fact]

@@ -16,7 +16,7 @@ namespace Game.Tests
 	public class GraveyardTests
 	{
 		// A save with a game mode: the intro runs out, then Play opens the map.
-		const string TO_MAP = "wait 12\nclick 512 415\nwait 3\n";
+		const string TO_MAP = "wait 20\nclick 512 415\nwait 3\n";
 		// The town's sixth level: the first tap selects it, the second starts it.
 		const string LEVEL_6 = "tap /level_6 \nwait 1\ntap /level_6 \nwait 8\n";
 		const string PAUSE = "tap /button_pause \nwait 1\nscreen\ntap /button_resume \nwait 1\n";
@@ -113,6 +113,7 @@ namespace Game.Tests
 				+ RAIL_DEFENSE_PLAY);
 			Assert.Contains("scene RailDefenseScene", output);
 			Assert.Contains("rail/cartSprite", output);
+			Assert.Contains("background/town4/sky/glow_morning_1", output);
 			Paused(output);
 			Ended(run, output, 4);
 		}

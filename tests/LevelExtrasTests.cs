@@ -351,7 +351,7 @@ namespace Game.Tests
 			string output = Play(run, MAP_TO_TOWN_5 + "wait 5\n" + SHOP_CONTINUE + "wait 20\nscreen\n" + ANVIL + "wait 2\nscreen\n"
 				+ "click 587 242\nwait 0.3\nscreen\nwait 2\nscreen\n", "MapScene");
 			string before = Shot(output, 1);
-			Assert.Contains("background/town5/powerup_3", before);
+			Assert.Contains("background/town5/powerup_3/powerup_3_icon [219,18 80x80] sprite icon_weight", before);
 			Assert.Matches("Wrestler/zombie8/zombie8_0 .* sprite (attack|walk)_", before);
 
 			string after = Shot(output, 2);
@@ -377,7 +377,7 @@ namespace Game.Tests
 				+ "down 650 170\nmove 120 338\nup 120 338\nclick 120 338\nwait 2\nscreen\n", "MapScene");
 			string infected = Shot(output, 1);
 			Assert.Contains("Bonnie/timer_bonnie/bg", infected);
-			Assert.Contains("Bonnie/bonnie_normal/bonnie_normal_0 [410,240 80x120]", infected);
+			Assert.Matches("Bonnie/bonnie_normal/bonnie_normal_0 \\[410,240 80x120\\] sprite idle_0\\di", infected);
 			Assert.Contains("Bonnie/bonnie_normal/bonnie_normal_0 [410,380 80x120] sprite pull_lever", Shot(output, 2));
 		}
 

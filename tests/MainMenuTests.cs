@@ -8,7 +8,7 @@ namespace Game.Tests
 {
 	public class MainMenuTests
 	{
-		// From a fresh start to the main menu (splash, then the two intro pages).
+		// From a fresh start to the main menu (splash, then the intro).
 		const string MENU = GameRun.TO_MENU;
 		const string OPTIONS = "click 243 288\nwait 2\n";
 		const string PLAY = "click 512 415\nwait 2\n";

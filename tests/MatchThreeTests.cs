@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -73,7 +74,7 @@ namespace Game.Tests
 			GameRun.Call(levels, "SnycVariables");
 			GameRun.Call(run.Call("CutSceneManager", "GetInstance"), "CheckIfLevelHasCutScene");
 			GameRun.Call(levels, "LevelEnded", true);
-			return run.More("wait 1\nscreen\n" + CUTSCENE_NEXT + "wait 1\n" + CUTSCENE_NEXT + "wait 2\n" + INTRO);
+			return run.More("wait 1\nscreen\n" + string.Concat(Enumerable.Repeat(CUTSCENE_NEXT + "wait 1\n", 8)) + CUTSCENE_NEXT + "wait 2\n" + INTRO);
 		}
 
 		/// <summary>A fresh start of a free bundle: the game's own bundle setting, set before it starts.</summary>
@@ -203,7 +204,7 @@ namespace Game.Tests
 			string output = StoryChase(run);
 
 			Assert.Contains("scene CutScene", output);
-			Assert.Contains("Bonnie: The town is quiet", output);
+			Assert.Contains("Otto: The shop is quiet", output);
 			string chase = LastScreen(output);
 			Assert.Contains("scene MatchThreeScene", chase);
 			Assert.Contains("Heroes/idle", chase);

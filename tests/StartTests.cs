@@ -8,7 +8,7 @@ namespace Game.Tests
 		public void SplashReachesMainMenu()
 		{
 			GameRun run = new GameRun();
-			string output = run.Play("wait 1\nscreen\nwait 11\nscreen");
+			string output = run.Play("wait 1\nscreen\nwait 19\nscreen");
 			Assert.Contains("Splash(Clone)/splashsprite1", output);
 			string menu = output.Substring(output.LastIndexOf("scene "));
 			Assert.StartsWith("scene MainMenuScene", menu);
