@@ -17,7 +17,7 @@ namespace Game.Tests
 		const string NEW_PROFILE_TO_TOWN_1 = GameRun.TO_MENU
 			+ "click 512 415\nwait 2\nclick 512 269\nclick 378 192\nwait 6\n" + GameRun.CLOSE_MAP_TUTORIAL + "click 282 422\nwait 3\n";
 		// A later start on a saved profile: the intro runs out, Play, town 1.
-		const string SAVED_TO_TOWN_1 = "wait 20\nclick 512 415\nwait 3\nclick 282 422\nwait 3\n";
+		const string SAVED_TO_TOWN_1 = GameRun.SAVED_TO_MAP + "click 282 422\nwait 3\n";
 		// Level 1 with its story skipped: the new customer's card comes down; closed, the doors open
 		// and the first tutorial page is up.
 		const string LEVEL_1_CARD = "click 166 346\nwait 3\nclick 128 48\nwait 7\n";
@@ -125,7 +125,7 @@ namespace Game.Tests
 			int score = (int)GameRun.Call(Profile(chase), "GetMatchThreeScore", 3);
 			Assert.True(score > 0);
 			next = new GameRun(chase.SaveFolder);
-			next.Play("wait 20\n");
+			next.Play(GameRun.SAVED_TO_MENU);
 			Assert.Equal(score, (int)GameRun.Call(Profile(next), "GetMatchThreeScore", 3));
 			Assert.Equal(money + score, (int)GameRun.Get(Profile(next), "_money"));
 		}

@@ -16,7 +16,7 @@ namespace Game.Tests
 	public class GraveyardTests
 	{
 		// A save with a game mode: the intro runs out, then Play opens the map.
-		const string TO_MAP = "wait 20\nclick 512 415\nwait 3\n";
+		const string TO_MAP = GameRun.SAVED_TO_MAP;
 		// The town's sixth level: the first tap selects it, the second starts it.
 		const string LEVEL_6 = "tap /level_6 \nwait 1\ntap /level_6 \nwait 8\n";
 		const string PAUSE = "tap /button_pause \nwait 1\nscreen\ntap /button_resume \nwait 1\n";

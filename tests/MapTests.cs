@@ -16,7 +16,7 @@ namespace Game.Tests
 		// The same with the map tutorial skipped.
 		const string NEW_PROFILE_TO_MAP = NEW_PROFILE_TO_MAP_TUTORIAL + GameRun.CLOSE_MAP_TUTORIAL;
 		// A later start on a profile that has its game mode: the intro runs out, then Play.
-		const string SAVED_TO_MAP = "wait 20\nclick 512 415\nwait 3\n";
+		const string SAVED_TO_MAP = GameRun.SAVED_TO_MAP;
 		const string TOWN_1 = "click 282 422\nwait 1\n";
 		const string TOWN_2 = "click 723 499\nwait 1\n";
 		const string LEVEL_1 = "click 166 346\nwait 2\n";
