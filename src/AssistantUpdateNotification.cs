@@ -225,8 +225,8 @@ public class AssistantUpdateNotification : Notification
 				
 			}
 			
-			// _voltInEffect is set only here. OnShowCollection assumes it exists when the
-			// assistant is complete.
+			// _voltInEffect is set only here. OnShowCollection skips the volt effect when it is
+			// missing.
 			if (isHovering)
 			{
 				_voltPartsObj = bodyParts;
@@ -299,7 +299,7 @@ public class AssistantUpdateNotification : Notification
 			int id = AssistantManager.GetInstance()._bodypartAsstID;
 
 			// pause animation and play volt effect
-			if (PlayerDataManager.GetInstance().GetActiveProfile().IsAssistantComplete(id))
+			if (_voltInEffect != null && PlayerDataManager.GetInstance().GetActiveProfile().IsAssistantComplete(id))
 			{
 				gameObject.animation[_animation].speed = 0f;
 				_voltInEffect.SetState(AssistantVoltInState.FADE_PARTS);
