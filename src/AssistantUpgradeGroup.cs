@@ -166,8 +166,8 @@ public class AssistantUpgradeGroup:MonoBehaviour
 	
 		Assistant asst = AssistantManager.GetInstance().GetAssistantById(_ID);
 		
-		// asst is not null-checked here, unlike in SetAssistantId.
-		if (asst._level > 1)
+		// asst is null-checked here, as in SetAssistantId.
+		if (asst != null && asst._level > 1)
 		{	
 			_button.SetButtonData("ASSTBODYUPGRADE");
 		}	
