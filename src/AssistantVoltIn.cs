@@ -108,8 +108,8 @@ public class AssistantVoltIn : MonoBehaviour {
 		}
 		else if (_state == AssistantVoltInState.FADE_WHOLE) {
 			_timer += Time.deltaTime;
-			// The parts alpha is set to fall from 1 to 0 over the same 0.5 s.
-			_whiteParts.SetAlpha(1f - _timer / _FADE_TIME);
+			// The whole alpha is set to fall from 1 to 0 over the same 0.5 s.
+			_whiteWhole.SetAlpha(1f - _timer / _FADE_TIME);
 			
 			if (_timer >= _FADE_TIME) {
 				SetState(AssistantVoltInState.END);
