@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -51,7 +52,7 @@ public class BoneFixData
 		XmlNode boneInfoNode = cleaningList[0].ChildNodes[1];
 		
 		// A missing attribute or a non-numeric value throws here, leaving the data partly loaded.
-		_gameTime = float.Parse(propertyNode.Attributes.GetNamedItem("time").Value);
+		_gameTime = float.Parse(propertyNode.Attributes.GetNamedItem("time").Value, CultureInfo.InvariantCulture);
 		// The list is cleared only after the root is found, so a missing file keeps the previously
 		// loaded bones.
 		_boneInfo.Clear();
@@ -88,9 +89,8 @@ public class BoneFixData
 			writer.WriteStartElement("Properties");
 			
 			WriterUtils.WriteAttribute(writer, "id", _boneFixDataID.ToString()); 
-			// The float is written with the current culture, but float.Parse in Load also uses the
-			// current culture, so both must run under the same one.
-			WriterUtils.WriteAttribute(writer, "time", _gameTime.ToString());
+			// The float is written with the invariant culture, which float.Parse in Load also uses.
+			WriterUtils.WriteAttribute(writer, "time", _gameTime.ToString(CultureInfo.InvariantCulture));
 			writer.WriteEndElement();
 			
 			//Panel start
@@ -178,7 +178,7 @@ public class ButtonDataManager
 		{
 			ButtonData newButtonData = new ButtonData();
 			newButtonData._ID = node.Attributes.GetNamedItem("id").Value;
-			newButtonData._hoverScale = float.Parse(node.Attributes.GetNamedItem("hscale").Value);
+			newButtonData._hoverScale = float.Parse(node.Attributes.GetNamedItem("hscale").Value, CultureInfo.InvariantCulture);
 			newButtonData._iconID = int.Parse(node.Attributes.GetNamedItem("icon").Value);
 			newButtonData._normalSpriteId = int.Parse(node.Attributes.GetNamedItem("normal").Value);
 			newButtonData._hoverSpriteId  = int.Parse(node.Attributes.GetNamedItem("hover").Value);
