@@ -244,16 +244,16 @@ public class Button : GMSprite
 
 		_name					= gameObject.name;
 		_text					= this.gameObject.transform.GetComponentInChildren<tk2dTextMesh>();
-		// The error is only logged; the next line still throws if there is no text mesh.
+		// The error is only logged; without a text mesh the text settings keep their defaults.
 		if(_text == null )
 		{
 			Debug.LogError(_name);
 		}
 
-		_textScale				= _text.transform.localScale.x;
+		if(_text != null) _textScale	= _text.transform.localScale.x;
 		
 
-		if(_text.text.Length > 0)
+		if(_text != null && _text.text.Length > 0)
 		{
 			_defaultTextKey			= _text.text;
 		}
