@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 
 /// <summary>
 /// Adds a Camera with its projection and clip planes from the node, plus a GUILayer.
@@ -18,13 +19,13 @@ class CameraReader : ComponentXmlReader
         bool isOrthographic = bool.Parse(node.Attributes.GetNamedItem("isOrthoGraphic").Value);
         camera.isOrthoGraphic = isOrthographic;
 
-        float orthographicSize = float.Parse(node.Attributes.GetNamedItem("size").Value);
+        float orthographicSize = float.Parse(node.Attributes.GetNamedItem("size").Value, CultureInfo.InvariantCulture);
         camera.orthographicSize = orthographicSize;
 
-        float nearClip = float.Parse(node.Attributes.GetNamedItem("near").Value);
+        float nearClip = float.Parse(node.Attributes.GetNamedItem("near").Value, CultureInfo.InvariantCulture);
         camera.nearClipPlane = nearClip;
 
-        float farClip = float.Parse(node.Attributes.GetNamedItem("far").Value);
+        float farClip = float.Parse(node.Attributes.GetNamedItem("far").Value, CultureInfo.InvariantCulture);
         camera.farClipPlane = farClip;
 
         GUILayer guiLayer = gameObject.AddComponent<GUILayer>();
