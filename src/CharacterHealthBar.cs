@@ -207,6 +207,8 @@ public class CharacterHealthBar
 		_healthBarScalers[0]._healthEmptyEvent	= null;
 		for(int i = 0; i < _healthBarScalers.Count; i++)
 		{
+			_healthBarScalers[i]._healthEmptyEvent	= null;
+			_healthBarScalers[i]._healthFilledEvent	= null;
 			_healthBarScalers[i].ResetHidden();
 		}
 
