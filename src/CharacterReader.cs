@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Xml;
 using System.IO;
+using System.Globalization;
 
 /// <summary>
 /// Fills the object's CharacterSpriteData from the text asset named after the object.
@@ -63,9 +64,9 @@ public class CharacterReader
             animClip._clipIndex[i] = int.Parse(child.Attributes.GetNamedItem("clipindex").Value);
             animClip._active[i] = bool.Parse(child.Attributes.GetNamedItem("active").Value);
             animClip._flipx[i] = bool.Parse(child.Attributes.GetNamedItem("flipx").Value);
-            animClip._offsets[i].x = float.Parse(child.Attributes.GetNamedItem("x").Value);
-            animClip._offsets[i].y = float.Parse(child.Attributes.GetNamedItem("y").Value);
-            animClip._offsets[i].z = float.Parse(child.Attributes.GetNamedItem("z").Value);
+            animClip._offsets[i].x = float.Parse(child.Attributes.GetNamedItem("x").Value, CultureInfo.InvariantCulture);
+            animClip._offsets[i].y = float.Parse(child.Attributes.GetNamedItem("y").Value, CultureInfo.InvariantCulture);
+            animClip._offsets[i].z = float.Parse(child.Attributes.GetNamedItem("z").Value, CultureInfo.InvariantCulture);
         }
 
         return animClip;
