@@ -41,7 +41,6 @@ public class CharacterSpriteData : MonoBehaviour
         Dictionary<string, CharacterAnimationClip> clips = Singleton.GetInstance()._characterSpriteData.GetAnimationClips(id);
         if (clips != null)
         {
-            _animations.Clear();
             // The dictionary is replaced by the shared one from Singleton, so later adds and
             // removes change that shared set too.
             _animations = clips;
