@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Xml;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Places the dirt items on the corpse sprite for the current zombie and declares the win when
@@ -107,19 +108,19 @@ public class CleansingCorpse : MonoBehaviour {
 		
 		XmlNode corpseNode = nodeList[0].ChildNodes[0];
 		for(int i=0;i<corpseNode.ChildNodes.Count;i++){
-			// Enum.Parse throws on an unknown type name. float.Parse uses the current culture,
-			// which matters for the decimal separator.
+			// Enum.Parse throws on an unknown type name. float.Parse uses the invariant culture,
+			// so the decimal separator is always a point.
 			CleansingItemType type = (CleansingItemType) Enum.Parse(typeof(CleansingItemType), corpseNode.ChildNodes[i].Attributes.GetNamedItem(("type")).Value);
 			
-			float x = float.Parse(corpseNode.ChildNodes[i].Attributes.GetNamedItem("x").Value);
-			float y = float.Parse(corpseNode.ChildNodes[i].Attributes.GetNamedItem("y").Value);
-			float z = float.Parse(corpseNode.ChildNodes[i].Attributes.GetNamedItem("z").Value);
+			float x = float.Parse(corpseNode.ChildNodes[i].Attributes.GetNamedItem("x").Value, CultureInfo.InvariantCulture);
+			float y = float.Parse(corpseNode.ChildNodes[i].Attributes.GetNamedItem("y").Value, CultureInfo.InvariantCulture);
+			float z = float.Parse(corpseNode.ChildNodes[i].Attributes.GetNamedItem("z").Value, CultureInfo.InvariantCulture);
 			// A repeated type in one file makes Add throw.
 			posDict.Add(type, new Vector3(x,y,z));
 			
-			float rx = float.Parse(corpseNode.ChildNodes[i].Attributes.GetNamedItem("rx").Value);
-			float ry = float.Parse(corpseNode.ChildNodes[i].Attributes.GetNamedItem("ry").Value);
-			float rz = float.Parse(corpseNode.ChildNodes[i].Attributes.GetNamedItem("rz").Value);
+			float rx = float.Parse(corpseNode.ChildNodes[i].Attributes.GetNamedItem("rx").Value, CultureInfo.InvariantCulture);
+			float ry = float.Parse(corpseNode.ChildNodes[i].Attributes.GetNamedItem("ry").Value, CultureInfo.InvariantCulture);
+			float rz = float.Parse(corpseNode.ChildNodes[i].Attributes.GetNamedItem("rz").Value, CultureInfo.InvariantCulture);
 			rotDict.Add(type, new Vector3(rx,ry,rz));
 		}
 		
