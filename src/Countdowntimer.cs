@@ -61,6 +61,7 @@ public class Countdowntimer : MonoBehaviour
 
 		if (_countdown <= 0)
 		{
+			_active = false;
 			InvokeCallBack();
 		}
 	}
