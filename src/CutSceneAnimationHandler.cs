@@ -178,7 +178,7 @@ public class CutSceneAnimationHandler : MonoBehaviour
 		numericProcess.Update();
 			
 		// Has fade process.
-		if (renderer.material.HasProperty("color"))
+		if (renderer.material.HasProperty("_Color"))
 		{
 			Color color = renderer.material.color;
 			color.a = numericProcess.GetCurrentValue();
