@@ -15,7 +15,7 @@ class CutSceneAnimationHandlerReader : ComponentXmlReader
 
         CutSceneAnimationHandler s = gameObject.AddComponent<CutSceneAnimationHandler>();
 
-        s.fadeDuration = float.Parse(node.Attributes.GetNamedItem("fadeDuration").Value);
+        s.fadeDuration = float.Parse(node.Attributes.GetNamedItem("fadeDuration").Value, System.Globalization.CultureInfo.InvariantCulture);
         // Enum.Parse needs the exact member name and throws on an unknown value.
         s.endStyle = (CutSceneEndStyle)System.Enum.Parse(typeof(CutSceneEndStyle), node.Attributes.GetNamedItem("endStyle").Value);
 
