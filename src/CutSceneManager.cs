@@ -167,6 +167,12 @@ public class CutSceneManager
             newdata._name += cutscenecount.ToString();
         }
 
+        while (_cutsceneDatabase.ContainsKey(newdata._name))
+        {
+            cutscenecount++;
+            newdata._name = "TempCutscene" + cutscenecount.ToString();
+        }
+
         _cutsceneDatabase.Add(newdata._name, newdata);
         return newdata._name;
     }
