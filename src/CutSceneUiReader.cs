@@ -54,7 +54,7 @@ internal class CutSceneUiReader : ComponentXmlReader
 
 
             float continueTime = float.Parse(node.Attributes.GetNamedItem(
-             "continueTime").Value);
+             "continueTime").Value, System.Globalization.CultureInfo.InvariantCulture);
             cutsceneUi.continueTime = continueTime;
 
             if (node.Attributes.Count >= 10)
