@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
+using System.Globalization;
 using UnityEngine;
 
 public class DeviceDataManager
@@ -42,7 +43,7 @@ public class DeviceDataManager
 			foreach (XmlNode node in device.ChildNodes)
 			{
 				string key = node.Attributes.GetNamedItem("key").Value;
-				float value = float.Parse (node.Attributes.GetNamedItem ("value").Value);
+				float value = float.Parse (node.Attributes.GetNamedItem ("value").Value, CultureInfo.InvariantCulture);
 				dataDictionary.Add (key, value);
 			}
 			
