@@ -114,8 +114,8 @@ public class FacebookObjectAdapter : MonoBehaviour {
 			PostToWall();
 		else
 		{
-			// After login, OnFBLogin calls this handler to post. It is replaced here and never
-			// cleared, so every later login also posts the last stored message.
+			// After login, OnFBLogin calls this handler to post. It is replaced here and removed
+			// again when PostToWall runs.
 			onManualLoginEvent = new OnManualLogin(PostToWall);
 			LoginFB();
 		}
@@ -123,6 +123,7 @@ public class FacebookObjectAdapter : MonoBehaviour {
 	
 	public void PostToWall()
 	{
+		onManualLoginEvent -= PostToWall;
 		isProcessing = true;
 		string pic_url = postToWallPic;
 		// The link carries the user id, or "guest", as challenge_brag.
@@ -145,6 +146,8 @@ public class FacebookObjectAdapter : MonoBehaviour {
 		isProcessing = false;
 		
 		Dictionary<string, object> responseObject = Json.Deserialize(result.Text) as Dictionary<string, object>;
+		if (responseObject == null)
+			return;
 		object obj = 0;
 		// "cancelled" is checked before "request". A response with both keys is reported as
 		// cancelled.
@@ -194,8 +197,10 @@ public class FacebookObjectAdapter : MonoBehaviour {
 		isProcessing = false;
 		
 		Dictionary<string, object> responseObject = Json.Deserialize(fbResult.Text) as Dictionary<string, object>;
+		if (responseObject == null)
+			return;
 		object obj = 0;
-		// Any response without "cancelled" counts as a successful post and fires
+		// Any parsed response without "cancelled" counts as a successful post and fires
 		// onPostToWallEvent.
 		if (responseObject.TryGetValue("cancelled", out obj)) 
 		{

@@ -88,10 +88,10 @@ namespace PluginObject.FacebookHelper
 				
 				Dictionary<string, object> resultJson = Json.Deserialize(result.Text) as Dictionary<string, object>;
 				object obj;
-				// HasLikedPage stays false on an error or when "likes" or "data" is absent. Only
-				// the likes in this response are scanned, and the loop stops at the first matching
-				// id.
-				if (resultJson.TryGetValue("likes", out obj))
+				// HasLikedPage stays false on an error, an empty answer or when "likes" or "data" is
+				// absent. Only the likes in this response are scanned, and the loop stops at the first
+				// matching id.
+				if (resultJson != null && resultJson.TryGetValue("likes", out obj))
 				{
 					Dictionary<string, object> likesList = (Dictionary<string, object>) obj;
 					if (likesList.TryGetValue("data", out obj))
@@ -120,12 +120,13 @@ namespace PluginObject.FacebookHelper
 			Debug.Log(fbResult.Text);
 			Dictionary<string, object> resultJson = Json.Deserialize(fbResult.Text) as Dictionary<string, object>;
 			object obj;
-			if (resultJson.TryGetValue("first_name", out obj)) 
+			if (resultJson != null && resultJson.TryGetValue("first_name", out obj)) 
 			  	firstName = (string) obj;
-			if (resultJson.TryGetValue("last_name", out obj)) 
+			if (resultJson != null && resultJson.TryGetValue("last_name", out obj)) 
 			  	lastName = (string) obj;
 			
-			// Called even when the name keys are missing. In that case the names stay null.
+			// Called even when the answer is empty or the name keys are missing. In that case the
+			// names stay null.
 			loginCallback(this);
 		}
 		
