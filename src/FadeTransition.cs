@@ -11,6 +11,7 @@ public class FadeTransition : MonoBehaviour
     public bool startOnAwake;
 
     private AfterFadeCallback afterFade;
+    private bool fading;
 
     void Awake()
     {
@@ -19,7 +20,7 @@ public class FadeTransition : MonoBehaviour
         alphaTo = 1.0f;
         fadeTime = 0.75f;
         numericProcess = new NumericProcess(alphaFrom, alphaTo, fadeTime);
-        // Starts finished, so a callback set before Activate would fire on the next Update.
+        // Starts finished; the callback only fires after a fade started by Activate.
         numericProcess.ForceEnd();
         if (startOnAwake)
         {
@@ -31,6 +32,7 @@ public class FadeTransition : MonoBehaviour
     {
         // Reset is called with 1 regardless of fadeTime.
         numericProcess.Reset(1);
+        fading = true;
     }
 
     void Update()
@@ -42,10 +44,14 @@ public class FadeTransition : MonoBehaviour
 
         if (numericProcess.IsFinished())
         {
-            if (afterFade != null)
+            if (fading)
             {
-                // Runs every frame after the fade ends, not just once.
-                afterFade();
+                fading = false;
+                if (afterFade != null)
+                {
+                    // Runs once after the fade ends.
+                    afterFade();
+                }
             }
         }
         else
