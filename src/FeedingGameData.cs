@@ -3,6 +3,7 @@ using System.IO;
 using System.Collections.Generic;
 using System.Xml;
 using System.Text;
+using System.Globalization;
 
 using UnityEngine;
 
@@ -87,7 +88,7 @@ public class FeedingGameData
 		XmlNode plateNode = nodes[0].ChildNodes[1];
 		XmlNode menuNode = nodes[0].ChildNodes[2];
 		
-		_gameTime = float.Parse(propertyNode.Attributes.GetNamedItem("time").Value);
+		_gameTime = float.Parse(propertyNode.Attributes.GetNamedItem("time").Value, CultureInfo.InvariantCulture);
 		
 		for (int iterator = 0; iterator < plateNode.ChildNodes.Count; ++iterator)
 		{
@@ -130,7 +131,7 @@ public class FeedingGameData
 
             writer.WriteStartElement("Properties");
             WriterUtils.WriteAttribute(writer, "id",  _feedingGameDataID.ToString());
-            WriterUtils.WriteAttribute(writer, "time", _gameTime.ToString());
+            WriterUtils.WriteAttribute(writer, "time", _gameTime.ToString(CultureInfo.InvariantCulture));
             writer.WriteEndElement();   
         
             writer.WriteStartElement("Plate");
