@@ -429,8 +429,7 @@ public class FunerariaSummary : Window
 	public void ClickedContinue()
 	{
 		InputManager.GetInstance().PopLayer(eInputLayers.SUMMARY);
-		// Escape outside the map also routes here, so it ends the level as a success whatever the
-		// shown result was.
+		// Escape outside the map also routes here when the shown result was a success.
 		LevelManager.GetInstance().LevelEnded(true);
 	}
 
@@ -503,7 +502,7 @@ public class FunerariaSummary : Window
 	{
 		if ( keycode == KeyCode.Escape )
 		{
-			if (_inMap)
+			if (_inMap || !_success)
 			{
 				ClickedMap();
 			}
