@@ -87,9 +87,10 @@ public class GMAnimatedSprite : tk2dAnimatedSprite
 
         // Hit box size comes from the first sprite definition only, in texture pixels.
         float pixelWidth = anim.clips[0].frames[0].spriteCollection.materials[0].mainTexture.width;
+        float pixelHeight = anim.clips[0].frames[0].spriteCollection.materials[0].mainTexture.height;
         tk2dSpriteDefinition def = anim.clips[0].frames[0].spriteCollection.spriteDefinitions[0];
         _pixelSize.x = pixelWidth * (def.uvs[1].x - def.uvs[0].x);               
-        _pixelSize.y = pixelWidth * (def.uvs[2].y - def.uvs[0].y);     // Hitbox is off due to it using width ratio to resize height
+        _pixelSize.y = pixelHeight * (def.uvs[2].y - def.uvs[0].y);     // Height uses the texture height ratio
         
         if (_hitbox == null)
             _hitbox = new GmBox(GetPosition(), _pixelSize);
