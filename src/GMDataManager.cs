@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Xml;
 using System.IO;
 using System.Text;
+using System.Globalization;
 using System.Collections.Generic;
 
 /// <summary>
@@ -177,10 +178,10 @@ public class GMDataManager
 			
 			WriterUtils.WriteAttribute( writer, "patience", tempZombie._startPatience.ToString( ) );
 			WriterUtils.WriteAttribute( writer, "patiencerate", tempZombie._patienceRate.ToString( ) );
-			WriterUtils.WriteAttribute( writer, "messChance", tempZombie._messChance.ToString( ) );
+			WriterUtils.WriteAttribute( writer, "messChance", tempZombie._messChance.ToString( CultureInfo.InvariantCulture ) );
 			// The mysteryChance attribute is written from _mysteryCrate, the same field
 			// LoadZombieData fills from it.
-			WriterUtils.WriteAttribute( writer, "mysteryChance", tempZombie._mysteryCrate.ToString( ) );
+			WriterUtils.WriteAttribute( writer, "mysteryChance", tempZombie._mysteryCrate.ToString( CultureInfo.InvariantCulture ) );
 			WriterUtils.WriteAttribute( writer, "tip", tempZombie._tip.ToString( ) );
 			
 			// The enum is stored as its integer value. Renumbering AwakeType changes the meaning
@@ -320,12 +321,12 @@ public class GMDataManager
 				tempZombieData._patienceRate = int.Parse( node.Attributes.GetNamedItem( "patiencerate" ).Value );
 			}
 
-			// float.Parse and ToString both use the current culture. A file written with a comma
-			// decimal separator will not parse under a dot culture.
-			tempZombieData._messChance 		= float.Parse( node.Attributes.GetNamedItem( "messChance" ).Value );
+			// float.Parse and ToString both use the invariant culture, so the file always uses a
+			// dot decimal separator.
+			tempZombieData._messChance 		= float.Parse( node.Attributes.GetNamedItem( "messChance" ).Value, CultureInfo.InvariantCulture );
 			if ( node.Attributes.GetNamedItem( "mysteryChance" ) != null )
 			{
-				tempZombieData._mysteryCrate = float.Parse( node.Attributes.GetNamedItem( "mysteryChance" ).Value );
+				tempZombieData._mysteryCrate = float.Parse( node.Attributes.GetNamedItem( "mysteryChance" ).Value, CultureInfo.InvariantCulture );
 			}
 			tempZombieData._tip 			= int.Parse( node.Attributes.GetNamedItem( "tip" ).Value );
 			tempZombieData._awakeType 		= (AwakeType) ( int.Parse( node.Attributes.GetNamedItem( "awakeType" ).Value ) );
