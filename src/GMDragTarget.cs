@@ -29,7 +29,7 @@ public class GMDragTarget : GMSpriteObject {
 	}
 	
 	/// <summary>
-	/// For the small version, restores the idle arrow image.
+	/// Restores the idle arrow image; the small version uses its own image set.
 	/// </summary>
 	public void Reset()
 	{
@@ -39,7 +39,7 @@ public class GMDragTarget : GMSpriteObject {
 		}
 		else
 		{
-			_sprite.SwitchSprite(DONE_ARROW);	
+			_sprite.SwitchSprite(IDLE_ARROW);	
 		}
 	}
 }

@@ -53,7 +53,7 @@ public class tk2dSpriteCollectionData : MonoBehaviour
 					Debug.LogError("tk2dSpriteCollectionData: sprite entry '" + entry + "' is not name:width:height");
 					continue;
 				}
-				names.Add(parts[0].Trim());
+				names.Add(parts[0].TrimStart());
 				sizes.Add(new Vector2(float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture)));
 			}
 			float atlasWidth = 1f, atlasHeight = 1f, totalHeight = 0f;
