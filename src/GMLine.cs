@@ -75,8 +75,10 @@ public class GMLine{
 	
 	public void SetZPosition(float z)
 	{
-		_startPosition.z = (-1) * GlobalVariables.UI_LAYER;
-		_endPosition.z = (-1) * GlobalVariables.UI_LAYER;
+		_startPosition.z = z;
+		_endPosition.z = z;
+		if(_line != null) _line.SetPosition(0, _startPosition);
+		if(_line != null) _line.SetPosition(1, _endPosition);
 	}
 	
 	
