@@ -32,6 +32,7 @@ public class GMParticles {
 		// While paused, only the intent is recorded, so the effect starts when the pause is
 		// lifted.
 		if(_paused == false) _particleSytem.Play(true);
+		else _wasPlaying = true;
 		
 	}
 	
@@ -55,8 +56,9 @@ public class GMParticles {
 			_wasPlaying = _particleSytem.isPlaying;
 			_particleSytem.Pause(true);
 		}	// Going into pause
-		else if(_wasPlaying)
+		else if(_paused == false && _wasPlaying)
 		{
+			_wasPlaying = false;
 			_particleSytem.Play(true);
 			// Stop was called during the pause: play briefly to leave the paused state, then stop.
 			if(_play == false)
