@@ -72,7 +72,7 @@ public class GMSpriteObject : MonoBehaviour
 		switch(_state)
 		{
 		case SpriteObjectState.ROTATING:
-			float angleDelta = _targetAngle - _sourceAngle;
+			float angleDelta = rotateClockwise ? Mathf.Repeat(_sourceAngle - _targetAngle, 360f) : _targetAngle - _sourceAngle;
 			// Degrees over degrees per second; at 270 deg/s a 90 degree turn takes about 0.33 s.
 			float rotateTime = angleDelta / rotationSpeed;
 			float rotateStep = Time.deltaTime / rotateTime;
@@ -86,7 +86,7 @@ public class GMSpriteObject : MonoBehaviour
 			{
 				// The final step snaps exactly to the target so per-frame rounding does not build
 				// up.
-				gameObject.transform.Rotate(axis, _targetAngle - CurrentAngle);
+				gameObject.transform.Rotate(Vector3.forward, _targetAngle - CurrentAngle);
 				_sprite.UpdateHitBox();
 				State = SpriteObjectState.IDLE;
 				if(_onIdle != null)
