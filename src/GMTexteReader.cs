@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -29,9 +30,9 @@ public class GMTexteReader : ComponentXmlReader
         textComponent.maxChars = 300;
         // Alpha stays at 1 from Color.white; only r, g and b come from the XML.
         Color col  = Color.white;
-        col.r = float.Parse(node.Attributes.GetNamedItem("r").Value);
-        col.g = float.Parse(node.Attributes.GetNamedItem("g").Value);
-        col.b = float.Parse(node.Attributes.GetNamedItem("b").Value);
+        col.r = float.Parse(node.Attributes.GetNamedItem("r").Value, CultureInfo.InvariantCulture);
+        col.g = float.Parse(node.Attributes.GetNamedItem("g").Value, CultureInfo.InvariantCulture);
+        col.b = float.Parse(node.Attributes.GetNamedItem("b").Value, CultureInfo.InvariantCulture);
         textComponent.color = col;
         if (textString.Contains ("Copyright"))
         {
