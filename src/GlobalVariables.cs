@@ -354,9 +354,9 @@ public class GlobalVariables
 		INPUT_YRESRATIO = data.ScreenRatio.y;
 		IS_WEAK_DEVICE = data.IsWeakDevice();
 		IS_ANDROID = data.IsAndroid() || Application.platform == RuntimePlatform.Android;
-		// A ratio above 1.33 (4:3) counts as HD. For example, 1280x800 gives 1.6, which is HD,
+		// A ratio above 4:3 counts as HD. For example, 1280x800 gives 1.6, which is HD,
 		// while 1024x768 gives 1.333, which is not.
-		IS_HD = IS_ANDROID && DEVICE_SCREEN_RESOLUTION.x / DEVICE_SCREEN_RESOLUTION.y > 1.33f;
+		IS_HD = IS_ANDROID && DEVICE_SCREEN_RESOLUTION.x / DEVICE_SCREEN_RESOLUTION.y > 4f / 3f;
 		ScreenUtils.SCREEN_WIDTH = (int)SCREENWIDTH;
 		ScreenUtils.SCREEN_HEIGHT = (int)SCREENHEIGHT;
 		ScreenUtils.HALF_WIDTH = (int)SCREENWIDTH / 2;
