@@ -173,6 +173,7 @@ public class GraveWhackDirection : MonoBehaviour
 
         // Releasing before the end is reached returns the arrow to IDLE, so the drag starts over.
         if (_state == GraveWhackDirectionState.DONE) {
+            _active = false;
             SetVisible(false);
 
             if (_OnEndReached != null) {
