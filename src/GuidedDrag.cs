@@ -119,10 +119,12 @@ public class GuidedDrag
 		}
 		float deltaX = x - _currentPoint.x;
 		float deltaY = y - _currentPoint.y;
-		// A segment that is axis-aligned gives a zero increase, so the division yields infinity or
-		// NaN. NaN fails both checks below and the move is ignored.
+		// A segment that is axis-aligned gives a zero increase on one axis, so that axis takes the
+		// ratio of the other axis.
 		float ratioX = deltaX / _xIncrease;
 		float ratioY = deltaY / _yIncrease;
+		if (_xIncrease == 0f) ratioX = ratioY;
+		if (_yIncrease == 0f) ratioY = ratioX;
 		// Only movement forward along both axes of the segment is accepted; backward or sideways
 		// motion leaves the node where it is.
 		if (!(ratioX <= 0f) && !(ratioY <= 0f))
