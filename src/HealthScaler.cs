@@ -65,9 +65,8 @@ public class HealthScaler : MonoBehaviour
 
 			if(!_play)
 			{
-				// Fires whenever any scaling finishes, refills included, not only on reaching
-				// zero.
-				if(_healthEmptyEvent != null) // makes HUD shake when health at 0
+				// Fires only when a scale down finishes, on reaching zero.
+				if(_healthEmptyEvent != null && _scaleUp == false) // makes HUD shake when health at 0
 					_healthEmptyEvent();
 				
 				if(_healthFilledEvent != null && _scaleUp == true) // turns off dangered health
