@@ -255,6 +255,12 @@ public class HelpManager {
 		_image.SetVisible(!newValue);
 		_text.SetVisible(!newValue);
 		_page.SetVisible(!newValue);
+		
+		if (newValue) {
+			_leftButton.SetVisible(false);
+			_rightButton.SetVisible(false);
+			_focusedData = null;
+		}
 	}
 	
 	public void Destroy() {
