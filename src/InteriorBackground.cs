@@ -68,12 +68,16 @@ public class InteriorBackground {
         if( _firstBackground != null ) {
             // This detaches every child, not only the background, so the next background loaded
             // becomes child 0, which ControlLayering and CreateBGMover depend on.
+            foreach (Transform _child in _gameObject.transform) {
+                UnityEngine.Object.Destroy(_child.gameObject);
+            }
             _gameObject.transform.DetachChildren();
             UnityEngine.Object.Destroy(_firstBackground.gameObject);
         }
         if( _effectsBG != null ) {
             UnityEngine.Object.Destroy(_effectsBG.gameObject);
         }
+        _animatedSprites.Clear();
     }
 
     #endregion
@@ -189,7 +193,8 @@ public class InteriorBackground {
         // The effects prefab is the background path with the suffix "_fx", for example
         // "GMPrefabs/Backgrounds/Interior/town3_fx".
         filename += "_fx";
-        GameObject _glow = (GameObject)UnityEngine.Object.Instantiate(PrefabManager.GetInstance().GetPrefab(filename));
+        var _glowPrefab = PrefabManager.GetInstance().GetPrefab(filename);
+        GameObject _glow = (_glowPrefab != null) ? (GameObject)UnityEngine.Object.Instantiate(_glowPrefab) : null;
 
         if( _glow == null ) {
             Debug.LogWarning(" Cannot find " + filename);

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	// Local position, rotation and scale under a parent; world values are the parents' TRS applied in turn.
-	public class Transform : Component
+	public class Transform : Component, System.Collections.IEnumerable
 	{
 		internal Transform _parent;
 		internal readonly List<Transform> _children = new List<Transform>();
@@ -53,6 +53,8 @@ namespace UnityEngine
 		public int childCount { get { return _children.Count; } }
 
 		public int GetChildCount() { return _children.Count; }
+
+		public System.Collections.IEnumerator GetEnumerator() { return _children.ToArray().GetEnumerator(); }
 
 		public Transform GetChild(int index)
 		{
