@@ -33,8 +33,8 @@ public class Launcher {
         _spriterAnimation._gameObject.transform.localPosition = launcherPos;
 
         casket._sprites["sprite1"].SetVisible(false);
-        // sprite1 is required here, while sprite2 is optional; ShowCasket and HideZombie still
-        // index sprite2 directly.
+        // sprite1 is required here, while sprite2 is optional; ShowCasket and HideZombie also
+        // check for sprite2 before using it.
         if(casket._sprites.ContainsKey("sprite2"))
         {
             casket._sprites["sprite2"].SetVisible(false);            
@@ -83,7 +83,7 @@ public class Launcher {
         // skipped.
         Station casket = StationManager.GetInstance().GetStation(2, _stationNumber);
 
-        if(casket != null)
+        if(casket != null && casket._sprites.ContainsKey("sprite2"))
         {
             casket._sprites["sprite2"].SetVisible(true);
         }
@@ -111,7 +111,10 @@ public class Launcher {
             {
                 casket._zombie.SetVisible(false);
             }
-            casket._sprites["sprite2"].SetVisible(false);
+            if (casket._sprites.ContainsKey("sprite2"))
+            {
+                casket._sprites["sprite2"].SetVisible(false);
+            }
         }
         else
         {
