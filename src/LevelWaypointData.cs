@@ -153,8 +153,8 @@ public class LevelWaypointData
         _doorInID = int.Parse(specialWptDataNode.Attributes.GetNamedItem("doorin").Value);
         _doorOutID = int.Parse(specialWptDataNode.Attributes.GetNamedItem("doorout").Value);
         _mainCharID = int.Parse(specialWptDataNode.Attributes.GetNamedItem("mainChar").Value);
-        // The optional attributes keep their previous or default value when absent. The limits are
-        // -1 after Reset.
+        // The optional attributes keep their default value when absent. The limits and assistant
+        // IDs are -1 after Reset.
         if (specialWptDataNode.Attributes.GetNamedItem("assistant") != null)
         {
             _assistantID = int.Parse(specialWptDataNode.Attributes.GetNamedItem("assistant").Value);            
@@ -670,6 +670,9 @@ public class LevelWaypointData
         _rightLimit = -1;
         _bottomLimit = -1;
         _leftLimit = -1;
+
+        _assistantID = -1;
+        _assistantUpgrade = -1;
     }
 
     public Vector2 GetExitPos()
