@@ -202,12 +202,12 @@ public class LoadUpgradeState : GameState{
     }
 
     private void LoadTen(){
-        // loadCount is still 0 here, since this step only increments it afterwards.
+        // loadCount is still 0 here, since this step only sets it afterwards.
         _loadscreen.SetFrame(loadCount);
         _loadscreen.SetVisible(false);
         LevelPopup.GetInstance().StartIntro();
         Door.GetInstance().SetDoorSpritesZ(0);
-        loadCount++;
+        loadCount = 10;
     }
 
     public void Pause(){}
