@@ -511,6 +511,11 @@ public class MainCharacter : Character {
 	/// <param name="speedIncrease">Speed increase.</param>
 	/// <param name="time">Time for the effect to stay. Must be greater that 0</param>
 	public void SetSpeedIncrease(float speedIncrease, float time) {
+		// Only one bonus can be scheduled at a time. The pending reset runs at once before the new
+		// one is armed, so a speed bonus ends any running attack bonus and the reverse.
+		if (_scheduledBonusEvent._event != null) {
+			_scheduledBonusEvent._event();
+		}
 		if (IsInfected ()) {
 			// While infected, the speed is already the infected constant, so the bonus multiplies
 			// that value rather than the base speed. Example: an infected speed of 50 with a 0.5
@@ -524,11 +529,6 @@ public class MainCharacter : Character {
 			if (_IsBonnie) {
 				SetAnimationsForBonnieSpeed();
 			}
-		}
-		// Only one bonus can be scheduled at a time. The pending reset runs at once before the new
-		// one is armed, so a speed bonus ends any running attack bonus and the reverse.
-		if (_scheduledBonusEvent._event != null) {
-			_scheduledBonusEvent._event();
 		}
 		_scheduledBonusEvent._event = ResetWalkSpeed;
 		_scheduledBonusEvent._time = time;
@@ -562,10 +562,10 @@ public class MainCharacter : Character {
 	/// <param name="attackIncrease">Attack increase.</param>
 	/// <param name="time">Time for the effect to stay. Must be greater that 0</param>
 	public void SetAttackIncrease(int attackIncrease, float time) {
-		_attackStrength += attackIncrease;
 		if (_scheduledBonusEvent._event != null) {
 			_scheduledBonusEvent._event();
 		}
+		_attackStrength += attackIncrease;
 		_scheduledBonusEvent._event = ResetAttackStrength;
 		_scheduledBonusEvent._time = time;
 		_scheduledBonusEvent.StartTimer ();
@@ -1154,8 +1154,10 @@ public class MainCharacter : Character {
 		}
 		if (needWait) {
 			SetState (MainCharState.IDLE);
-			// _targetStation may be null on this path; it is passed on to RemoveTask unchecked.
-			RemoveTask(_targetStation);
+			// _targetStation may be null on this path; it is passed on to RemoveTask only when set.
+			if (_targetStation != null) {
+				RemoveTask(_targetStation);
+			}
 			Debug.Log ("ArrivedOnGrave - BECOME IDLE");
 		}
 		_targetStation = null;
