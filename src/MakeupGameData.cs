@@ -46,7 +46,7 @@ public class MakeupGameData
         XmlNode propertyNode = masterNodeList[0].ChildNodes[0];
         XmlNode areaNode = masterNodeList[0].ChildNodes[1];
         
-        _gameTime = float.Parse(propertyNode.Attributes.GetNamedItem("time").Value);
+        _gameTime = float.Parse(propertyNode.Attributes.GetNamedItem("time").Value, System.Globalization.CultureInfo.InvariantCulture);
         // Only the value 1 enables fail-on-error. Any other number disables it.
         _failOnError = int.Parse(propertyNode.Attributes.GetNamedItem("fail_on_error").Value) == 1;
 
@@ -76,7 +76,7 @@ public class MakeupGameData
             //properties
             writer.WriteStartElement("Properties");
             WriterUtils.WriteAttribute(writer, "id", _makeupGameDataID.ToString());
-            WriterUtils.WriteAttribute(writer, "time", _gameTime.ToString());
+            WriterUtils.WriteAttribute(writer, "time", _gameTime.ToString(System.Globalization.CultureInfo.InvariantCulture));
             WriterUtils.WriteAttribute(writer, "fail_on_error", _failOnError ? "1" : "0");
             WriterUtils.WriteAttribute(writer, "answer", _answer.ToString());                            
             writer.WriteEndElement();
