@@ -296,16 +296,17 @@ public class Map
                 bool newInOpen = CheckInAstarList(aStarPt, OpenList);
                 bool newInClosed = CheckInAstarList(aStarPt, ClosedList);
 
-                // pointIsUnique holds only the result for the last neighbour checked, and that
+                // pointIsUnique holds the result for the cheapest neighbour, and that
                 // decides which branch runs below.
-                pointIsUnique = newInOpen && newInClosed;
+                bool newIsUnique = newInOpen && newInClosed;
 
-                AddToOpen(aStarPt, pointIsUnique);
+                AddToOpen(aStarPt, newIsUnique);
 
                 if (approx_total_cost < lowest_cost)
                 {
                     next_id = adjpoint.GetID();
                     lowest_cost = approx_total_cost;
+                    pointIsUnique = newIsUnique;
                 }
             }
 
