@@ -26,7 +26,7 @@ public class MapEditorScene : MonoBehaviour, InputHandler
 		_mainCharacter._spriterAnimation.Play("idle", true);
 		_mainCharacter.GoToPoint(900f, 500f);
 		_background = InteriorBackground.GetInstance();
-		_background.Load("town1", true);
+		_background.Load(string.IsNullOrEmpty(_backgroundName) ? "town1" : _backgroundName, true);
 		_waypointManager = WaypointToolManager.GetInstance();
 		_stationManager = StationManager.GetInstance();
 		_stationManager.SetInToolMode();
