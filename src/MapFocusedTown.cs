@@ -108,8 +108,8 @@ public class MapFocusedTown : MonoBehaviour
         
         
         // At this point _selectedLevel already equals _FIRST_LEVEL, so this takes the
-        // same-selection path. With allowPlay left true, GoToLevel runs during Awake.
-        SetSelectedLevel(_FIRST_LEVEL);
+        // same-selection path. With allowPlay false, only the saved index is set during Awake.
+        SetSelectedLevel(_FIRST_LEVEL, false);
         _selectedLevel = _FIRST_LEVEL;
         _mouseDownLevel = -1;
         _lastHoveredLevel = -1;
@@ -267,6 +267,11 @@ public class MapFocusedTown : MonoBehaviour
 
             //find how well the player did on this level
             int level = PlayerDataManager.GetInstance().GetActiveProfile().GetScore(_ID, levelIndex);
+            //ensure we don't go out of bounds
+            if (levelIndex >= _townData._levelList.Length)
+            {
+                continue;
+            }
             //get the levelData
             LevelData data = LevelDataManager.GetInstance().GetLevelData(_townData._levelList[levelIndex]);
 
