@@ -64,6 +64,7 @@ public class Match3Summary : Window
         int totalScore = LevelManager.GetInstance()._totalScore;
         _texts["text_totalvalue"].SetText( totalScore.ToString("$#,0") );
 
+        _inMap = false;
         data_score = totalScore;
         data_level = 7;
         data_townid = LevelManager.GetInstance()._townID;
