@@ -486,9 +486,9 @@ public class MatchThreeManager
 			
 			zombie.SetState(MatchThreeZombie.State.HIDDEN);
 			
-			// If the idle list was empty, no spawn timer was running, so one is restarted;
-			// otherwise the existing one continues.
-			if (_idleZombies.Count == 1)
+			// If the idle list was empty or the cap had been reached, no spawn timer was running,
+			// so one is restarted; otherwise the existing one continues.
+			if (_idleZombies.Count == 1 || _activeZombies.Count == _levelData.miniZombieMaxCount - 1)
 			{
 				_idleZombies[0].Reset(_levelData.miniZombieSpawnTime);
 			}
@@ -556,7 +556,7 @@ public class MatchThreeManager
 			
 			zombie.SetState(MatchThreeZombie.State.HIDDEN);
 			
-			if (_idleZombies.Count == 1)
+			if (_idleZombies.Count == 1 || _activeZombies.Count == _levelData.miniZombieMaxCount - 1)
 			{
 				_idleZombies[0].Reset(_levelData.miniZombieSpawnTime);
 			}
@@ -760,8 +760,8 @@ public class MatchThreeManager
 			
 			if (!projectile.IsPlaying)
 			{
-				ResetProjectile(projectile);
 				projectile.Reset();
+				ResetProjectile(projectile);
 			}
 			else if (_maniac.HitTest(projectile.GetPosition()))
 			{
