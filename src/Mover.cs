@@ -166,7 +166,7 @@ public class Mover : MonoBehaviour {
 		{
 			ratio = 1f;	
 		}
-		 _pathPoint = 0;
+		 _pathPoint = 1;
 		// Needs at least two path points; this only places the object on the first segment.
 		_start = _path[0];
 		_end = _path[1];
