@@ -389,8 +389,8 @@ public class NotificationManager
             }
         }
 
-        // The level notification is destroyed after one showing, but its dictionary entry stays,
-        // so GetNotification can then return a destroyed object.
+        // The level notification is destroyed after one showing and its dictionary entry removed,
+        // so a later AddToNotifications creates it again.
         if (type == NotificationType.LEVEL)
         {
             Notification notification = GetNotification(type);
@@ -398,6 +398,7 @@ public class NotificationManager
             {
                 notification.Destroy();
                 Object.Destroy(notification.gameObject);
+                _notificationList.Remove(type);
                 notification = null;
             }
         }
