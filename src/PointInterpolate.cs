@@ -225,7 +225,6 @@ public class PointInterpolate : MonoBehaviour,Interpolate {
         spr.SetPosition(currentPosition.x + _offset.x, currentPosition.y + _offset.y);
         returnVec.x = currentPosition.x+_offset.x;
         returnVec.y = currentPosition.y + _offset.y;
-        FlipHorizontally();
     }
 
     public void ProcessCallBack()
