@@ -83,13 +83,14 @@ public class PowerUpCrate : MonoBehaviour {
 		float chance = UnityEngine.Random.value;
 		// While the crate tutorial is pending every defeated zombie shows a crate, regardless of
 		// its drop chance.
-		bool show = ZombieManager.GetInstance().GetCrateTutorials() || chance <= z._data._mysteryCrate;
+		bool crateTutorial = ZombieManager.GetInstance().GetCrateTutorials();
+		bool show = crateTutorial || chance <= z._data._mysteryCrate;
 			
 		if(show) {
 			ShowPowerUp(z._moveEntity.gameObject);
 		}
 		
-		if(ZombieManager.GetInstance().GetCrateTutorials()){
+		if(crateTutorial){
 			Debug.Log("ShowZombieMysteryCrate - show tutorial");
 			TutorialManager.GetInstance().TriggerTutorial(TutorialTriggerDisplay.MYSTERY_CRATE,-1);
 			//reset tutorial position
