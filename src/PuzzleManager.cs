@@ -131,11 +131,11 @@ public class PuzzleManager
 
         int len = zombieIndices.Count;
         // Draws without replacement from the remaining indices, so every created sprite is shown
-        // exactly once. Random.value can return 1.0, which would give an index one past the end.
+        // exactly once. The index is drawn with an exclusive upper bound, so it stays in range.
         for (int i = 0; i < len; i++)
         {
             // get the index of the random zombie
-            int rand = (int)(Random.value * zombieIndices.Count);
+            int rand = Random.Range(0, zombieIndices.Count);
 
             // get the index of the zombie in the zombie table 
             int zombieIndex = zombieIndices[rand];
@@ -492,6 +492,12 @@ public class PuzzleManager
 			_puzzleHeads.Clear();
 		}
 		_puzzleHeads = null;
+		if (_schedCheckEnd != null)
+		{
+			_schedCheckEnd.enabled = false;
+			GameObject.DestroyObject(_schedCheckEnd.gameObject);
+			_schedCheckEnd = null;
+		}
 		GameObject.DestroyObject(_parent);
 	}
 }
