@@ -13,8 +13,8 @@ public class RailDefenseManager
 	private const float _SHOOT_TIMER = 0.8f;
 	private const float _SHOOT_ANGLE = 1.57f;
 	/// <summary>
-	/// Exit x for the zombies. It is not a constant: on each water-level PreparePoints call it
-	/// shrinks by 30 plus the screen offset, and it is never reset.
+	/// Exit x for the zombies. It is not a constant: PreparePoints resets it, and on water levels
+	/// moves it 30 plus the screen offset further left.
 	/// </summary>
 	private int _END_X = -10;
 #endregion
@@ -198,10 +198,11 @@ public class RailDefenseManager
 		// Managing the walking points for water levels
 		_walkPoints.Clear();
 		_walkWaterPoints.Clear();
+		_END_X = -10;
 
 		// this to make the zombies exit 30 pixels earlier to accommodate ropes
 		if (_isWaterLevel) {
-			_END_X = _END_X - 30 - (int)scrn_off_wx;
+			_END_X = _END_X - 30 - (int)Mathf.Max(0f, scrn_off_wx);
 		
 			GameObject waterGrassWps = (GameObject) GameObject.Instantiate(PrefabManager.GetInstance().GetPrefab("GMPrefabs/Sidequests/Town9_walkpoints"));
 			if (waterGrassWps != null) {
