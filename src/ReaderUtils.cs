@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -14,10 +15,10 @@ internal class ReaderUtils
     public static Vector3 ParseVector3(XmlNode node)
     {
         Vector3 vector;
-        // float.Parse uses the current culture, so a decimal comma locale would misread "0.5".
-        vector.x = float.Parse(node.Attributes.GetNamedItem("x").Value);
-        vector.y = float.Parse(node.Attributes.GetNamedItem("y").Value);
-        vector.z = float.Parse(node.Attributes.GetNamedItem("z").Value);
+        // float.Parse is given the invariant culture, so "0.5" reads the same under any locale.
+        vector.x = float.Parse(node.Attributes.GetNamedItem("x").Value, CultureInfo.InvariantCulture);
+        vector.y = float.Parse(node.Attributes.GetNamedItem("y").Value, CultureInfo.InvariantCulture);
+        vector.z = float.Parse(node.Attributes.GetNamedItem("z").Value, CultureInfo.InvariantCulture);
 
         return vector;
     }
@@ -25,8 +26,8 @@ internal class ReaderUtils
     public static Vector2 ParseVector2(XmlNode node)
     {
         Vector2 vector;
-        vector.x = float.Parse(node.Attributes.GetNamedItem("x").Value);
-        vector.y = float.Parse(node.Attributes.GetNamedItem("y").Value);
+        vector.x = float.Parse(node.Attributes.GetNamedItem("x").Value, CultureInfo.InvariantCulture);
+        vector.y = float.Parse(node.Attributes.GetNamedItem("y").Value, CultureInfo.InvariantCulture);
 
         return vector;
     }
@@ -34,11 +35,11 @@ internal class ReaderUtils
     public static Color ParseColor(XmlNode node)
     {
         Color color;
-        color.r = float.Parse(node.Attributes.GetNamedItem("r").Value);
-        color.g = float.Parse(node.Attributes.GetNamedItem("g").Value);
-        color.b = float.Parse(node.Attributes.GetNamedItem("b").Value);
+        color.r = float.Parse(node.Attributes.GetNamedItem("r").Value, CultureInfo.InvariantCulture);
+        color.g = float.Parse(node.Attributes.GetNamedItem("g").Value, CultureInfo.InvariantCulture);
+        color.b = float.Parse(node.Attributes.GetNamedItem("b").Value, CultureInfo.InvariantCulture);
         // Alpha is required here, unlike the text color read in GMTexteReader.
-        color.a = float.Parse(node.Attributes.GetNamedItem("a").Value);
+        color.a = float.Parse(node.Attributes.GetNamedItem("a").Value, CultureInfo.InvariantCulture);
 
         return color;
     }
