@@ -127,6 +127,8 @@ public class SideQuestManager
 		if(_sqHandler != null)
 			_sqHandler.Destroy();
 		_sqHandler = null;
+		_hasSideQuest = false;
+		_hasVIP = false;
 		UnityEngine.Object.Destroy(_parentObject);
 	}
 
@@ -170,7 +172,8 @@ public class SideQuestManager
 		if(_currentData._type == SideQuestType.REPAIR_STATION)
 		{
 			// Only repair quests take tutorial steps.
-			_sqHandler.ProcessTutorials();
+			if(_sqHandler != null)
+				_sqHandler.ProcessTutorials();
 		}
 	}
 	
