@@ -278,10 +278,11 @@ class Singleton
         foreach (PointInterpolate p in _interpolationList)
             p._update = false;
 
-        // Zombie and spawner pause only happens in these scenes; resume also covers RAIL_DEFENSE.
+        // Zombie and spawner pause only happens in these scenes, matching the scenes handled on resume.
         if (LevelManager.GetInstance()._currentScene == SceneType.FUNERARIA ||
 	        LevelManager.GetInstance()._currentScene == SceneType.WHACK_ZOMBIE ||
-	        LevelManager.GetInstance()._currentScene == SceneType.STONE_DEFENSE)
+	        LevelManager.GetInstance()._currentScene == SceneType.STONE_DEFENSE ||
+	        LevelManager.GetInstance()._currentScene == SceneType.RAIL_DEFENSE)
         {
             //Global zombie pause
             _zombieManager.SetPaused(true);
