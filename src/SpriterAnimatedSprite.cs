@@ -173,7 +173,7 @@ public class SpriterAnimatedSprite
 		_currentClip = clipName;
 		_currentAnimationData = _spriterAnimation.GetAnimData(clipName);
 		
-		int randomFrame = (int)((UnityEngine.Random.value * _currentAnimationData._frames.Count) - 1.0f);
+		int randomFrame = UnityEngine.Random.Range(0, _currentAnimationData._frames.Count);
 		
 		SetupFrame(randomFrame);
 		_play = true;
