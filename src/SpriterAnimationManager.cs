@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Loads each spriter's XML once per spriter name. It also keeps, per collection, the map from
@@ -42,8 +43,8 @@ public class SpriterAnimationManager
 			collection = spriterName;
 		}
 		
-		// float.Parse below follows the current culture, so numbers in the file must use its
-		// decimal format.
+		// float.Parse below uses the invariant culture, so numbers in the file must use a dot as
+		// decimal separator.
 		System.Xml.XmlNodeList mainNodeList = XMLReaderUtils.GetMainNodes("Data/CharacterData/" + spriterName, "spriterdata");
 		
 		if(mainNodeList.Count == 0)
@@ -63,8 +64,8 @@ public class SpriterAnimationManager
 			System.Xml.XmlNode hotspotGroup = spriterDataNode.ChildNodes[i];
 
 		    string frameName = hotspotGroup.ChildNodes[0].InnerText;
-		    float x = float.Parse(hotspotGroup.ChildNodes[1].InnerText);
-		    float y = float.Parse(hotspotGroup.ChildNodes[2].InnerText);
+		    float x = float.Parse(hotspotGroup.ChildNodes[1].InnerText, CultureInfo.InvariantCulture);
+		    float y = float.Parse(hotspotGroup.ChildNodes[2].InnerText, CultureInfo.InvariantCulture);
 			
 			spriterAnimation._frameHotspots.Add(frameName, new Vector2(x, y));
 		}
@@ -95,7 +96,7 @@ public class SpriterAnimationManager
 				frameAnim._frameName = actionFrameNode.ChildNodes[0].InnerText;
 				// A value of 10 in the file becomes 0.1, which is counted down against
 				// Time.deltaTime.
-				frameAnim._duration = float.Parse(actionFrameNode.ChildNodes[1].InnerText) / 100.0f;
+				frameAnim._duration = float.Parse(actionFrameNode.ChildNodes[1].InnerText, CultureInfo.InvariantCulture) / 100.0f;
 				
 				actionData._frames.Add(frameAnim);
 			}
@@ -106,10 +107,10 @@ public class SpriterAnimationManager
 		//3. box values
 		System.Xml.XmlNode boundingNode = animationsNode.ChildNodes[animationsNode.ChildNodes.Count - 1];
 
-		float top      = float.Parse(boundingNode.ChildNodes[0].InnerText);
-		float bottom      = float.Parse(boundingNode.ChildNodes[1].InnerText);
-		float right   = float.Parse(boundingNode.ChildNodes[2].InnerText);
-		float left    = float.Parse(boundingNode.ChildNodes[3].InnerText);
+		float top      = float.Parse(boundingNode.ChildNodes[0].InnerText, CultureInfo.InvariantCulture);
+		float bottom      = float.Parse(boundingNode.ChildNodes[1].InnerText, CultureInfo.InvariantCulture);
+		float right   = float.Parse(boundingNode.ChildNodes[2].InnerText, CultureInfo.InvariantCulture);
+		float left    = float.Parse(boundingNode.ChildNodes[3].InnerText, CultureInfo.InvariantCulture);
 
 		// Rect takes the bottom-left corner plus size. Top 100 and bottom -20 give a height of
 		// 120.
@@ -161,15 +162,15 @@ public class SpriterAnimationManager
 				spriteData._index = j;
 				spriteData._image = spriteTransform.ChildNodes[0].InnerText;
 				// Divides by 2^24 - 1, so the largest 24-bit value maps to 1.0.
-				spriteData._color = float.Parse(spriteTransform.ChildNodes[1].InnerText) /	16777215.0f;
-				spriteData._alpha = float.Parse(spriteTransform.ChildNodes[2].InnerText) /	100.0f;
-				spriteData._angle = float.Parse(spriteTransform.ChildNodes[3].InnerText);
+				spriteData._color = float.Parse(spriteTransform.ChildNodes[1].InnerText, CultureInfo.InvariantCulture) /	16777215.0f;
+				spriteData._alpha = float.Parse(spriteTransform.ChildNodes[2].InnerText, CultureInfo.InvariantCulture) /	100.0f;
+				spriteData._angle = float.Parse(spriteTransform.ChildNodes[3].InnerText, CultureInfo.InvariantCulture);
 				spriteData._xflip = int.Parse(spriteTransform.ChildNodes[4].InnerText);
 				spriteData._yflip = int.Parse(spriteTransform.ChildNodes[5].InnerText);
-				spriteData._width = float.Parse(spriteTransform.ChildNodes[6].InnerText);
-				spriteData._height = float.Parse(spriteTransform.ChildNodes[7].InnerText);
-				spriteData._x = float.Parse(spriteTransform.ChildNodes[8].InnerText);
-				spriteData._y = -1.0f * float.Parse(spriteTransform.ChildNodes[9].InnerText);//flip y axis so that it's as you'd imagine
+				spriteData._width = float.Parse(spriteTransform.ChildNodes[6].InnerText, CultureInfo.InvariantCulture);
+				spriteData._height = float.Parse(spriteTransform.ChildNodes[7].InnerText, CultureInfo.InvariantCulture);
+				spriteData._x = float.Parse(spriteTransform.ChildNodes[8].InnerText, CultureInfo.InvariantCulture);
+				spriteData._y = -1.0f * float.Parse(spriteTransform.ChildNodes[9].InnerText, CultureInfo.InvariantCulture);//flip y axis so that it's as you'd imagine
 				
 				if(framesprites._nameToSpriteIDs.ContainsKey(spriteData._image) == false)
 				{
@@ -239,8 +240,8 @@ public class SpriterAnimationManager
 				{
 					//3.0.205 - yflip
 					spriteData._yflip = -1;
-					spriteData._x -= 2.0f * spriterAnimation._frameHotspots[spriteData._image].y * Mathf.Cos(spriteData._angle * (3.1415927f/180.0f));
-					spriteData._y -= 2.0f * spriterAnimation._frameHotspots[spriteData._image].y * Mathf.Sin(spriteData._angle * (3.1415927f/180.0f));
+					spriteData._x += 2.0f * spriterAnimation._frameHotspots[spriteData._image].y * Mathf.Sin(spriteData._angle * (3.1415927f/180.0f));
+					spriteData._y -= 2.0f * spriterAnimation._frameHotspots[spriteData._image].y * Mathf.Cos(spriteData._angle * (3.1415927f/180.0f));
 				}
 				
 				// The offsets above are in file pixels, so they must be applied before converting
