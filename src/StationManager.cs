@@ -266,9 +266,9 @@ public class StationManager : InputHandler
 		
 		_stationList.Remove(st);
 		
-		//decrement 1
+		//reset the counter only once no station of this type is left
 		int val = _stationIdCounter[st._ID];
-		val--;
+		if (CountAvailableStation(st._ID) == 0) val = 0;
 		if (val < 0) val = 0;
 		_stationIdCounter[st._ID] = val;
 		
