@@ -249,6 +249,7 @@ public class VelrivexAndroidHook
 
 	public void agiPellaRaWrapper_ReportEvent(string eventName)
 	{		
+		if (velrivexActivityObject == null) return;
 		velrivexActivityObject.CallStatic("ReportEvent", eventName);
 	}
 
@@ -265,6 +266,7 @@ public class VelrivexAndroidHook
 		
 		Debug.Log("agiPellaRaWrapper_ReportEventWithParams - " + eventName + ",  param " + pString);
 		
+		if (velrivexActivityObject == null) return;
 		velrivexActivityObject.CallStatic("ReportEventWithParam", eventName, pString);
 		
 		Debug.Log("called velrivexActivityclass ReportEventWithParam");
