@@ -886,6 +886,7 @@ public class WaypointToolManager
 	public void SyncSpecialIds()
 	{
 		this._waypointData._exitID =  _specialWptDatabase[SpecialWaypointType.EXIT]._ID;
+		this._waypointData._entranceID = _specialWptDatabase[SpecialWaypointType.ENTRANCE]._ID;
 		this._waypointData._doorInID = _specialWptDatabase[SpecialWaypointType.DOORIN]._ID;
 		this._waypointData._doorOutID = _specialWptDatabase[SpecialWaypointType.DOOROUT]._ID;
 		this._waypointData._mainCharID = _specialWptDatabase[SpecialWaypointType.MAINCHAR]._ID;
