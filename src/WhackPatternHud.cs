@@ -14,6 +14,7 @@ public class WhackPatternHud : Window
     private List<GMSprite> _zombieIcons;
     private List<GMSprite> _slotMachineParts;
     private List<GMSprite> _correctSprite;
+    private List<float> _slotPartZ;
     private List<ZombieData> _zombieList;
     private SpriterAnimatedSprite[] slotAnim;
     private int _MAX_SET_IN_PREFAB = 5;
@@ -50,6 +51,7 @@ public class WhackPatternHud : Window
         _zombieIcons = new List<GMSprite>();
         _slotMachineParts = new List<GMSprite>();
         _correctSprite = new List<GMSprite>();
+        _slotPartZ = new List<float>();
 
         for (int i = 1; i <= _MAX_SET_IN_PREFAB; i++)
         {
@@ -69,6 +71,7 @@ public class WhackPatternHud : Window
             if (_sprites.ContainsKey(keySlot))
             {
                 _slotMachineParts.Add(_sprites[keySlot]);
+                _slotPartZ.Add(_sprites[keySlot].gameObject.transform.position.z);
             }
 
             var keyCorrect = "correct" + i.ToString();
@@ -200,6 +203,10 @@ public class WhackPatternHud : Window
 
             if (i < slotCount)
             {
+                Vector3 restorePos = sp.gameObject.transform.position;
+                restorePos.z = _slotPartZ[i];
+                sp.gameObject.transform.position = restorePos;
+                sp.SetVisible(true);
                 if (i == 0)
                 {
                     sp.SwitchCollectionAndSprite(sp.Collection, _slotLeftPart);
