@@ -361,7 +361,7 @@ public class WorldMap : MonoBehaviour
 
     public float GetAngle()
     {
-        return gameObject.transform.localRotation.z; 
+        return gameObject.transform.localRotation.eulerAngles.z; 
     }
 
     private void UpdateSkyPosition(float ratio)
