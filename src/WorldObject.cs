@@ -9,6 +9,7 @@ using System.Collections.Generic;
 public class WorldObject
 {
 	private GameObject _gameObject;
+	private GameObject _extGameObject;
 	private List<PartialRotation> _rotationList;
 	private List<BobbleEffect> _bobbingList;
 
@@ -45,6 +46,7 @@ public class WorldObject
 			string extPath = "GMPrefabs/MainMenu/WorldObjects_ext";
 			GameObject extPrefab = (GameObject)GameObject.Instantiate(PrefabManager.GetInstance().GetPrefab(extPath));
 			extPrefab.transform.parent = Camera.mainCamera.transform;
+			_extGameObject = extPrefab;
 
 			GMSprite[] gmSpriteList = extPrefab.GetComponentsInChildren<GMSprite>();
 
@@ -268,5 +270,10 @@ public class WorldObject
 		_rotationList.Clear();
 		_bobbingList.Clear();
 		GameObject.Destroy(_gameObject);
+		if(_extGameObject != null)
+		{
+			GameObject.Destroy(_extGameObject);
+			_extGameObject = null;
+		}
 	}
 }
