@@ -196,8 +196,7 @@ public class EscapedState : ZombieState
 	
 	public ZombieStateType GetStateType()
 	{
-		// Reports ENTERING, so type checks cannot tell it from EnteringState.
-		return ZombieStateType.ENTERING;
+		return ZombieStateType.ESCAPED;
 	}
 	
 	public void Start()
