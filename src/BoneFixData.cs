@@ -379,7 +379,7 @@ public class ChemicalZData
 		XmlNode propertyNode = cleaningList[0].ChildNodes[0];
 		XmlNode gridNodes = cleaningList[0].ChildNodes[1];
 		
-		gameTime = float.Parse(propertyNode.Attributes.GetNamedItem("time").Value);
+		gameTime = float.Parse(propertyNode.Attributes.GetNamedItem("time").Value, CultureInfo.InvariantCulture);
 		gridType = (ChemZGridType) Enum.Parse(typeof(ChemZGridType), propertyNode.Attributes.GetNamedItem("gridtype").Value);
 		// Load assigns the backing fields directly, so MID from a file stays MID even on a 2x2
 		// grid, unlike when set through the properties.
@@ -420,7 +420,7 @@ public class ChemicalZData
 			writer.WriteStartElement("Properties");
 			
 			WriterUtils.WriteAttribute(writer, "id", chemicalZDataID.ToString()); 
-			WriterUtils.WriteAttribute(writer, "time", gameTime.ToString());
+			WriterUtils.WriteAttribute(writer, "time", gameTime.ToString(CultureInfo.InvariantCulture));
 			WriterUtils.WriteAttribute(writer, "gridtype", gridType.ToString());
 			WriterUtils.WriteAttribute(writer, "entrypipe", _entryPipePos.ToString());
 			WriterUtils.WriteAttribute(writer, "exitpipe", _exitPipePos.ToString());
@@ -486,7 +486,7 @@ public class CleaningGameData
 		XmlNode propertyNode = cleaningList[0].ChildNodes[0];
 		XmlNode corpseNode = cleaningList[0].ChildNodes[1];
 		
-		gameTime = float.Parse(propertyNode.Attributes.GetNamedItem("time").Value);
+		gameTime = float.Parse(propertyNode.Attributes.GetNamedItem("time").Value, CultureInfo.InvariantCulture);
 		filthItems = new List<CleansingItemType>();
 		for (int i = 0; i < corpseNode.ChildNodes.Count; i++)
 		{	//per filth item
@@ -514,7 +514,7 @@ public class CleaningGameData
 			writer.WriteStartElement("Properties");
 			
 			WriterUtils.WriteAttribute(writer, "id", _cleaningGameDataID.ToString()); 
-			WriterUtils.WriteAttribute(writer, "time", gameTime.ToString());
+			WriterUtils.WriteAttribute(writer, "time", gameTime.ToString(CultureInfo.InvariantCulture));
 			writer.WriteEndElement();
 			
 			//Corpse start

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Xml;
+using System.Globalization;
 
 internal class CharacterLoader {
 	public CharacterLoader() {
@@ -35,9 +36,9 @@ internal class CharacterLoader {
 			clip._clipIndex[i] = int.Parse (inner.Attributes.GetNamedItem("clipindex").Value);
 			clip._active[i] = bool.Parse(inner.Attributes.GetNamedItem ("active").Value);
 			clip._flipx[i] = bool.Parse (inner.Attributes.GetNamedItem ("flipx").Value);
-			clip._offsets[i].x = float.Parse (inner.Attributes.GetNamedItem ("x").Value);
-			clip._offsets[i].y = float.Parse (inner.Attributes.GetNamedItem ("y").Value);
-			clip._offsets[i].z = float.Parse (inner.Attributes.GetNamedItem ("z").Value);
+			clip._offsets[i].x = float.Parse (inner.Attributes.GetNamedItem ("x").Value, CultureInfo.InvariantCulture);
+			clip._offsets[i].y = float.Parse (inner.Attributes.GetNamedItem ("y").Value, CultureInfo.InvariantCulture);
+			clip._offsets[i].z = float.Parse (inner.Attributes.GetNamedItem ("z").Value, CultureInfo.InvariantCulture);
 		}
 		return clip;
 	}

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Xml;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Runs in edit mode so dirt layouts can be arranged in the Scene view and written to the XML files
@@ -102,14 +103,14 @@ public class CleansingItemEditorManager : MonoBehaviour {
 		for(int i=0;i<corpseNode.ChildNodes.Count;i++){
 			CleansingItemType type = (CleansingItemType) Enum.Parse(typeof(CleansingItemType), corpseNode.ChildNodes[i].Attributes.GetNamedItem(("type")).Value);
 			
-			float x = float.Parse(corpseNode.ChildNodes[i].Attributes.GetNamedItem("x").Value);
-			float y = float.Parse(corpseNode.ChildNodes[i].Attributes.GetNamedItem("y").Value);
-			float z = float.Parse(corpseNode.ChildNodes[i].Attributes.GetNamedItem("z").Value);
+			float x = float.Parse(corpseNode.ChildNodes[i].Attributes.GetNamedItem("x").Value, CultureInfo.InvariantCulture);
+			float y = float.Parse(corpseNode.ChildNodes[i].Attributes.GetNamedItem("y").Value, CultureInfo.InvariantCulture);
+			float z = float.Parse(corpseNode.ChildNodes[i].Attributes.GetNamedItem("z").Value, CultureInfo.InvariantCulture);
 			_zombieDirts[type].gameObject.transform.localPosition = new Vector3(x, y, z);
 
-			float rx = float.Parse(corpseNode.ChildNodes[i].Attributes.GetNamedItem("rx").Value);
-			float ry = float.Parse(corpseNode.ChildNodes[i].Attributes.GetNamedItem("ry").Value);
-			float rz = float.Parse(corpseNode.ChildNodes[i].Attributes.GetNamedItem("rz").Value);
+			float rx = float.Parse(corpseNode.ChildNodes[i].Attributes.GetNamedItem("rx").Value, CultureInfo.InvariantCulture);
+			float ry = float.Parse(corpseNode.ChildNodes[i].Attributes.GetNamedItem("ry").Value, CultureInfo.InvariantCulture);
+			float rz = float.Parse(corpseNode.ChildNodes[i].Attributes.GetNamedItem("rz").Value, CultureInfo.InvariantCulture);
 			
 			_zombieDirts[type].gameObject.transform.localRotation = Quaternion.Euler(rx, ry, rz);
 		}
@@ -148,20 +149,19 @@ public class CleansingItemEditorManager : MonoBehaviour {
 				WriterUtils.WriteAttribute(writer, "type", type.ToString());
 				
 				Vector3 pos = _zombieDirts[type].gameObject.transform.localPosition;
-				// ToString uses the current culture, and LoadDirtPosition parses with the current
-				// culture too, so the machine that saves and the device that reads must use the
-				// same decimal separator.
-				WriterUtils.WriteAttribute(writer, "x", pos.x.ToString());
-				WriterUtils.WriteAttribute(writer, "y", pos.y.ToString());
-				WriterUtils.WriteAttribute(writer, "z", pos.z.ToString());
+				// ToString and LoadDirtPosition both use the invariant culture, so the file always
+				// uses a dot decimal separator.
+				WriterUtils.WriteAttribute(writer, "x", pos.x.ToString(CultureInfo.InvariantCulture));
+				WriterUtils.WriteAttribute(writer, "y", pos.y.ToString(CultureInfo.InvariantCulture));
+				WriterUtils.WriteAttribute(writer, "z", pos.z.ToString(CultureInfo.InvariantCulture));
 				
 				// Euler angles are read back from the quaternion, so saved values may differ from
 				// the ones typed in while giving the same rotation.
 				Vector3 rot = _zombieDirts[type].gameObject.transform.localRotation.eulerAngles;
 				
-				WriterUtils.WriteAttribute(writer, "rx", rot.x.ToString());
-				WriterUtils.WriteAttribute(writer, "ry", rot.y.ToString());
-				WriterUtils.WriteAttribute(writer, "rz", rot.z.ToString());
+				WriterUtils.WriteAttribute(writer, "rx", rot.x.ToString(CultureInfo.InvariantCulture));
+				WriterUtils.WriteAttribute(writer, "ry", rot.y.ToString(CultureInfo.InvariantCulture));
+				WriterUtils.WriteAttribute(writer, "rz", rot.z.ToString(CultureInfo.InvariantCulture));
 				
 				writer.WriteEndElement();
 			}

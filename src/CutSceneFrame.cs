@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Xml;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Holds the images of one cutscene frame and steps through each image's transitions in order, one
@@ -36,9 +37,9 @@ class CutSceneFrame
 
         // Every frame node must carry framestart, framelength, BGM and name; a missing one throws
         // here.
-        _framestartend.x = float.Parse(col.GetNamedItem("framestart").Value);
+        _framestartend.x = float.Parse(col.GetNamedItem("framestart").Value, CultureInfo.InvariantCulture);
         Debug.Log(_framestartend.x);
-        _framestartend.y = float.Parse(col.GetNamedItem("framelength").Value);
+        _framestartend.y = float.Parse(col.GetNamedItem("framelength").Value, CultureInfo.InvariantCulture);
 
         _bgmtoplay = col.GetNamedItem("BGM").Value;
 
@@ -71,7 +72,7 @@ class CutSceneFrame
                 //keep track of the transitions.
                 _spriteMap.Add(imagestr, new List<CutsceneTransition>());
 
-                float imagestart = float.Parse(frameNode.Attributes.GetNamedItem("imagestart").Value);
+                float imagestart = float.Parse(frameNode.Attributes.GetNamedItem("imagestart").Value, CultureInfo.InvariantCulture);
                 _imagestart.Add(imagestr, imagestart);
 
 
@@ -101,28 +102,28 @@ class CutSceneFrame
                     // Y is measured from the top in the data, so it is turned around against the
                     // screen height and sprite height; with a height of 600, a sprite height of
                     // 100 and offsetY 50 the result is 450.
-                    Vector2 initposition = new Vector2(float.Parse(transitionNode.Attributes.GetNamedItem("offsetX").Value),
-                                                       GlobalVariables.SCREENHEIGHT - spr.GetSize().y - float.Parse(transitionNode.Attributes.GetNamedItem("offsetY").Value));
-                    Vector2 endposition = new Vector2(float.Parse(transitionNode.Attributes.GetNamedItem("destX").Value), 
-                                                      GlobalVariables.SCREENHEIGHT - spr.GetSize().y - float.Parse(transitionNode.Attributes.GetNamedItem("destY").Value));
+                    Vector2 initposition = new Vector2(float.Parse(transitionNode.Attributes.GetNamedItem("offsetX").Value, CultureInfo.InvariantCulture),
+                                                       GlobalVariables.SCREENHEIGHT - spr.GetSize().y - float.Parse(transitionNode.Attributes.GetNamedItem("offsetY").Value, CultureInfo.InvariantCulture));
+                    Vector2 endposition = new Vector2(float.Parse(transitionNode.Attributes.GetNamedItem("destX").Value, CultureInfo.InvariantCulture), 
+                                                      GlobalVariables.SCREENHEIGHT - spr.GetSize().y - float.Parse(transitionNode.Attributes.GetNamedItem("destY").Value, CultureInfo.InvariantCulture));
 
                     // STILL transitions keep the raw offsets without the flip.
                     if (transitionNode.Attributes.GetNamedItem("type").Value == "STILL")
                     {
-                        initposition = new Vector2(float.Parse(transitionNode.Attributes.GetNamedItem("offsetX").Value), 
-                                                      float.Parse(transitionNode.Attributes.GetNamedItem("offsetY").Value));
-                        endposition = new Vector2(float.Parse(transitionNode.Attributes.GetNamedItem("destX").Value),
-                                                      float.Parse(transitionNode.Attributes.GetNamedItem("destY").Value));
+                        initposition = new Vector2(float.Parse(transitionNode.Attributes.GetNamedItem("offsetX").Value, CultureInfo.InvariantCulture), 
+                                                      float.Parse(transitionNode.Attributes.GetNamedItem("offsetY").Value, CultureInfo.InvariantCulture));
+                        endposition = new Vector2(float.Parse(transitionNode.Attributes.GetNamedItem("destX").Value, CultureInfo.InvariantCulture),
+                                                      float.Parse(transitionNode.Attributes.GetNamedItem("destY").Value, CultureInfo.InvariantCulture));
 
                         
                     }
 
-                    Vector2 alpha = new Vector2(float.Parse(transitionNode.Attributes.GetNamedItem("startAlpha").Value),
-                                                      float.Parse(transitionNode.Attributes.GetNamedItem("endAlpha").Value));
+                    Vector2 alpha = new Vector2(float.Parse(transitionNode.Attributes.GetNamedItem("startAlpha").Value, CultureInfo.InvariantCulture),
+                                                      float.Parse(transitionNode.Attributes.GetNamedItem("endAlpha").Value, CultureInfo.InvariantCulture));
 
 
                     // Speed is read in milliseconds and kept in seconds, so 1500 becomes 1.5.
-                    float spd = float.Parse(transitionNode.Attributes.GetNamedItem("speed").Value) / 1000f;
+                    float spd = float.Parse(transitionNode.Attributes.GetNamedItem("speed").Value, CultureInfo.InvariantCulture) / 1000f;
                     bool isloop = transitionNode.Attributes.GetNamedItem("isLoop").Value == "True";
 
                     trans._alphastart = alpha;

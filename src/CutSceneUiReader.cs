@@ -126,7 +126,7 @@ internal class CutSceneUiReader : ComponentXmlReader
         {
             // One time per page, matched by index; a value of zero or less turns auto-advance off
             // for that page.
-            posList.Add(float.Parse(posNode.Attributes.GetNamedItem("time").Value));
+            posList.Add(float.Parse(posNode.Attributes.GetNamedItem("time").Value, System.Globalization.CultureInfo.InvariantCulture));
         }
         return posList;
     }

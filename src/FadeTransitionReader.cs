@@ -1,5 +1,6 @@
 using System.Xml;
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// Adds a FadeTransition and fills its fade settings from the node's attributes and fadeColor
@@ -22,13 +23,13 @@ internal class FadeTransitionReader : ComponentXmlReader
         // alphaTo, so the values set below apply only from here on.
         FadeTransition fadeTransition = gameObject.AddComponent<FadeTransition>();
 
-        float fadeTime = float.Parse(node.Attributes.GetNamedItem("fadeTime").Value);
+        float fadeTime = float.Parse(node.Attributes.GetNamedItem("fadeTime").Value, CultureInfo.InvariantCulture);
         fadeTransition.fadeTime = fadeTime;
 
-        float alphaFrom = float.Parse(node.Attributes.GetNamedItem("alphaFrom").Value);
+        float alphaFrom = float.Parse(node.Attributes.GetNamedItem("alphaFrom").Value, CultureInfo.InvariantCulture);
         fadeTransition.alphaFrom = alphaFrom;
 
-        float alphaTo = float.Parse(node.Attributes.GetNamedItem("alphaTo").Value);
+        float alphaTo = float.Parse(node.Attributes.GetNamedItem("alphaTo").Value, CultureInfo.InvariantCulture);
         fadeTransition.alphaTo = alphaTo;
 
         // Awake has already run by this point, so startOnAwake set here does not start the fade.

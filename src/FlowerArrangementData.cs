@@ -4,6 +4,7 @@ using System.IO;
 using System.Text;
 using System.Xml;
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// A flower offered in one menu slot, plus whether it should be hidden once picked correctly.
@@ -73,11 +74,11 @@ public class FlowerArrangementData
         XmlNode choicesNode = nodes[0].ChildNodes[1];
         XmlNode positionsNode = nodes[0].ChildNodes[2];
 
-        gameTime = float.Parse(propertyNode.Attributes.GetNamedItem("time").Value);
+        gameTime = float.Parse(propertyNode.Attributes.GetNamedItem("time").Value, CultureInfo.InvariantCulture);
         // Only the exact string "1" counts as true; any other value reads as false.
         randomizeMenu = propertyNode.Attributes.GetNamedItem("random_menu").Value == "1" ? true : false;
         randomizeSequence = propertyNode.Attributes.GetNamedItem("random_sequence").Value == "1" ? true : false;
-        interval = float.Parse(propertyNode.Attributes.GetNamedItem("interval").Value);
+        interval = float.Parse(propertyNode.Attributes.GetNamedItem("interval").Value, CultureInfo.InvariantCulture);
 
         for (int index = 0; index < choicesNode.ChildNodes.Count; index++)
         {
@@ -97,11 +98,11 @@ public class FlowerArrangementData
             // Every field must be assigned before the struct is added, or the compiler rejects it.
             FlowerPositions flowerPos;
             flowerPos.type = (FlowerType)Enum.Parse(typeof(FlowerType), positionsNode.ChildNodes[index].Attributes.GetNamedItem("type").Value);
-            // float.Parse uses the current culture, so the file's decimal separator has to match
-            // the one ToString used when saving.
-            flowerPos.position = new Vector3(float.Parse(positionsNode.ChildNodes[index].Attributes.GetNamedItem("x").Value),
-                                             float.Parse(positionsNode.ChildNodes[index].Attributes.GetNamedItem("y").Value),
-                                             float.Parse(positionsNode.ChildNodes[index].Attributes.GetNamedItem("z").Value));
+            // float.Parse and ToString when saving both use the invariant culture, so the file's
+            // decimal separator is always a dot.
+            flowerPos.position = new Vector3(float.Parse(positionsNode.ChildNodes[index].Attributes.GetNamedItem("x").Value, CultureInfo.InvariantCulture),
+                                             float.Parse(positionsNode.ChildNodes[index].Attributes.GetNamedItem("y").Value, CultureInfo.InvariantCulture),
+                                             float.Parse(positionsNode.ChildNodes[index].Attributes.GetNamedItem("z").Value, CultureInfo.InvariantCulture));
             flowers.Add(flowerPos);
         }
     }
@@ -124,10 +125,10 @@ public class FlowerArrangementData
 
             writer.WriteStartElement("Properties");
             WriterUtils.WriteAttribute(writer, "id", flowerArrangementDataID.ToString());
-            WriterUtils.WriteAttribute(writer, "time", gameTime.ToString());
+            WriterUtils.WriteAttribute(writer, "time", gameTime.ToString(CultureInfo.InvariantCulture));
             WriterUtils.WriteAttribute(writer, "random_menu", randomizeMenu == true ? "1" : "0");
             WriterUtils.WriteAttribute(writer, "random_sequence", randomizeSequence == true ? "1" : "0");
-            WriterUtils.WriteAttribute(writer, "interval", interval.ToString());
+            WriterUtils.WriteAttribute(writer, "interval", interval.ToString(CultureInfo.InvariantCulture));
             writer.WriteEndElement();
 
             writer.WriteStartElement("Choices");
@@ -147,9 +148,9 @@ public class FlowerArrangementData
             {
                 writer.WriteStartElement("Flower");
                 WriterUtils.WriteAttribute(writer, "type", pos.type.ToString());
-                WriterUtils.WriteAttribute(writer, "x", pos.position.x.ToString());
-                WriterUtils.WriteAttribute(writer, "y", pos.position.y.ToString());
-                WriterUtils.WriteAttribute(writer, "z", pos.position.z.ToString());
+                WriterUtils.WriteAttribute(writer, "x", pos.position.x.ToString(CultureInfo.InvariantCulture));
+                WriterUtils.WriteAttribute(writer, "y", pos.position.y.ToString(CultureInfo.InvariantCulture));
+                WriterUtils.WriteAttribute(writer, "z", pos.position.z.ToString(CultureInfo.InvariantCulture));
                 writer.WriteEndElement();
             }
             writer.WriteEndElement();

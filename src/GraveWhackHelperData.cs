@@ -3,6 +3,7 @@ using System.IO;
 using System.Text;
 using System.Xml;
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// Chance settings for the helper in the grave whack game, stored per town.
@@ -64,7 +65,7 @@ public class GraveWhackHelperData
 		XmlNode propertiesNode = nodes[0].ChildNodes[0];
 		XmlNode chancesNode = nodes[0].ChildNodes[1];
 		
-		_bonusTime = float.Parse(propertiesNode.Attributes.GetNamedItem("bonus_time").Value);
+		_bonusTime = float.Parse(propertiesNode.Attributes.GetNamedItem("bonus_time").Value, CultureInfo.InvariantCulture);
 		
 		// The table is cleared only after the file is found, so a failed load keeps the old
 		// chances.
@@ -98,7 +99,7 @@ public class GraveWhackHelperData
         
             writer.WriteStartElement("properties");
             WriterUtils.WriteAttribute(writer, "town_id",  _townID.ToString());
-            WriterUtils.WriteAttribute(writer, "bonus_time", _bonusTime.ToString());
+            WriterUtils.WriteAttribute(writer, "bonus_time", _bonusTime.ToString(CultureInfo.InvariantCulture));
             writer.WriteEndElement();   
         
             writer.WriteStartElement("chances");        

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using System.Globalization;
 
 
 /// <summary>
@@ -524,10 +525,10 @@ public class InteriorBackground {
                 float _bottom = 1.0f;
                 float _top = 1.0f;
                 if(_split.Length > 2) {
-                    _bottom = float.Parse(_split[2]);
+                    _bottom = float.Parse(_split[2], CultureInfo.InvariantCulture);
                 }
                 if(_split.Length > 3) {
-                    _top = float.Parse(_split[3]);
+                    _top = float.Parse(_split[3], CultureInfo.InvariantCulture);
                 }
                 Blinker _blinker = spriteList[_i].gameObject.AddComponent<Blinker>();
                 _blinker._minAlpha = 0.0f;
@@ -552,10 +553,10 @@ public class InteriorBackground {
                 // Part 2 sets the direction, where a negative value means right to left, and part
                 // 3 sets the speed. Both are parsed as floats.
                 if(_split.Length >= 3) {
-                    _leftright = float.Parse(_split[2]);
+                    _leftright = float.Parse(_split[2], CultureInfo.InvariantCulture);
                 }
                 if(_split.Length >= 4) {
-                    _speed = float.Parse(_split[3]);
+                    _speed = float.Parse(_split[3], CultureInfo.InvariantCulture);
                 }
                 tk2dSprite _sprite = spriteList[_i];
                 Mover _mover = _sprite.gameObject.AddComponent<Mover>();

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Collections.Generic;
+using System.Globalization;
 
 
 /// <summary>
@@ -126,8 +127,8 @@ public class LevelWaypointData
         {
             XmlNode wptDataNode = wayPointDataNode.ChildNodes[i];
             int id = int.Parse(wptDataNode.Attributes.GetNamedItem("id").Value);
-            float xpos = (float.Parse(wptDataNode.Attributes.GetNamedItem("x").Value)) * GlobalVariables.SCALE_X;
-            float ypos = (float.Parse(wptDataNode.Attributes.GetNamedItem("y").Value)) * GlobalVariables.SCALE_Y;
+            float xpos = (float.Parse(wptDataNode.Attributes.GetNamedItem("x").Value, CultureInfo.InvariantCulture)) * GlobalVariables.SCALE_X;
+            float ypos = (float.Parse(wptDataNode.Attributes.GetNamedItem("y").Value, CultureInfo.InvariantCulture)) * GlobalVariables.SCALE_Y;
             bool walkable = bool.Parse(wptDataNode.Attributes.GetNamedItem("walk").Value);
 
             List<int> adjacentList = new List<int>();
@@ -326,8 +327,8 @@ public class LevelWaypointData
             int id = int.Parse(stationNode.Attributes.GetNamedItem("stationID").Value);
             Station curStation = new Station(id);
             curStation.SetStationNumber(int.Parse(stationNode.Attributes.GetNamedItem("stationNumber").Value));
-            int x = (int)((float.Parse(stationNode.Attributes.GetNamedItem("x").Value)) * GlobalVariables.SCALE_X);
-            int y = (int)((float.Parse(stationNode.Attributes.GetNamedItem("y").Value)) * GlobalVariables.SCALE_Y);
+            int x = (int)((float.Parse(stationNode.Attributes.GetNamedItem("x").Value, CultureInfo.InvariantCulture)) * GlobalVariables.SCALE_X);
+            int y = (int)((float.Parse(stationNode.Attributes.GetNamedItem("y").Value, CultureInfo.InvariantCulture)) * GlobalVariables.SCALE_Y);
             if (stationNode.Attributes.GetNamedItem("minLevel") != null)
             {
                 curStation._minimumLevel = int.Parse(stationNode.Attributes.GetNamedItem("minLevel").Value);
@@ -368,8 +369,8 @@ public class LevelWaypointData
         {
             XmlNode platformNode = platformDataNode.ChildNodes[i];
             int stationID = int.Parse(platformNode.Attributes.GetNamedItem("stationID").Value);
-            int x = (int)((float.Parse(platformNode.Attributes.GetNamedItem("x").Value)) * GlobalVariables.SCALE_X);
-            int y = (int)((float.Parse(platformNode.Attributes.GetNamedItem("y").Value)) * GlobalVariables.SCALE_Y);
+            int x = (int)((float.Parse(platformNode.Attributes.GetNamedItem("x").Value, CultureInfo.InvariantCulture)) * GlobalVariables.SCALE_X);
+            int y = (int)((float.Parse(platformNode.Attributes.GetNamedItem("y").Value, CultureInfo.InvariantCulture)) * GlobalVariables.SCALE_Y);
 
             AssistantPlatform platformController = sMan.AddPlatform(stationID);
             if (platformController != null)
@@ -447,8 +448,8 @@ public class LevelWaypointData
             WriterUtils.WriteAttribute(writer, "id", wpt._id.ToString());
             // The positions written here are the already scaled values, while Load scales again by
             // SCALE_X/SCALE_Y. A round trip only matches when the scale is 1.
-            WriterUtils.WriteAttribute(writer, "x", wpt._position.x.ToString());
-            WriterUtils.WriteAttribute(writer, "y", wpt._position.y.ToString());
+            WriterUtils.WriteAttribute(writer, "x", wpt._position.x.ToString(CultureInfo.InvariantCulture));
+            WriterUtils.WriteAttribute(writer, "y", wpt._position.y.ToString(CultureInfo.InvariantCulture));
             WriterUtils.WriteAttribute(writer, "walk", wpt._walkable.ToString());
 
             foreach (int adjID in wpt._adjacentList)
@@ -561,8 +562,8 @@ public class LevelWaypointData
             // Station positions are saved from the live GameObject, so moves made in the editor
             // are kept.
             Vector2 screenPosition = ScreenUtils.WorldToScreen(station._gameObject.transform.position);
-            WriterUtils.WriteAttribute(writer, "x", screenPosition.x.ToString());
-            WriterUtils.WriteAttribute(writer, "y", screenPosition.y.ToString());
+            WriterUtils.WriteAttribute(writer, "x", screenPosition.x.ToString(CultureInfo.InvariantCulture));
+            WriterUtils.WriteAttribute(writer, "y", screenPosition.y.ToString(CultureInfo.InvariantCulture));
 
             foreach (string key in station._waypoints.Keys)
             {
@@ -584,8 +585,8 @@ public class LevelWaypointData
                 Vector2 screenPosition = ScreenUtils.WorldToScreen(platform.gameObject.transform.position);
                 writer.WriteStartElement("platform");
                 WriterUtils.WriteAttribute(writer, "stationID", stationID.ToString());
-                WriterUtils.WriteAttribute(writer, "x", screenPosition.x.ToString());
-                WriterUtils.WriteAttribute(writer, "y", screenPosition.y.ToString());
+                WriterUtils.WriteAttribute(writer, "x", screenPosition.x.ToString(CultureInfo.InvariantCulture));
+                WriterUtils.WriteAttribute(writer, "y", screenPosition.y.ToString(CultureInfo.InvariantCulture));
                 writer.WriteEndElement();
             }
             writer.WriteEndElement();

@@ -5,6 +5,7 @@ using System.IO;
 using System.Text;
 
 using System.Xml;
+using System.Globalization;
 
 /// <summary>
 /// Tuning for one match-three chase level, read from and written to
@@ -107,13 +108,12 @@ public class MatchThreeData
 		distanceType = (MatchThreeDistanceType)Enum.Parse (typeof(MatchThreeDistanceType), "" + propertyNode.Attributes.GetNamedItem ("distance_type").Value);
 
 		trackType = (MatchThreeTrackType)Enum.Parse (typeof(MatchThreeTrackType), "" + trackNode.Attributes.GetNamedItem ("type").Value);
-		// float.Parse uses the current culture, so a locale with a decimal comma reads "1.5"
-		// differently; Save formats with the same culture, so both must run under matching
-		// settings.
-		distance = float.Parse (trackNode.Attributes.GetNamedItem ("distance").Value);
-		maxSpeed = float.Parse (trackNode.Attributes.GetNamedItem ("max_speed").Value);
-		acceleration = float.Parse (trackNode.Attributes.GetNamedItem ("acceleration").Value);
-		startingSpeed = float.Parse (trackNode.Attributes.GetNamedItem ("starting_speed").Value);
+		// float.Parse and Save both use the invariant culture, so "1.5" reads the same under any
+		// locale.
+		distance = float.Parse (trackNode.Attributes.GetNamedItem ("distance").Value, CultureInfo.InvariantCulture);
+		maxSpeed = float.Parse (trackNode.Attributes.GetNamedItem ("max_speed").Value, CultureInfo.InvariantCulture);
+		acceleration = float.Parse (trackNode.Attributes.GetNamedItem ("acceleration").Value, CultureInfo.InvariantCulture);
+		startingSpeed = float.Parse (trackNode.Attributes.GetNamedItem ("starting_speed").Value, CultureInfo.InvariantCulture);
 
 		heroHealth = int.Parse (heroNode.Attributes.GetNamedItem ("health").Value);
 		vehicleType = (MatchThreeWagonType)Enum.Parse (typeof(MatchThreeWagonType), "" + heroNode.Attributes.GetNamedItem ("vehicle_type").Value);
@@ -123,38 +123,38 @@ public class MatchThreeData
 
 		maniacHealth = int.Parse (maniacNode.Attributes.GetNamedItem ("health").Value);
 		maniacType = (MatchThreeManiacType)Enum.Parse (typeof(MatchThreeManiacType), "" + maniacNode.Attributes.GetNamedItem ("type").Value);
-		maniacSpeed = float.Parse (maniacNode.Attributes.GetNamedItem ("speed").Value);
+		maniacSpeed = float.Parse (maniacNode.Attributes.GetNamedItem ("speed").Value, CultureInfo.InvariantCulture);
 		maniacDamage = int.Parse (maniacNode.Attributes.GetNamedItem ("damage").Value);
-		maniacAttackPause = float.Parse (maniacNode.Attributes.GetNamedItem ("attack_pause").Value);
-		maniacDamagedPause = float.Parse (maniacNode.Attributes.GetNamedItem ("damaged_pause").Value);
-		maniacAttackKnockBack = float.Parse (maniacNode.Attributes.GetNamedItem ("attack_knockback").Value);
-		maniacDamagedKnockBack = float.Parse (maniacNode.Attributes.GetNamedItem ("damaged_knockback").Value);
+		maniacAttackPause = float.Parse (maniacNode.Attributes.GetNamedItem ("attack_pause").Value, CultureInfo.InvariantCulture);
+		maniacDamagedPause = float.Parse (maniacNode.Attributes.GetNamedItem ("damaged_pause").Value, CultureInfo.InvariantCulture);
+		maniacAttackKnockBack = float.Parse (maniacNode.Attributes.GetNamedItem ("attack_knockback").Value, CultureInfo.InvariantCulture);
+		maniacDamagedKnockBack = float.Parse (maniacNode.Attributes.GetNamedItem ("damaged_knockback").Value, CultureInfo.InvariantCulture);
 
 		// Only the exact string "1" counts as true; "true", "yes" or " 1" all read as false.
 		maniacUseDodgeStates = (dodgeNode.Attributes.GetNamedItem ("use_states").Value == "1") ? true : false;
 		maniacRecoverDodgeState = (dodgeNode.Attributes.GetNamedItem ("recover_state").Value == "1") ? true : false;
 		maniacGradualDodgeRecovery = (dodgeNode.Attributes.GetNamedItem ("gradual_recover").Value == "1") ? true : false;
-		maniacStateRecoveryTime = float.Parse (dodgeNode.Attributes.GetNamedItem ("recover_time").Value);
-		maniacNormalLightDodge = float.Parse (dodgeNode.Attributes.GetNamedItem ("normal_light_dodge").Value);
-		maniacNormalHeavyDodge = float.Parse (dodgeNode.Attributes.GetNamedItem ("normal_heavy_dodge").Value);
-		maniacHighLightDodge = float.Parse (dodgeNode.Attributes.GetNamedItem ("high_light_dodge").Value);
-		maniacHighHeavyDodge = float.Parse (dodgeNode.Attributes.GetNamedItem ("high_heavy_dodge").Value);
-		maniacLowLightDodge = float.Parse (dodgeNode.Attributes.GetNamedItem ("low_light_dodge").Value);
-		maniacLowHeavyDodge = float.Parse (dodgeNode.Attributes.GetNamedItem ("low_heavy_dodge").Value);
+		maniacStateRecoveryTime = float.Parse (dodgeNode.Attributes.GetNamedItem ("recover_time").Value, CultureInfo.InvariantCulture);
+		maniacNormalLightDodge = float.Parse (dodgeNode.Attributes.GetNamedItem ("normal_light_dodge").Value, CultureInfo.InvariantCulture);
+		maniacNormalHeavyDodge = float.Parse (dodgeNode.Attributes.GetNamedItem ("normal_heavy_dodge").Value, CultureInfo.InvariantCulture);
+		maniacHighLightDodge = float.Parse (dodgeNode.Attributes.GetNamedItem ("high_light_dodge").Value, CultureInfo.InvariantCulture);
+		maniacHighHeavyDodge = float.Parse (dodgeNode.Attributes.GetNamedItem ("high_heavy_dodge").Value, CultureInfo.InvariantCulture);
+		maniacLowLightDodge = float.Parse (dodgeNode.Attributes.GetNamedItem ("low_light_dodge").Value, CultureInfo.InvariantCulture);
+		maniacLowHeavyDodge = float.Parse (dodgeNode.Attributes.GetNamedItem ("low_heavy_dodge").Value, CultureInfo.InvariantCulture);
 
-		screenDistance = float.Parse (miscNode.Attributes.GetNamedItem ("screen_distance").Value);
-		speedLossOnHit = float.Parse (miscNode.Attributes.GetNamedItem ("speed_loss_on_hit").Value);
-		maniacMaxDistance = float.Parse (miscNode.Attributes.GetNamedItem ("maniac_maxdistance").Value);
-		maniacStartingDistance = float.Parse (miscNode.Attributes.GetNamedItem ("maniac_startingdistance").Value);
+		screenDistance = float.Parse (miscNode.Attributes.GetNamedItem ("screen_distance").Value, CultureInfo.InvariantCulture);
+		speedLossOnHit = float.Parse (miscNode.Attributes.GetNamedItem ("speed_loss_on_hit").Value, CultureInfo.InvariantCulture);
+		maniacMaxDistance = float.Parse (miscNode.Attributes.GetNamedItem ("maniac_maxdistance").Value, CultureInfo.InvariantCulture);
+		maniacStartingDistance = float.Parse (miscNode.Attributes.GetNamedItem ("maniac_startingdistance").Value, CultureInfo.InvariantCulture);
 		maxProjectilesActive = int.Parse (miscNode.Attributes.GetNamedItem ("max_projectiles").Value);
 
 		miniZombieDamage = int.Parse (locaNode.Attributes.GetNamedItem ("zombie_damage").Value);
-		miniZombieDamageTime = float.Parse (locaNode.Attributes.GetNamedItem ("damage_time").Value);
-		miniZombieSpeedLost = float.Parse (locaNode.Attributes.GetNamedItem ("speed_lost").Value);
+		miniZombieDamageTime = float.Parse (locaNode.Attributes.GetNamedItem ("damage_time").Value, CultureInfo.InvariantCulture);
+		miniZombieSpeedLost = float.Parse (locaNode.Attributes.GetNamedItem ("speed_lost").Value, CultureInfo.InvariantCulture);
 		miniZombieMaxCount = int.Parse (locaNode.Attributes.GetNamedItem ("max_zombies").Value);
-		miniZombieSpawnTime = float.Parse (locaNode.Attributes.GetNamedItem ("spawn_time").Value);
-		miniZombieAttackTime = float.Parse (locaNode.Attributes.GetNamedItem ("attack_time").Value);
-		miniZombieKnockbackBlock = float.Parse (locaNode.Attributes.GetNamedItem ("knockback_blocked").Value);
+		miniZombieSpawnTime = float.Parse (locaNode.Attributes.GetNamedItem ("spawn_time").Value, CultureInfo.InvariantCulture);
+		miniZombieAttackTime = float.Parse (locaNode.Attributes.GetNamedItem ("attack_time").Value, CultureInfo.InvariantCulture);
+		miniZombieKnockbackBlock = float.Parse (locaNode.Attributes.GetNamedItem ("knockback_blocked").Value, CultureInfo.InvariantCulture);
 
 		// The existing list is cleared rather than replaced, so any caller holding a reference
 		// sees the new grid items.
@@ -198,10 +198,10 @@ public class MatchThreeData
 
 				writer.WriteStartElement("Track");
 					WriterUtils.WriteAttribute( writer, "type", ""+trackType);
-					WriterUtils.WriteAttribute( writer, "distance", ""+distance);
-					WriterUtils.WriteAttribute( writer, "max_speed", ""+maxSpeed);
-					WriterUtils.WriteAttribute( writer, "acceleration", ""+acceleration);
-					WriterUtils.WriteAttribute( writer, "starting_speed", ""+startingSpeed);
+					WriterUtils.WriteAttribute( writer, "distance", distance.ToString(CultureInfo.InvariantCulture));
+					WriterUtils.WriteAttribute( writer, "max_speed", maxSpeed.ToString(CultureInfo.InvariantCulture));
+					WriterUtils.WriteAttribute( writer, "acceleration", acceleration.ToString(CultureInfo.InvariantCulture));
+					WriterUtils.WriteAttribute( writer, "starting_speed", startingSpeed.ToString(CultureInfo.InvariantCulture));
 				writer.WriteEndElement();
 
 				writer.WriteStartElement("Heroes");
@@ -215,43 +215,43 @@ public class MatchThreeData
 				writer.WriteStartElement("Maniac");
 					WriterUtils.WriteAttribute( writer, "health", ""+maniacHealth);
 					WriterUtils.WriteAttribute( writer, "type", ""+maniacType);
-					WriterUtils.WriteAttribute( writer, "speed", ""+maniacSpeed);
+					WriterUtils.WriteAttribute( writer, "speed", maniacSpeed.ToString(CultureInfo.InvariantCulture));
 					WriterUtils.WriteAttribute( writer, "damage", ""+maniacDamage);
-					WriterUtils.WriteAttribute( writer, "attack_pause", ""+maniacAttackPause);
-					WriterUtils.WriteAttribute( writer, "damaged_pause", ""+maniacDamagedPause);
-					WriterUtils.WriteAttribute( writer, "attack_knockback", ""+maniacAttackKnockBack);
-					WriterUtils.WriteAttribute( writer, "damaged_knockback", ""+maniacDamagedKnockBack);
+					WriterUtils.WriteAttribute( writer, "attack_pause", maniacAttackPause.ToString(CultureInfo.InvariantCulture));
+					WriterUtils.WriteAttribute( writer, "damaged_pause", maniacDamagedPause.ToString(CultureInfo.InvariantCulture));
+					WriterUtils.WriteAttribute( writer, "attack_knockback", maniacAttackKnockBack.ToString(CultureInfo.InvariantCulture));
+					WriterUtils.WriteAttribute( writer, "damaged_knockback", maniacDamagedKnockBack.ToString(CultureInfo.InvariantCulture));
 				writer.WriteEndElement();
 
 				writer.WriteStartElement("Dodge");
 					WriterUtils.WriteAttribute( writer, "use_states", ""+ ( (maniacUseDodgeStates) ? "1" : "0" ) );
 					WriterUtils.WriteAttribute( writer, "recover_state", ""+ ( (maniacRecoverDodgeState) ? "1" : "0" ) );
 					WriterUtils.WriteAttribute( writer, "gradual_recover", ""+ ( (maniacGradualDodgeRecovery) ? "1" : "0" ) );
-					WriterUtils.WriteAttribute( writer, "recover_time", ""+maniacStateRecoveryTime);
-					WriterUtils.WriteAttribute( writer, "normal_light_dodge", ""+maniacNormalLightDodge);
-					WriterUtils.WriteAttribute( writer, "normal_heavy_dodge", ""+maniacNormalHeavyDodge);
-					WriterUtils.WriteAttribute( writer, "high_light_dodge", ""+maniacHighLightDodge);
-					WriterUtils.WriteAttribute( writer, "high_heavy_dodge", ""+maniacHighHeavyDodge);
-					WriterUtils.WriteAttribute( writer, "low_light_dodge", ""+maniacLowLightDodge);
-					WriterUtils.WriteAttribute( writer, "low_heavy_dodge", ""+maniacLowHeavyDodge);
+					WriterUtils.WriteAttribute( writer, "recover_time", maniacStateRecoveryTime.ToString(CultureInfo.InvariantCulture));
+					WriterUtils.WriteAttribute( writer, "normal_light_dodge", maniacNormalLightDodge.ToString(CultureInfo.InvariantCulture));
+					WriterUtils.WriteAttribute( writer, "normal_heavy_dodge", maniacNormalHeavyDodge.ToString(CultureInfo.InvariantCulture));
+					WriterUtils.WriteAttribute( writer, "high_light_dodge", maniacHighLightDodge.ToString(CultureInfo.InvariantCulture));
+					WriterUtils.WriteAttribute( writer, "high_heavy_dodge", maniacHighHeavyDodge.ToString(CultureInfo.InvariantCulture));
+					WriterUtils.WriteAttribute( writer, "low_light_dodge", maniacLowLightDodge.ToString(CultureInfo.InvariantCulture));
+					WriterUtils.WriteAttribute( writer, "low_heavy_dodge", maniacLowHeavyDodge.ToString(CultureInfo.InvariantCulture));
 				writer.WriteEndElement();
 
 				writer.WriteStartElement("Misc");
-					WriterUtils.WriteAttribute( writer, "screen_distance", ""+screenDistance);
-					WriterUtils.WriteAttribute( writer, "speed_loss_on_hit", ""+speedLossOnHit);
-					WriterUtils.WriteAttribute( writer, "maniac_maxdistance", ""+maniacMaxDistance);
-					WriterUtils.WriteAttribute( writer, "maniac_startingdistance", ""+maniacStartingDistance);
+					WriterUtils.WriteAttribute( writer, "screen_distance", screenDistance.ToString(CultureInfo.InvariantCulture));
+					WriterUtils.WriteAttribute( writer, "speed_loss_on_hit", speedLossOnHit.ToString(CultureInfo.InvariantCulture));
+					WriterUtils.WriteAttribute( writer, "maniac_maxdistance", maniacMaxDistance.ToString(CultureInfo.InvariantCulture));
+					WriterUtils.WriteAttribute( writer, "maniac_startingdistance", maniacStartingDistance.ToString(CultureInfo.InvariantCulture));
 					WriterUtils.WriteAttribute( writer, "max_projectiles", ""+maxProjectilesActive);
 				writer.WriteEndElement();
 
 				writer.WriteStartElement("Loca");
 					WriterUtils.WriteAttribute( writer, "zombie_damage", ""+miniZombieDamage);
-					WriterUtils.WriteAttribute( writer, "damage_time", ""+miniZombieDamageTime );
-					WriterUtils.WriteAttribute( writer, "speed_lost", ""+miniZombieSpeedLost );
+					WriterUtils.WriteAttribute( writer, "damage_time", miniZombieDamageTime.ToString(CultureInfo.InvariantCulture) );
+					WriterUtils.WriteAttribute( writer, "speed_lost", miniZombieSpeedLost.ToString(CultureInfo.InvariantCulture) );
 					WriterUtils.WriteAttribute( writer, "max_zombies", ""+miniZombieMaxCount );
-					WriterUtils.WriteAttribute( writer, "spawn_time", ""+miniZombieSpawnTime );
-					WriterUtils.WriteAttribute( writer, "attack_time", ""+miniZombieAttackTime );
-					WriterUtils.WriteAttribute( writer, "knockback_blocked", ""+miniZombieKnockbackBlock );
+					WriterUtils.WriteAttribute( writer, "spawn_time", miniZombieSpawnTime.ToString(CultureInfo.InvariantCulture) );
+					WriterUtils.WriteAttribute( writer, "attack_time", miniZombieAttackTime.ToString(CultureInfo.InvariantCulture) );
+					WriterUtils.WriteAttribute( writer, "knockback_blocked", miniZombieKnockbackBlock.ToString(CultureInfo.InvariantCulture) );
 				writer.WriteEndElement();
 
 				writer.WriteStartElement("Grid");

@@ -5,6 +5,7 @@ using System.IO;
 using System.Text;
 
 using System.Xml;
+using System.Globalization;
 
 /// <summary>
 /// One photo-posing mini-game setup, stored as photo_&lt;id&gt;.xml.
@@ -45,7 +46,7 @@ public class PhotoGameData
 		XmlNode 	propertyNode = xmlData [0].ChildNodes [0];
 		XmlNode 	posesNode = xmlData [0].ChildNodes [1];
 
-		gameTime = float.Parse (propertyNode.Attributes.GetNamedItem ("time").Value);
+		gameTime = float.Parse (propertyNode.Attributes.GetNamedItem ("time").Value, CultureInfo.InvariantCulture);
 		shuffle = ( propertyNode.Attributes.GetNamedItem ("shuffle").Value == "1" ) ? true : false;
 		
 		targetPose = (PhotoGamePoseType)Enum.Parse (typeof(PhotoGamePoseType), "" + propertyNode.Attributes.GetNamedItem ("target").Value);
@@ -53,7 +54,7 @@ public class PhotoGameData
 		for (int i = 0; i < posesNode.ChildNodes.Count; ++i) {
             // A struct with both fields assigned before use, so no constructor call is needed.
             PhotoGamePoseData poseData;
-            poseData.duration = float.Parse(posesNode.ChildNodes[i].Attributes.GetNamedItem("duration").Value);
+            poseData.duration = float.Parse(posesNode.ChildNodes[i].Attributes.GetNamedItem("duration").Value, CultureInfo.InvariantCulture);
             poseData.type = (PhotoGamePoseType)Enum.Parse(typeof(PhotoGamePoseType), "" + posesNode.ChildNodes[i].Attributes.GetNamedItem("pose").Value);
             posesAvailable.Add(poseData);
         }
@@ -77,7 +78,7 @@ public class PhotoGameData
 					// "id" is written but Load never reads it; the id comes from the file name
 					// instead.
 					WriterUtils.WriteAttribute( writer, "id", ""+photoDataID);
-					WriterUtils.WriteAttribute( writer, "time", ""+gameTime);
+					WriterUtils.WriteAttribute( writer, "time", gameTime.ToString(CultureInfo.InvariantCulture));
 					WriterUtils.WriteAttribute( writer, "shuffle", ""+ ( (shuffle) ? "1" : "0" ) );
 					WriterUtils.WriteAttribute( writer, "target", ""+targetPose);
 				writer.WriteEndElement();
@@ -87,7 +88,7 @@ public class PhotoGameData
 					{
 						writer.WriteStartElement("Pose");
 							WriterUtils.WriteAttribute (writer, "pose", poseData.type.ToString());
-							WriterUtils.WriteAttribute (writer, "duration", poseData.duration.ToString());
+							WriterUtils.WriteAttribute (writer, "duration", poseData.duration.ToString(CultureInfo.InvariantCulture));
 						writer.WriteEndElement();
 					}
 				writer.WriteEndElement();

@@ -5,6 +5,7 @@ using System.IO;
 using System.Text;
 
 using System.Xml;
+using System.Globalization;
 
 /// <summary>
 /// One brushing stage; being a struct, a copy shares its activeStains list with the original.
@@ -64,7 +65,7 @@ public class ToothbrushGameData
 		XmlNode 	propertyNode = xmlData [0].ChildNodes [0];
 		XmlNode 	stagesNode = xmlData [0].ChildNodes [1];
 		
-		gameTime = float.Parse (propertyNode.Attributes.GetNamedItem ("time").Value);
+		gameTime = float.Parse (propertyNode.Attributes.GetNamedItem ("time").Value, CultureInfo.InvariantCulture);
 		teethType = (ToothbrushTeethType)Enum.Parse (typeof(ToothbrushTeethType), "" + propertyNode.Attributes.GetNamedItem ("teethtype").Value);
 
 
@@ -104,7 +105,7 @@ public class ToothbrushGameData
 				writer.WriteStartElement("Properties");
 					// "id" is written but not read back; the id comes from the file name.
 					WriterUtils.WriteAttribute( writer, "id", ""+toothbrushDataID);
-					WriterUtils.WriteAttribute( writer, "time", ""+gameTime);
+					WriterUtils.WriteAttribute( writer, "time", gameTime.ToString(CultureInfo.InvariantCulture));
 					WriterUtils.WriteAttribute( writer, "teethtype", ""+teethType);
 				writer.WriteEndElement();
 			

@@ -1,9 +1,9 @@
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 
 /// <summary>
-/// Numbers are written with ToString(), which follows the current culture, so the reader must parse
-/// them with the same culture.
+/// Decimals are written with the invariant culture, the one the readers parse them with.
 /// </summary>
 public class WriterUtils
 {
@@ -16,13 +16,13 @@ public class WriterUtils
 	{
 		writer.WriteStartElement (elementName);
 		writer.WriteStartAttribute ("x");
-		writer.WriteValue (vector.x.ToString());
+		writer.WriteValue (vector.x.ToString(CultureInfo.InvariantCulture));
 		writer.WriteEndAttribute ();
 		writer.WriteStartAttribute ("y");
-		writer.WriteValue (vector.y.ToString());
+		writer.WriteValue (vector.y.ToString(CultureInfo.InvariantCulture));
 		writer.WriteEndAttribute ();
 		writer.WriteStartAttribute ("z");
-		writer.WriteValue (vector.z.ToString());
+		writer.WriteValue (vector.z.ToString(CultureInfo.InvariantCulture));
 		writer.WriteEndAttribute ();
 		writer.WriteEndElement ();
 	}
@@ -32,10 +32,10 @@ public class WriterUtils
 	{
 		writer.WriteStartElement (elementName);
 		writer.WriteStartAttribute ("x");
-		writer.WriteValue (vector.x.ToString());
+		writer.WriteValue (vector.x.ToString(CultureInfo.InvariantCulture));
 		writer.WriteEndAttribute ();
 		writer.WriteStartAttribute ("y");
-		writer.WriteValue (vector.y.ToString());
+		writer.WriteValue (vector.y.ToString(CultureInfo.InvariantCulture));
 		writer.WriteEndAttribute ();
 		writer.WriteEndElement ();
 	}
@@ -52,10 +52,10 @@ public class WriterUtils
 	public static void WriteColor (XmlWriter writer, string elementName, Color color)
 	{
 		writer.WriteStartElement (elementName);
-		WriteAttribute (writer, "r", color.r.ToString());			
-		WriteAttribute (writer, "g", color.g.ToString());
-		WriteAttribute (writer, "b", color.b.ToString());		
-		WriteAttribute (writer, "a", color.a.ToString());		
+		WriteAttribute (writer, "r", color.r.ToString(CultureInfo.InvariantCulture));			
+		WriteAttribute (writer, "g", color.g.ToString(CultureInfo.InvariantCulture));
+		WriteAttribute (writer, "b", color.b.ToString(CultureInfo.InvariantCulture));		
+		WriteAttribute (writer, "a", color.a.ToString(CultureInfo.InvariantCulture));		
 		writer.WriteEndElement ();
 	}
 	
