@@ -37,7 +37,8 @@ namespace Game.Tests
 			string output = Play(run, FromMap(1) + "screen\n" + PAUSE
 				+ Repeat(GRAVES + "wait 1\n", 20) + "wait 14\n" + CONTINUE);
 			Assert.Contains("scene WhackPatternScene", output);
-			Assert.Contains("WhackPatternHud/slot1", output);
+			// Three slots of the five, shifted once toward the middle.
+			Assert.Contains("WhackPatternHud/slot1 [306,572 90x100] sprite machine_p1", output);
 			Assert.Contains("Zombie Manager 2/", output);
 			Paused(output);
 			Ended(run, output, 1);
@@ -65,8 +66,10 @@ namespace Game.Tests
 			Assert.Contains("scene WhackScene", output);
 			Assert.Contains("casket_move", output);
 			// Evvadex first knocks down the zombie walking out under the last tap; then the arrow shows over
-			// the first grave being buried, and sliding it finishes the burial at once.
+			// the first grave being buried, its far end showing the idle arrow, and sliding it finishes
+			// the burial at once.
 			Assert.Contains("GraveWhackHelper(Clone)/button", Between(output, "> tapall", "> drag"));
+			Assert.Contains("GraveWhackHelper(Clone)/t1 [284,482 32x32] sprite mini-arrow-yellow \n", Between(output, "> tapall", "> drag"));
 			string helped = Between(output, "> drag", "> tapall");
 			Assert.DoesNotContain("GraveWhackHelper(Clone)/button", helped);
 			Assert.Contains("text_scorevalue", helped);

@@ -151,6 +151,24 @@ namespace Game.Tests
 			Assert.Contains("button_panel_1", screens[5]);
 			Assert.DoesNotContain("positioning/image", screens[5]);
 			Assert.Contains("scene MainMenuScene", screens[6]);
+
+			// Back from the second page on a device whose locale writes decimals with a comma: the
+			// list shows without the page arrows, a tap where the left one stood opens nothing, and
+			// the pressed entry has grown by a tenth, as the button data says.
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				screens = Screens(new GameRun().Play(MENU + "click 512 288\nwait 1\nclick 512 538\nwait 0.5\nclick 896 384\nwait 0.5\n"
+					+ "click 128 58\nwait 0.5\nscreen\nclick 128 384\nwait 0.5\nscreen\n"));
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
+			Assert.Contains("button_panel_1 [380,502 264x70] sprite button_click", screens[0]);
+			Assert.DoesNotContain("button_left", screens[0]);
+			Assert.DoesNotContain("positioning/image", screens[1]);
 		}
 
 		[Fact]
