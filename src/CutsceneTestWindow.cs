@@ -53,23 +53,23 @@ public class CutsceneTestWindow : Window
 		string result = string.Empty;
 		// Shift to a 0-based index. Scene 0 and negative scenes fall outside the check below and
 		// return the empty result.
-		int num = cutsceneNumber - 1;
-		if (num >= 0 && num < _cutsceneIDs.Count)
+		int index = cutsceneNumber - 1;
+		if (index >= 0 && index < _cutsceneIDs.Count)
 		{
-			List<string> list = _cutsceneTextDictionary[_cutsceneIDs[num]];
+			List<string> list = _cutsceneTextDictionary[_cutsceneIDs[index]];
 			// Example with "Intro", which has 6 lines: node 0 or below gives index 0, and node 99
 			// gives index 5. This clamp only stays in range while no scene list is empty, because
 			// an empty list would give index -1.
-			int num2 = node - 1;
-			if (num2 < 0)
+			int line = node - 1;
+			if (line < 0)
 			{
-				num2 = 0;
+				line = 0;
 			}
-			if (num2 >= list.Count)
+			if (line >= list.Count)
 			{
-				num2 = list.Count - 1;
+				line = list.Count - 1;
 			}
-			result = list[num2];
+			result = list[line];
 		}
 		return result;
 	}
@@ -111,10 +111,10 @@ public class CutsceneTestWindow : Window
 	public int CountItems(int cutsceneNumber)
 	{
 		int result = 0;
-		int num = cutsceneNumber - 1;
-		if (num >= 0 && num < _cutsceneIDs.Count)
+		int index = cutsceneNumber - 1;
+		if (index >= 0 && index < _cutsceneIDs.Count)
 		{
-			result = _cutsceneTextDictionary[_cutsceneIDs[num]].Count;
+			result = _cutsceneTextDictionary[_cutsceneIDs[index]].Count;
 		}
 		return result;
 	}

@@ -108,39 +108,39 @@ public class LoadUpdate1 : LoadUpdate
 	public void UpdateZombie(int i)
 	{
 		Vector3 position = _zombieOriginalPos;
-		float num = 0f;
+		float bob = 0f;
 		if (i < 6)
 		{
 			// Bob of 1/150 per frame. It rises to 5/150 at i=5, then falls back, e.g. i=7 gives
 			// 4/150.
-			num += 0.0066666664f * (float)(i % 6);
+			bob += 0.0066666664f * (float)(i % 6);
 		}
 		else
 		{
-			num += 0.0066666664f * (float)(5 - i % 6);
+			bob += 0.0066666664f * (float)(5 - i % 6);
 		}
-		position.y += num;
+		position.y += bob;
 		_sprites["zombie"].GetGameObject().transform.position = position;
 	}
 
 	public void UpdateHandRotations(int i)
 	{
-		float num = 0f;
+		float angle = 0f;
 		if (i < 2)
 		{
 			// The rotation goes from 0 to -5 degrees over frames 0 to 2, sweeps to +5 by frame 6,
 			// then returns toward -5 by frame 11.
-			num = -5f * ((float)i / 2f);
+			angle = -5f * ((float)i / 2f);
 		}
 		else if (i < 7)
 		{
-			num = -5f + 10f * ((float)(i - 2) / 4f);
+			angle = -5f + 10f * ((float)(i - 2) / 4f);
 		}
 		else
 		{
-			num = 5f - 10f * ((float)(i - 7) / 4f);
+			angle = 5f - 10f * ((float)(i - 7) / 4f);
 		}
-		_sprites["bonnie_hand"].GetGameObject().transform.localRotation = Quaternion.AngleAxis(num, new Vector3(0f, 0f, 1f));
+		_sprites["bonnie_hand"].GetGameObject().transform.localRotation = Quaternion.AngleAxis(angle, new Vector3(0f, 0f, 1f));
 	}
 
 	public void Destroy()

@@ -250,9 +250,9 @@ public class StationManager : InputHandler
 		}
 		
 		//increment the number of the station
-		int num = _stationIdCounter[id];
-		num++;
-		_stationIdCounter[id] = num;
+		int count = _stationIdCounter[id];
+		count++;
+		_stationIdCounter[id] = count;
 	}
 	
 	//remove STATION from list and destroy

@@ -82,19 +82,19 @@ public class StoneHud : Window
 	private void SetMeter()
 	{
 		// Fill fraction is life over starting life, e.g. 3 of 5 gives 0.6, capped at 1.
-		float num = (float)this._currentLife / (float)this._perfect;
-		if (num > 1f)
+		float fill = (float)this._currentLife / (float)this._perfect;
+		if (fill > 1f)
 		{
-			num = 1f;
+			fill = 1f;
 		}
-		float num2 = (float)this._prevLife / (float)this._perfect;
-		if (num2 > 1f)
+		float prevFill = (float)this._prevLife / (float)this._perfect;
+		if (prevFill > 1f)
 		{
 			// If the previous life exceeds the starting life, the whole method returns, including
 			// the blinker creation below.
 			return;
 		}
-		this._meterFill.StartScale(num2, num, 0.25f);
+		this._meterFill.StartScale(prevFill, fill, 0.25f);
 		this._meterFill._endScalingEvent = new ScalingBar.EndScalingEvent(this.FinshedScaling);
 		// Each call adds another Blinker component to the "timerlow" sprite and replaces the
 		// field, so every UpdateLife adds one more.
@@ -146,8 +146,8 @@ public class StoneHud : Window
 	{
 		// Pause side effects apply only if the UI manager actually swapped the HUD for the pause
 		// menu.
-		bool flag = UIManager.GetInstance().HideThenShow(UI_Type.HUD, UI_Type.PAUSE_MENU);
-		if (flag)
+		bool shown = UIManager.GetInstance().HideThenShow(UI_Type.HUD, UI_Type.PAUSE_MENU);
+		if (shown)
 		{
 			InputManager.GetInstance().PopLayer(eInputLayers.INGAME_HUD);
 			Singleton.GetInstance().GlobalPause();
@@ -158,8 +158,8 @@ public class StoneHud : Window
 
 	public void ShowSummary()
 	{
-		bool flag = UIManager.GetInstance().HideThenShow(UI_Type.HUD, UI_Type.GRAVE_SUMMARY);
-		if (flag)
+		bool shown = UIManager.GetInstance().HideThenShow(UI_Type.HUD, UI_Type.GRAVE_SUMMARY);
+		if (shown)
 		{
 			InputManager.GetInstance().PopLayer(eInputLayers.INGAME_HUD);
 		}
@@ -191,14 +191,14 @@ public class StoneHud : Window
 	{
 		// escaped is a running total, not a delta: life is always starting life minus it, floored
 		// at 0.
-		int num = this._perfect - escaped;
-		if (num < 0)
+		int life = this._perfect - escaped;
+		if (life < 0)
 		{
-			num = 0;
+			life = 0;
 		}
 		// The old value is kept so the meter animates from the previous fill to the new one.
 		this._prevLife = this._currentLife;
-		this._currentLife = num;
+		this._currentLife = life;
 		this.SetMeter();
 	}
 
@@ -245,12 +245,12 @@ public class StoneHud : Window
 	private void SetTime(float ratio)
 	{
 		// Ratio maps to arrow degrees, e.g. half the level time gives 45, capped at 90.
-		float num = ratio * 90f;
-		if (num > 90f)
+		float angle = ratio * 90f;
+		if (angle > 90f)
 		{
-			num = 90f;
+			angle = 90f;
 		}
-		this._arrow.SetRotation(num);
+		this._arrow.SetRotation(angle);
 		// The second stage is an else branch, so if one frame crosses both thresholds only the
 		// first fires.
 		if (this._prevRatio < this._lowTimeRatio && ratio >= this._lowTimeRatio)

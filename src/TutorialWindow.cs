@@ -154,8 +154,8 @@ public class TutorialWindow : Window
 		{
 			// Any click that misses the skip button counts as continue; the layer is popped before
 			// the callback runs.
-			bool flag = this._buttonSkip.MouseDown(x, y);
-			if (!flag && this._onContinueEvent != null)
+			bool skipPressed = this._buttonSkip.MouseDown(x, y);
+			if (!skipPressed && this._onContinueEvent != null)
 			{
 				InputManager.GetInstance().PopLayer(eInputLayers.TUTORIAL);
 				this._onContinueEvent();

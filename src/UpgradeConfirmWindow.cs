@@ -175,14 +175,14 @@ public class UpgradeConfirmWindow : Window
 		})), 350f);
 		StationUpgradeData stationUpgradeData = st.GetStationUpgradeData();
 		Assertion.AssertNotNull(stationUpgradeData, Language.Get("STATION" + st._ID) + " upgrade data");
-		float num = stationUpgradeData._cost * PlayerDataManager.GetInstance().GetActiveProfile().GetUpgradePriceModifier();
+		float cost = stationUpgradeData._cost * PlayerDataManager.GetInstance().GetActiveProfile().GetUpgradePriceModifier();
 		// With discounts an odd price is bumped up by one, e.g. 75 becomes 76; any fraction is
 		// kept, e.g. 74.5 becomes 75.5.
-		if (PlayerDataManager.GetInstance().GetActiveProfile().HasUpgradeDiscounts && num % 2f != 0f)
+		if (PlayerDataManager.GetInstance().GetActiveProfile().HasUpgradeDiscounts && cost % 2f != 0f)
 		{
-			num += 1f;
+			cost += 1f;
 		}
-		this._texts["text_cost"].SetText(num.ToString("$#,0"));
+		this._texts["text_cost"].SetText(cost.ToString("$#,0"));
 		this._sprites["station1"].SetAlpha(1f);
 		this._sprites["station2"].SetAlpha(1f);
 		this._sprites["patiencerate"].SetAlpha(1f);
@@ -294,12 +294,12 @@ public class UpgradeConfirmWindow : Window
 			"_CONFIRM"
 		})), 350f);
 		StationUpgradeData stationUpgradeData = UpgradeManager.GetInstance().GetStationUpgradeData(stationID, level);
-		float num = stationUpgradeData._cost * PlayerDataManager.GetInstance().GetActiveProfile().GetUpgradePriceModifier();
-		if (PlayerDataManager.GetInstance().GetActiveProfile().HasUpgradeDiscounts && num % 2f != 0f)
+		float cost = stationUpgradeData._cost * PlayerDataManager.GetInstance().GetActiveProfile().GetUpgradePriceModifier();
+		if (PlayerDataManager.GetInstance().GetActiveProfile().HasUpgradeDiscounts && cost % 2f != 0f)
 		{
-			num += 1f;
+			cost += 1f;
 		}
-		this._texts["text_cost"].SetText(num.ToString("$#,0"));
+		this._texts["text_cost"].SetText(cost.ToString("$#,0"));
 		GameObject prefab = PrefabManager.GetInstance().GetPrefab("GMPrefabs/Stations/station" + stationID + "_" + level);
 		Transform transform = prefab.transform.FindChild("sprite1");
 		GMSprite component = transform.gameObject.GetComponent<GMSprite>();
@@ -358,13 +358,13 @@ public class UpgradeConfirmWindow : Window
 		this._asstID = -1;
 		// Text keys and sprite use the next level, e.g. level 2 reads "BONNIE_HOVER_3" and
 		// "upbonnie3".
-		int num = mainCharacter._currentLevel + 1;
+		int nextLevel = mainCharacter._currentLevel + 1;
 		this._texts["text_window_title"].SetText(Language.Get("BONNIE_UPGRADE"));
-		this._texts["text_title"].SetText(Language.Get("BONNIE_HOVER_" + num));
-		this._texts["text_description"].WrapText(Language.Get("BONNIE_CONFIRM_" + num), 350f);
+		this._texts["text_title"].SetText(Language.Get("BONNIE_HOVER_" + nextLevel));
+		this._texts["text_description"].WrapText(Language.Get("BONNIE_CONFIRM_" + nextLevel), 350f);
 		this._texts["text_cost"].SetText(mainCharacter._upgradeData._cost.ToString("$#,0"));
 		this._sprites["bonnie"].SetAlpha(1f);
-		this._sprites["bonnie"].SwitchSprite("upbonnie" + num);
+		this._sprites["bonnie"].SwitchSprite("upbonnie" + nextLevel);
 		this._sprites["station1"].SetAlpha(0f);
 		this._sprites["station2"].SetAlpha(0f);
 		this._sprites["patiencerate"].SetAlpha(0f);
