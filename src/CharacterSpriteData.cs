@@ -221,7 +221,7 @@ public class CharacterSpriteData : MonoBehaviour
                     {
                         // Start time is half the clip duration; 12 frames at 24 fps gives 12 / 24
                         // * 0.5 = 0.25 seconds.
-                        startProgress = ((float)_bodyAnimatedSprites[(CharacterParts)i].anim.clips[_currentClip._clipIndex[i]].frames.Length) / ((float)_bodyAnimatedSprites[(CharacterParts)i].anim.clips[_currentClip._clipIndex[i]].fps);
+                        startProgress = ((float)_bodyAnimatedSprites[(CharacterParts)i].anim.clips[_currentClip._clipIndex[i]].frames.Length) / _bodyAnimatedSprites[(CharacterParts)i].anim.clips[_currentClip._clipIndex[i]].fps;
                         startProgress *= 0.5f;
                     }
                 }

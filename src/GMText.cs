@@ -85,7 +85,7 @@ public class GMText : tk2dTextMesh
 
 		float resizedX = _startingBounds.x;
 		if(estimatedLines < maxLines){
-			resizedX *= (float)estimatedLines / (float)maxLines;
+			resizedX *= (float)estimatedLines / maxLines;
 		}
 
 		//Check minimum

@@ -291,7 +291,7 @@ public class LevelPopup {
 
             // Text brightness falls as bulbs light. For example, with 10 bulbs it is 1.0 at index
             // 0 and 0.1 at index 9.
-            float _value = (float)(_bulbs.Count - _bulbIndex) / (float)(_bulbs.Count);
+            float _value = (float)(_bulbs.Count - _bulbIndex) / _bulbs.Count;
             _color.r = _value;
             _color.g = _value;
             _color.b = _value;

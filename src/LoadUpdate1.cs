@@ -113,11 +113,11 @@ public class LoadUpdate1 : LoadUpdate
 		{
 			// Bob of 1/150 per frame. It rises to 5/150 at i=5, then falls back, e.g. i=7 gives
 			// 4/150.
-			bob += 0.0066666664f * (float)(i % 6);
+			bob += 0.0066666664f * (i % 6);
 		}
 		else
 		{
-			bob += 0.0066666664f * (float)(5 - i % 6);
+			bob += 0.0066666664f * (5 - i % 6);
 		}
 		position.y += bob;
 		_sprites["zombie"].GetGameObject().transform.position = position;
@@ -130,15 +130,15 @@ public class LoadUpdate1 : LoadUpdate
 		{
 			// The rotation goes from 0 to -5 degrees over frames 0 to 2, sweeps to +5 by frame 6,
 			// then returns toward -5 by frame 11.
-			angle = -5f * ((float)i / 2f);
+			angle = -5f * (i / 2f);
 		}
 		else if (i < 7)
 		{
-			angle = -5f + 10f * ((float)(i - 2) / 4f);
+			angle = -5f + 10f * ((i - 2) / 4f);
 		}
 		else
 		{
-			angle = 5f - 10f * ((float)(i - 7) / 4f);
+			angle = 5f - 10f * ((i - 7) / 4f);
 		}
 		_sprites["bonnie_hand"].GetGameObject().transform.localRotation = Quaternion.AngleAxis(angle, new Vector3(0f, 0f, 1f));
 	}

@@ -432,15 +432,15 @@ public class MainHud : Window {
 	{
 		if (score <= _goal)
 		{
-			return 0.5f * ((float)score / (float)_goal);			
+			return 0.5f * ((float)score / _goal);			
 		}
 		else if (score <= _expert)
 		{
-			return 0.5f + 0.25f * ((float)(score - _goal) / (float)(_expert - _goal));
+			return 0.5f + 0.25f * ((float)(score - _goal) / (_expert - _goal));
 		}
 		else // score > expert
 		{
-			return 0.75f + 0.25f * ((float)(score - _expert) / (float)(_perfect - _expert));
+			return 0.75f + 0.25f * ((float)(score - _expert) / (_perfect - _expert));
 		}
 	}
 

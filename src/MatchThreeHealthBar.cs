@@ -49,7 +49,7 @@ public class MatchThreeHealthBar : MonoBehaviour
 	{
 		// Both values are cast before dividing so 30 of 100 gives 0.3 rather than integer 0; a
 		// total of zero gives infinity or NaN.
-		SetHealthBar((float) _health / (float) _totalHealth);
+		SetHealthBar((float) _health / _totalHealth);
 	}
 
 	public void SetHealthBar(float scale)

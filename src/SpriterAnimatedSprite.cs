@@ -254,7 +254,7 @@ public class SpriterAnimatedSprite
 		// Splits the frame into equal tween steps close to TWEEN_DURATION. A 0.1 s frame gives 3
 		// steps of 0.0333 s; a 0.05 s frame rounds to 2 steps of 0.025 s. When tweening is off,
 		// the divisor can round to 0, and the result is then never read.
-		_tweenDuration = _duration / (float)(Mathf.RoundToInt(_duration / TWEEN_DURATION));
+		_tweenDuration = _duration / Mathf.RoundToInt(_duration / TWEEN_DURATION);
 		_tweenTime = _tweenDuration;
 		
 		SpriterFrameData nextDataFrame = null;

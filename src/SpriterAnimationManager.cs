@@ -232,16 +232,16 @@ public class SpriterAnimationManager
 					spriteData._xflip = -1;
 					// Moves the pivot by twice the hotspot along the rotated x axis. This needs a
 					// hotspot stored under the image name.
-					spriteData._x -= 2.0f * spriterAnimation._frameHotspots[spriteData._image].x * Mathf.Cos(spriteData._angle * (3.1415927f/180.0f));
-					spriteData._y -= 2.0f * spriterAnimation._frameHotspots[spriteData._image].x * Mathf.Sin(spriteData._angle * (3.1415927f/180.0f));
+					spriteData._x -= 2.0f * spriterAnimation._frameHotspots[spriteData._image].x * Mathf.Cos(spriteData._angle * Mathf.Deg2Rad);
+					spriteData._y -= 2.0f * spriterAnimation._frameHotspots[spriteData._image].x * Mathf.Sin(spriteData._angle * Mathf.Deg2Rad);
 				}
 				
 				if(spriteData._height < 0.0f)
 				{
 					//3.0.205 - yflip
 					spriteData._yflip = -1;
-					spriteData._x += 2.0f * spriterAnimation._frameHotspots[spriteData._image].y * Mathf.Sin(spriteData._angle * (3.1415927f/180.0f));
-					spriteData._y -= 2.0f * spriterAnimation._frameHotspots[spriteData._image].y * Mathf.Cos(spriteData._angle * (3.1415927f/180.0f));
+					spriteData._x += 2.0f * spriterAnimation._frameHotspots[spriteData._image].y * Mathf.Sin(spriteData._angle * Mathf.Deg2Rad);
+					spriteData._y -= 2.0f * spriterAnimation._frameHotspots[spriteData._image].y * Mathf.Cos(spriteData._angle * Mathf.Deg2Rad);
 				}
 				
 				// The offsets above are in file pixels, so they must be applied before converting

@@ -281,7 +281,7 @@ public class StoneDefenseManager
 
         // Random.value can return exactly 1, which would give Count. That case is pulled back to
         // the last index.
-        int indexA = (int)Mathf.Floor(UnityEngine.Random.value * (float)this._startPoints.Count);
+        int indexA = (int)Mathf.Floor(UnityEngine.Random.value * this._startPoints.Count);
         if (indexA == this._startPoints.Count)
         {
             indexA = this._startPoints.Count - 1;
@@ -294,7 +294,7 @@ public class StoneDefenseManager
         indexB = Mathf.Clamp(indexB, 0, this._endPoints.Count - 1);
         Waypoint waypointA = LevelWaypointData.GetInstance().GetWaypoint(this._startPoints[indexA]);
         Waypoint waypointB = LevelWaypointData.GetInstance().GetWaypoint(this._endPoints[indexB]);
-        int indexZombieFinished = (int)Mathf.Floor(UnityEngine.Random.value * (float)finishedZombies.Count);
+        int indexZombieFinished = (int)Mathf.Floor(UnityEngine.Random.value * finishedZombies.Count);
         indexZombieFinished = Mathf.Clamp(indexZombieFinished, 0, finishedZombies.Count - 1);
         Zombie nextZombie = this._zombieManager._zombieList[finishedZombies[indexZombieFinished]];
         nextZombie._moveEntity._speed = nextZombie._data._speed;

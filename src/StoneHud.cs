@@ -82,12 +82,12 @@ public class StoneHud : Window
 	private void SetMeter()
 	{
 		// Fill fraction is life over starting life, e.g. 3 of 5 gives 0.6, capped at 1.
-		float fill = (float)this._currentLife / (float)this._perfect;
+		float fill = (float)this._currentLife / this._perfect;
 		if (fill > 1f)
 		{
 			fill = 1f;
 		}
-		float prevFill = (float)this._prevLife / (float)this._perfect;
+		float prevFill = (float)this._prevLife / this._perfect;
 		if (prevFill > 1f)
 		{
 			// If the previous life exceeds the starting life, the whole method returns, including
@@ -119,8 +119,8 @@ public class StoneHud : Window
 		this._timer = LevelManager.GetInstance()._selectedQueueData._levelTime;
 		// Trigger times are counted back from the end, e.g. a 120 s level with time_till_morning
 		// 30 fades in morning at 90 s.
-		this._triggerMorningTime = this._timer - (float)GMDataManager.GetInstance().GetGraveyardConstant("time_till_morning");
-		this._triggerRoosterTime = this._timer - (float)GMDataManager.GetInstance().GetGraveyardConstant("time_to_crow");
+		this._triggerMorningTime = this._timer - GMDataManager.GetInstance().GetGraveyardConstant("time_till_morning");
+		this._triggerRoosterTime = this._timer - GMDataManager.GetInstance().GetGraveyardConstant("time_to_crow");
 		this._currentScore = 0;
 		this._currentLife = GMDataManager.GetInstance().GetGraveyardConstant("stonedef_playerhp");
 		// Starting life is also the "perfect" value that the meter ratio and UpdateLife measure
@@ -133,8 +133,8 @@ public class StoneHud : Window
 		}
 		this._prevRatio = 0f;
 		// Constants are whole percentages, e.g. 75 becomes a ratio of 0.75 of the level time.
-		this._lowTimeRatio = (float)GMDataManager.GetInstance().GetGameConstant("start_red_timer") / 100f;
-		this._lowTimeRatio2 = (float)GMDataManager.GetInstance().GetGameConstant("start_red_timer2") / 100f;
+		this._lowTimeRatio = GMDataManager.GetInstance().GetGameConstant("start_red_timer") / 100f;
+		this._lowTimeRatio2 = GMDataManager.GetInstance().GetGameConstant("start_red_timer2") / 100f;
 	}
 
 	public override void AssignButtonFunctions()
