@@ -63,7 +63,7 @@ public class LoadUpgradeState : GameState{
             _loadscreen.SetFrame(_loadCount);
         }
 
-        // loadCount (no underscore) counts up only in LoadTen; after that the popup is updated
+        // loadCount (no underscore) is set only in LoadTen; after that the popup is updated
         // each frame.
         if(loadCount < 10){
             _timer += Time.deltaTime;
