@@ -204,7 +204,6 @@ public class CharacterHealthBar
 	
 	public void ResetHealthHidden()
 	{
-		_healthBarScalers[0]._healthEmptyEvent	= null;
 		for(int i = 0; i < _healthBarScalers.Count; i++)
 		{
 			_healthBarScalers[i]._healthEmptyEvent	= null;

@@ -67,13 +67,12 @@ public class InteriorBackground {
         Transform _firstBackground = _gameObject.transform.FindChild(_lastLoaded);
         Transform _effectsBG = _gameObject.transform.FindChild(_effectsObjectLoaded);
         if( _firstBackground != null ) {
-            // This detaches every child, not only the background, so the next background loaded
-            // becomes child 0, which ControlLayering and CreateBGMover depend on.
+            // Every child is destroyed and detached, not only the background, so the next
+            // background loaded becomes child 0, which ControlLayering and CreateBGMover depend on.
             foreach (Transform _child in _gameObject.transform) {
                 UnityEngine.Object.Destroy(_child.gameObject);
             }
             _gameObject.transform.DetachChildren();
-            UnityEngine.Object.Destroy(_firstBackground.gameObject);
         }
         if( _effectsBG != null ) {
             UnityEngine.Object.Destroy(_effectsBG.gameObject);

@@ -269,7 +269,6 @@ public class StationManager : InputHandler
 		//reset the counter only once no station of this type is left
 		int val = _stationIdCounter[st._ID];
 		if (CountAvailableStation(st._ID) == 0) val = 0;
-		if (val < 0) val = 0;
 		_stationIdCounter[st._ID] = val;
 		
 		//get rid of waypoints
