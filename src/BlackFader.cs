@@ -63,11 +63,9 @@ public class BlackFader: MonoBehaviour
 			_sprite.SetAlpha(0f);
 		}
 		else{
-			// Reversing mid-fade mirrors the elapsed time so alpha carries on from where it is,
-			// without a jump. With a fade time of 0.33, a fade in stopped at 0.1 fades out from
-			// 0.23.
+			// Both phases give alpha as _timer / _fadeSpeed, so reversing mid-fade keeps the timer
+			// and alpha carries on from where it is, without a jump.
 			_timer	= Mathf.Clamp(_timer, 0f, _fadeSpeed);
-			_timer	= _fadeSpeed - _timer;
 		}
 
 		_state	= BlackFadeState.FADING_IN;
@@ -87,7 +85,6 @@ public class BlackFader: MonoBehaviour
 		}
 		else{
 			_timer	= Mathf.Clamp(_timer, 0f, _fadeSpeed);
-			_timer	= _fadeSpeed - _timer;
 		}
 
 		_state	= BlackFadeState.FADING_OUT;		

@@ -106,6 +106,20 @@ namespace Game.Tests
 			Assert.Equal(0.7f, (float)GameRun.Get(App(run), "SFXVolume"), 3);
 			Assert.Null(Entry(run.SaveFolder, "GM2AppData.xml", "bgm"));
 			Assert.Contains("OpenURL: https://support.example/android", output);
+
+			// Options closed and opened again while the black fade is still on its way, and the fade
+			// hidden while it comes in: each turn carries on from the alpha it had reached.
+			object ui = run.Call("UIManager", "GetInstance");
+			object fader = GameRun.Get(ui, "_fader");
+			Func<float> alpha = () => (float)GameRun.Call(GameRun.Get(fader, "_sprite"), "GetAlpha");
+			run.More("key Escape\ndown 243 288");
+			float fadingOut = alpha();
+			run.More("up 243 288");
+			Assert.InRange(alpha(), fadingOut, fadingOut + 0.1f);
+			float fadingIn = alpha();
+			GameRun.Call(ui, "HideBlackFade");
+			run.More("frames 1");
+			Assert.InRange(alpha(), fadingIn - 0.1f, fadingIn);
 		}
 
 		[Fact]
