@@ -62,6 +62,7 @@ class CutSceneFrame
 
                 GameObject SpriteForTransition = new GameObject();
                 SpriteForTransition.name = "sprite";
+                spr = SpriteForTransition.AddComponent<GMSprite>();
                 layer += 1;
 
                 keyChk += 1;
