@@ -226,11 +226,10 @@ public class CutSceneUi : MonoBehaviour, InputHandler
 
     public void OkButtonAction()
     {
-        StartFadeToNextScene();
+        // The buttons are hidden first, since leaving without a fade tears them down.
         skipButton.SetVisible(false);
         continueButton.SetVisible(false);
-        // Quits the application right after starting the move to the next scene.
-        Application.Quit();
+        StartFadeToNextScene();
 
     }
 
