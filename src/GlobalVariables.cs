@@ -128,11 +128,10 @@ public class GlobalVariables
 	public const float SCREENHEIGHT_WORLD = 2f;
 
 	/// <summary>
-	/// This initializer reads SCREENHEIGHT, which is declared further down. Static fields
-	/// initialize in textual order, so at this point SCREENHEIGHT is still 0 and FLOORY starts at
-	/// 0, not 768.
+	/// Starts at the default screen height, 768. SCREENHEIGHT is declared further down and static
+	/// fields initialize in textual order, so it would still read 0 here.
 	/// </summary>
-	public static float FLOORY = GlobalVariables.SCREENHEIGHT;
+	public static float FLOORY = GlobalVariables.SCREENHEIGHT_IPAD;
 
 	public static float FLOORY_WORLD = 1f;
 
