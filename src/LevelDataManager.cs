@@ -320,14 +320,16 @@ public class LevelDataManager {
         CommitLevelData(data);
     }
     /// <summary>
-    /// Copies every entry except this level into an array one shorter; the index bound keeps the
-    /// copy inside it when the id is not in the list.
+    /// Copies every entry except this level into an array one shorter; a town that does not list
+    /// the level keeps its list.
     /// </summary>
     public void RemoveLevelFromTown(LevelData data, int pastTownId) {
         TownData oldTownData = _townDatabase[pastTownId];
         int[] newLevelList = oldTownData._levelList;
-        // A town with an empty level list gives length -1 here and throws.
+        if (Array.IndexOf(newLevelList, data._ID) < 0)
+            return;
         oldTownData._levelList = new int[newLevelList.Length - 1];
+        oldTownData._levelcount = oldTownData._levelList.Length;
         int index = 0;
         for (int i = 0; i < newLevelList.Length; i++) {
             if (newLevelList[i] != data._ID && index < oldTownData._levelList.Length) {
@@ -345,6 +347,7 @@ public class LevelDataManager {
         TownData newTown = _townDatabase[newTownId];
         int[] oldLevelList = newTown._levelList;
         newTown._levelList = new int[oldLevelList.Length + 1];
+        newTown._levelcount = newTown._levelList.Length;
 
         bool lowerID = true;
         bool inserted = false;
