@@ -161,18 +161,18 @@ public class Postcard : MonoBehaviour {
 			name += "_bot";
 			break;
 		}
-		gameObject.animation.Play(name);
-		_peg.gameObject.animation.Play(inwards ? "peg_out" : "peg_in");
-
 		_zoomingIn = inwards;
 		_isZooming = true;
 
-		// Zooming out reactivates the card, because the zoom-in end deactivated it.
+		// Zooming out reactivates the card, because the zoom-in end deactivated it, before its
+		// clips start: an inactive card plays none.
 		if (!_zoomingIn)
 		{
 			gameObject.SetActive(true);
 			_lockedOverlaySprite.SetVisible(!_currentData.Unlocked);
 		}
+		gameObject.animation.Play(name);
+		_peg.gameObject.animation.Play(inwards ? "peg_out" : "peg_in");
 	}
 	#endregion
 

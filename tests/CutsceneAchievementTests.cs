@@ -217,9 +217,11 @@ namespace Game.Tests
 			Assert.DoesNotContain("back_button [", page1.Replace("main_back_button", ""));
 
 			// A card opened up close shows its title, description, progress and lock; Escape puts
-			// it back on the board, and the unlocked one opens without its lock.
-			string[] cards = run.More("click 512 250\nwait 1\nscreen\nkey Escape\nwait 0.5\nscreen\n"
-				+ "click 224 518\nwait 1\nscreen\nclick 128 58\nwait 0.5\n").Split("scene AchievementsScene");
+			// it back on the board, zooming out, and the unlocked one opens without its lock.
+			string opened = run.More("click 512 250\nwait 1\nscreen\nkey Escape");
+			Assert.True((bool)GameRun.Get(GameRun.Get(run.Call("UnityEngine.GameObject", "Find", "postcard_5"), "animation"), "isPlaying"));
+			string[] cards = (opened + run.More("wait 0.5\nscreen\n"
+				+ "click 224 518\nwait 1\nscreen\nclick 128 58\nwait 0.5\n")).Split("scene AchievementsScene");
 			Assert.Contains("text \"Mystery Solved\"", cards[1]);
 			Assert.Contains("text \"Open 10 mystery crates. (4/10)\"", cards[1]);
 			Assert.Contains("Postcard_Focused/locked_overlay", cards[1]);

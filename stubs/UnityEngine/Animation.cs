@@ -103,9 +103,13 @@ namespace UnityEngine
 		public bool Play() { return _clip != null && Play(_clip.name, PlayMode.StopSameLayer); }
 		public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
 
-		/// <summary>Stops the others and plays the named clip; one already playing goes on from where it is.</summary>
+		/// <summary>
+		/// Stops the others and plays the named clip; one already playing goes on from where it is.
+		/// An inactive object plays nothing.
+		/// </summary>
 		public bool Play(string animation, PlayMode mode)
 		{
+			if (!gameObject.activeInHierarchy) return false;
 			AnimationState state = this[animation];
 			if (state == null)
 			{
