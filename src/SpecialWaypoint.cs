@@ -6,7 +6,7 @@ public class SpecialWaypoint
     public GMText _text;
     public GameObject _gameObject;
     public bool _held;
-    public SpecialWaypoint _type;
+    public SpecialWaypointType _type;
 
     public SpecialWaypoint(GameObject parent)
     {
