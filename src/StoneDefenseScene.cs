@@ -161,11 +161,6 @@ public class StoneDefenseScene : MonoBehaviour, InputHandler
 	
 	public void TutorialEnded()
 	{
-		_gameStateType = GameStateType.PLAY;
-		// The PLAY state is started twice in this method, once here and again at the end, so Start
-		// runs two times per tutorial end.
-		_gameStates[_gameStateType].Start();
-		
 		StoneHud hud = (StoneHud)UIManager.GetInstance().GetWindow(UI_Type.HUD);
 		hud._endTimeEvent = new StoneHud.EndTimeEvent(TimeEnded);
 		

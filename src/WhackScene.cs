@@ -153,10 +153,6 @@ public class WhackScene : MonoBehaviour, InputHandler
 		WhackHud whackHud = (WhackHud)UIManager.GetInstance().GetWindow(UI_Type.HUD);
 		whackHud._endTimeEvent = new WhackHud.EndTimeEvent(TimeEnded);
 		ZombieManager.GetInstance()._finishedEvent = new ZombieManager.FinishedEvent(EndLevel);
-
-		_gameStateType = GameStateType.PLAY;
-		// PLAY's Start runs a second time here, after the end callbacks are wired.
-		_gameStates[_gameStateType].Start();
 	}
 	
 	public void TimeEnded()
