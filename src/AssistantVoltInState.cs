@@ -7,5 +7,5 @@ public enum AssistantVoltInState
 	FADE_PARTS,
 	FADE_WHOLE,
 	END,
-	NONE
+	NONE = HIDDEN
 }
