@@ -332,7 +332,7 @@ public class LevelDataManager {
         oldTownData._levelcount = oldTownData._levelList.Length;
         int index = 0;
         for (int i = 0; i < newLevelList.Length; i++) {
-            if (newLevelList[i] != data._ID && index < oldTownData._levelList.Length) {
+            if (newLevelList[i] != data._ID) {
                 oldTownData._levelList[index] = newLevelList[i];
                 index++;
             }
